@@ -1,0 +1,8 @@
+/*
+ * MonoBehaviour component with no fields or behaviour of its own.
+ */
+using UnityEngine;
+
+public class FalseUnicItemUIController : MonoBehaviour
+{
+}

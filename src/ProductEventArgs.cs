@@ -1,0 +1,16 @@
+/*
+ * Event data that carries a Unity IAP Product.
+ */
+using System;
+
+using UnityEngine.Purchasing;
+
+public class ProductEventArgs : EventArgs
+{
+	public ProductEventArgs(Product p)
+	{
+		Product = p;
+	}
+
+	public Product Product;
+}
