@@ -82,7 +82,7 @@ public class GiftDefaultPanelUIController : BaseGiftPanelUIController
         _soundManager.PlayGiftSound();
 
         AnimateMenuPanelEventArgs animateEventArgs = _currentGift.GiftParts[_currentPartIndex].GetAnimateMenuPanelEventArgs();
-        if (animateEventArgs.AnimateMenuPanelType != AnimateMenuPanelTypeEnum.NONE)
+        if (animateEventArgs.AnimateMenuPanelType != AnimateMenuPanelEventArgsEnum.None)
         {
             RaiseOnRequestAnimateMenuPanelEvent(animateEventArgs);
         }

@@ -68,7 +68,7 @@ public class GiftLevelCompletedPanelUIController : BaseGiftPanelUIController
         _soundManager.PlayGiftSound();
 
         AnimateMenuPanelEventArgs animateEventArgs = _currentGift.GiftParts[_currentPartIndex].GetAnimateMenuPanelEventArgs();
-        if (animateEventArgs.AnimateMenuPanelType != AnimateMenuPanelTypeEnum.NONE)
+        if (animateEventArgs.AnimateMenuPanelType != AnimateMenuPanelEventArgsEnum.None)
         {
             RaiseOnRequestAnimateMenuPanelEvent(animateEventArgs);
         }

@@ -1083,7 +1083,7 @@ public class MenuUIController : MonoBehaviour
                 {
                     // unlock pattern pack
                     if (UserDataManager.GameCompletion.AttemptTransacBuyPatternPack(_browseCollectionPanelUIController.SelectedPackItem.PatternPackCollectionItem.PatternPack,
-                        _browseCollectionPanelUIController.PriceInWood, _browseCollectionPanelUIController.PriceInGold, _browseCollectionPanelUIController.PriceInCoin) == PurchaseResultEnum.Ok)
+                        _browseCollectionPanelUIController.PriceInWood, _browseCollectionPanelUIController.PriceInGold, _browseCollectionPanelUIController.PriceInCoin) == AttemptTransacResultEnum.Success)
                     {
                         // refresh virtual money
                         _virtualMoneyStocksUIController.RefreshView();

@@ -50,7 +50,7 @@ public static class UserDataManager
         CheckDailiesDate();
 
         // Preferences live as JSON under a PlayerPrefs key, not in a binary file.
-        UserPreferences = SaveGameHelper.Load<UserPreferences>(SaveGameFormat.JSON, SaveGameContainer.PlayerPrefs, ScriptableObjectsManager.Settings.UserPreferencesPlayerPrefsKey);
+        UserPreferences = SaveGameHelper.Load<UserPreferences>(SaveGameFormat.Json, SaveGameContainer.PlayerPrefs, ScriptableObjectsManager.Settings.UserPreferencesPlayerPrefsKey);
         if (UserPreferences == null)
         {
             UserPreferences = new UserPreferences();
@@ -277,6 +277,6 @@ public static class UserDataManager
 
     public static void SaveUserPreferences()
     {
-        SaveGameHelper.Save(UserPreferences, SaveGameFormat.JSON, SaveGameContainer.PlayerPrefs, ScriptableObjectsManager.Settings.UserPreferencesPlayerPrefsKey);
+        SaveGameHelper.Save(UserPreferences, SaveGameFormat.Json, SaveGameContainer.PlayerPrefs, ScriptableObjectsManager.Settings.UserPreferencesPlayerPrefsKey);
     }
 }

@@ -1,0 +1,10 @@
+/*
+ * Outcome of a virtual money transaction attempt.
+ */
+public enum AttemptTransacResultEnum
+{
+    Success,
+    NotEnoughVirtualMoney,
+    ExceedMaximum,
+    MaximumAlreadyReached
+}

@@ -1,0 +1,9 @@
+/*
+ * Initialization status of the in-app purchase manager.
+ */
+public enum IAPManagerInitStatusEnum
+{
+    Uninitialized,
+    Initialized,
+    InitializeFailed
+}

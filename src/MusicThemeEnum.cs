@@ -1,0 +1,7 @@
+/*
+ * Instrument themes of the generated music.
+ */
+public enum MusicThemeEnum
+{
+    Western
+}

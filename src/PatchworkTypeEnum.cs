@@ -1,0 +1,7 @@
+/*
+ * Kinds of patchwork tiling a pattern can use.
+ */
+public enum PatchworkTypeEnum
+{
+    RegularTriangles
+}

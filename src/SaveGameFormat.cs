@@ -1,0 +1,8 @@
+/*
+ * How a saved object is serialized: binary formatter or JSON text.
+ */
+public enum SaveGameFormat
+{
+    Binary,
+    Json
+}

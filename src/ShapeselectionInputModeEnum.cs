@@ -1,0 +1,10 @@
+/*
+ * Which shape selections the tutorial lets through; NoFilter lets everything through.
+ */
+public enum ShapeselectionInputModeEnum
+{
+    NoFilter,
+    TrueUnicSelectionOnly,
+    FalseUnicSelectionOnly,
+    DoublonSelectionOnly
+}

@@ -1,0 +1,8 @@
+/*
+ * Quality of screenshots made for sharing.
+ */
+public enum SharingQualityEnum
+{
+    SD,
+    HD
+}

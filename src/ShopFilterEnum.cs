@@ -1,0 +1,10 @@
+/*
+ * Which items the shop shows.
+ */
+public enum ShopFilterEnum
+{
+    NoFilter,
+    CoinsOnly,
+    SkippersOnly,
+    Boosters
+}

@@ -1,0 +1,7 @@
+/*
+ * Stores whose achievement services the game reports to.
+ */
+public enum StoreWithAchievementEnum
+{
+    GooglePlay
+}

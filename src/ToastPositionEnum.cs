@@ -1,0 +1,9 @@
+/*
+ * Where a toast message appears on screen.
+ */
+public enum ToastPositionEnum
+{
+    Top,
+    Center,
+    Bottom
+}

@@ -1,0 +1,8 @@
+/*
+ * Whether a toast message blocks input while shown.
+ */
+public enum ToastTypeEnum
+{
+    NonBlocking,
+    Blocking
+}

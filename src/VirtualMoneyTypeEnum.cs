@@ -1,0 +1,9 @@
+/*
+ * Kinds of virtual money.
+ */
+public enum VirtualMoneyTypeEnum
+{
+    Wood,
+    Gold,
+    Coin
+}
