@@ -1,0 +1,48 @@
+// The start: a short host that does the engine's part (frames, input, save folder) and lets a user drive the game by typed commands.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Engine.DataDirectory = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".puzzle-game");
+        Console.WriteLine("Save folder: " + Engine.DataDirectory + ". Commands: frames N, press NAME, escape, show, quit");
+        string line;
+        while ((line = Console.ReadLine()) != null && !Engine.QuitRequested)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) continue;
+            switch (words[0])
+            {
+                case "frames": Engine.Run(words.Length > 1 ? int.Parse(words[1]) / 30f : 1f / 30f); break;
+                case "press": Press(words.Length > 1 ? words[1] : ""); break;
+                case "escape": Input.SetKey(KeyCode.Escape, true); Engine.Frame(1f / 30f); Input.SetKey(KeyCode.Escape, false); break;
+                case "show": Show(); continue;
+                case "quit": Engine.SendApplicationQuit(); return;
+                default: Console.WriteLine("Unknown command: " + words[0]); continue;
+            }
+            Engine.Run(0.5f);
+            Show();
+        }
+        Engine.SendApplicationQuit();
+    }
+
+    static void Press(string name)
+    {
+        Button button = Engine.AllGameObjects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).FirstOrDefault(b => b != null);
+        if (button == null || !button.HostClick()) Console.WriteLine("No active button " + name);
+    }
+
+    static void Show()
+    {
+        foreach (GameObject go in Engine.AllGameObjects.Where(g => g.activeInHierarchy))
+        {
+            string text = go.GetComponent<Text>()?.text;
+            if (go.GetComponent<Button>() != null || !string.IsNullOrEmpty(text)) Console.WriteLine("  " + go.name + (text != null ? ": " + text : " [button]"));
+        }
+    }
+}
