@@ -93,6 +93,7 @@ namespace UnityEngine
                 if (Call(mb, "Start") is IEnumerator routine && mb.isOn) mb.StartCoroutine(routine);
             }
             CallAll("Update");
+            DG.Tweening.DOTween.HostUpdate(Time.deltaTime);
             int n = coroutines.Count;
             for (int i = 0; i < n; i++)
             {

@@ -1,0 +1,32 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TutorialBottomPanelUIController : MonoBehaviour
+{
+    [SerializeField] private Transform _panelTransform;
+
+    [SerializeField] private TextMeshProUGUI _messageText;
+
+    public IEnumerator DoDisplayNewMessage(string message, float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        gameObject.SetActive(true);
+        _messageText.text = message;
+    }
+
+    public IEnumerator DoDisplayNewBlockingMessage(string message, float delay)
+    {
+        yield return StartCoroutine(DoDisplayNewMessage(message, delay));
+        yield return new WaitUntil(() => Input.GetMouseButtonDown(0) || Input.touchCount > 0);
+    }
+
+    public IEnumerator DoHideMessagePanel()
+    {
+        yield return null;
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class VirtualMoneyStockUIController : MonoBehaviour, IVirtualMoneyFlowDestination
+{
+    [SerializeField] private VirtualMoneyTypeEnum _virtualMoneyType;
+    [SerializeField] private TextMeshProUGUI _valueText;
+
+    public Vector3 FlowDestinationPosition => transform.position;
+
+    public void RefreshView()
+    {
+        _valueText.text = UserDataManager.GameCompletion.VirtualMoney(_virtualMoneyType).ToString();
+    }
+
+    public void AlertValueIsChanging(int addedValue)
+    {
+        transform.DOPunchScale(Vector3.one * 0.2f, 0.3f);
+        RefreshView();
+    }
+
+    public void PlayFlowDestinationAnimation(int offsetValue, float duration)
+    {
+        transform.DOPunchScale(Vector3.one * 0.2f, duration);
+        RefreshView();
+    }
+}

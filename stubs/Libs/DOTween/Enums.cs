@@ -1,0 +1,6 @@
+// Stand-in for DOTween (DG.Tweening): ease and loop enums.
+namespace DG.Tweening
+{
+    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce, Flash, InFlash, OutFlash, InOutFlash }
+    public enum LoopType { Restart, Yoyo, Incremental }
+}
