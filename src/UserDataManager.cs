@@ -22,7 +22,7 @@ public static class UserDataManager
     {
         // Game completion is loaded compressed and encrypted; null is replaced by a fresh
         // GameCompletion.
-        GameCompletion = SaveGameHelper.Load<GameCompletion>(SaveGameFormat.Binary, SaveGameContainer.File, ScriptableObjectsManager.Settings.SavedGameCompletionFileName, isCompressed: true, encrypt: true);
+        GameCompletion = SaveGameHelper.Load<GameCompletion>(SaveGameFormat.Binary, SaveGameContainer.File, ScriptableObjectsManager.Settings.SavedGameCompletionFileName, hasBackup: true, notifyIfException: true);
         if (GameCompletion == null)
         {
             GameCompletion = new GameCompletion();

@@ -39,6 +39,8 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> AllGameObjects { get { return LiveObjects(); } }
 
+        public static SynchronizationContext MainThread { get { return context; } }
+
         public static void Reset()
         {
             foreach (GameObject go in objects)

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class AchievementsButtonUIController : MonoBehaviour
+{
+    private AchievementsManager _achievementsManager;
+
+    private void Awake()
+    {
+        _achievementsManager = GameObject.Find("Global Controllers").GetComponent<AchievementsManager>();
+    }
+
+    public void HandleInputAchievementsButtonClick()
+    {
+        if (AchievementsManager.IsActivated)
+        {
+            _achievementsManager.DisplayAchievementsList();
+        }
+        else
+        {
+            _achievementsManager.TryAuthenticate();
+        }
+    }
+}

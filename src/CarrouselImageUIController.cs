@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CarrouselImageUIController : MonoBehaviour
+{
+    [SerializeField] private Image _image;
+    [SerializeField] private Image _mysteriousImage;
+
+    public void SetMaterialImage(Material material)
+    {
+        _image.material = material;
+        _image.gameObject.SetActive(material != null);
+        _mysteriousImage.gameObject.SetActive(material == null);
+    }
+}

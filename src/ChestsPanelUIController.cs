@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class ChestsPanelUIController : MonoBehaviour
+{
+    [SerializeField] private ChestUIController _woodChest;
+    [SerializeField] private ChestUIController _goldChest;
+
+    public ChestUIController Chest(VirtualMoneyTypeEnum virtualMoneyType)
+    {
+        return virtualMoneyType == VirtualMoneyTypeEnum.Wood ? _woodChest : _goldChest;
+    }
+
+    public void RefreshView()
+    {
+        _woodChest.RefreshView();
+        _goldChest.RefreshView();
+    }
+}

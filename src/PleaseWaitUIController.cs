@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class PleaseWaitUIController : MonoBehaviour
+{
+    [SerializeField] private GameObject _pleaseWaitPanel;
+
+    public void Show()
+    {
+        _pleaseWaitPanel.SetActive(true);
+    }
+
+    public void Hide()
+    {
+        _pleaseWaitPanel.SetActive(false);
+    }
+}

@@ -1,0 +1,115 @@
+// The start's inspector: creates a scene's real components and sets their serialized fields the way the editor would,
+// with a child object per referenced object, buttons wired to the handlers the code names, and blank art.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Inspector
+{
+    const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    // Components that a field of their type is pointed at instead of getting a child of its own (the scene's shared objects).
+    public static readonly Dictionary<Type, Component> Shared = new Dictionary<Type, Component>();
+
+    // The components of each prefab that a library names, by the prefab's object name.
+    public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
+
+    public static GameObject Create(string name, Transform parent, params Type[] types)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        foreach (Type type in types) Shared[type] = go.AddComponent(type);
+        foreach (Type type in types) Fill(go.GetComponent(type), 0);
+        return go;
+    }
+
+    public static T Asset<T>() where T : ScriptableObject { return (T)Asset(typeof(T)); }
+
+    // A scriptable object read from Data/<Name without SO>.json, with its own references filled.
+    static object Asset(Type type)
+    {
+        var so = ScriptableObject.CreateInstance(type);
+        string file = Path.Combine(AppContext.BaseDirectory, "Data", type.Name.Replace("SO", "") + ".json");
+        if (File.Exists(file)) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+        Fill(so, 0);
+        return so;
+    }
+
+    static void Fill(object owner, int depth)
+    {
+        Type type = owner.GetType();
+        for (Type t = type; t != null && t.Assembly != typeof(GameObject).Assembly && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo field in t.GetFields(All | BindingFlags.DeclaredOnly))
+            {
+                if (field.IsStatic || field.IsInitOnly || field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField)))) continue;
+                object value = field.GetValue(owner);
+                object made = Fill(owner, field.FieldType, value, Label(field.Name), depth);
+                if (made != null) field.SetValue(owner, made);
+            }
+        if (owner is MonoBehaviour mb)
+            foreach (MethodInfo handler in type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("ButtonClick") && m.GetParameters().Length == 0))
+            {
+                string name = handler.Name.Substring(2, handler.Name.Length - 7);
+                if (mb.transform.Find(name) == null) Make(typeof(Button), name, mb, depth);
+            }
+    }
+
+    // Returns a new value for the field, or null to keep the one it has.
+    static object Fill(object owner, Type type, object value, string name, int depth)
+    {
+        Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+        if (element != null && typeof(UnityEngine.Object).IsAssignableFrom(element))
+        {
+            var list = (IList)(value ?? Activator.CreateInstance(type, type.IsArray ? new object[] { 4 } : new object[0]));
+            if (!type.IsArray && list.Count == 0) for (int i = 0; i < 4; i++) list.Add(null);
+            for (int i = 0; i < list.Count; i++) if (list[i] == null) list[i] = Make(element, name + i, owner, depth);
+            return list;
+        }
+        if (value is UnityEngine.Object existing && existing) return null;
+        if (!typeof(UnityEngine.Object).IsAssignableFrom(type)) return null;
+        return Make(type, name, owner, depth);
+    }
+
+    static object Make(Type type, string name, object owner, int depth)
+    {
+        if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : Asset(type);
+        bool scene = typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject);
+        if (!scene) return type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null ? null : Named((UnityEngine.Object)Activator.CreateInstance(type), name);
+        if (owner is ScriptableObject)
+        {
+            GameObject prefab = Engine.BuildPrefab(name, root =>
+            {
+                foreach (Type part in Prefabs.TryGetValue(name, out Type[] parts) ? parts : new[] { type }) if (part != typeof(GameObject)) Fill(root.AddComponent(part), depth + 1);
+            });
+            return type == typeof(GameObject) ? (object)prefab : prefab.GetComponent(type);
+        }
+        if (Shared.TryGetValue(type, out Component shared)) return shared;
+        if (depth > 6 || type.IsAbstract || type == typeof(Component) || type == typeof(MonoBehaviour) || type == typeof(Behaviour)) return null;
+        var go = new GameObject(name);
+        Transform parent = (owner as Component)?.transform;
+        if (parent != null) go.transform.SetParent(parent, false);
+        if (type == typeof(GameObject)) return go;
+        Component c = go.AddComponent(type);
+        if (c is Button button && owner is MonoBehaviour mb)
+        {
+            MethodInfo handler = owner.GetType().GetMethod("On" + name + "Click", All, null, Type.EmptyTypes, null);
+            if (handler != null) button.onClick.AddListener(() => handler.Invoke(mb, null));
+        }
+        if (!(c is Transform)) Fill(c, depth + 1);
+        return c;
+    }
+
+    static T Named<T>(T obj, string name) where T : UnityEngine.Object { obj.name = name; return obj; }
+
+    // "_playButton" → "PlayButton", the object's name in the scene.
+    static string Label(string field)
+    {
+        string s = field.TrimStart('_');
+        return s.Length == 0 ? field : char.ToUpperInvariant(s[0]) + s.Substring(1);
+    }
+}
