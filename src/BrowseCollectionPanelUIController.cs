@@ -105,7 +105,7 @@ public class BrowseCollectionPanelUIController : MonoBehaviour
         // The dark styling needs enough wood, enough gold and a selected item in the Completed
         // state. Any other case, including having no selection, gets the disabled text colour and
         // the light sprites.
-        if (HasEnoughWood && HasEnoughGold && SelectedPackItem != null && SelectedPackItem.PatternPackCollectionItem.State == PatternPackCollectionItemState.Completed)
+        if (HasEnoughWood && HasEnoughGold && SelectedPackItem != null && SelectedPackItem.PatternPackCollectionItem.State == PatternPackCollectionItemState.Complete)
         {
             hasBought = true;
         }
@@ -384,7 +384,7 @@ public class BrowseCollectionPanelUIController : MonoBehaviour
         // A completed pack shows its full count, for example 6/6 for six patterns, and starts a
         // punch that repeats forever (-1 loops) until a DOKill stops it. Otherwise the counter is
         // CollectingIndexes.Count over the pattern total, for example 2/6.
-        if (SelectedPackItem.PatternPackCollectionItem.State == PatternPackCollectionItemState.Completed)
+        if (SelectedPackItem.PatternPackCollectionItem.State == PatternPackCollectionItemState.Complete)
         {
             _selectedCounterText.text = string.Format("{0}/{1}", nbMax, nbMax);
 

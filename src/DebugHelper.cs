@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class DebugHelper
 {
-    public static void Log(string message, bool forceLog = false, Object context = null)
+    public static void Log(object message, bool forceLog = false, Object context = null)
     {
         Debug.Log(message, context);
     }
@@ -18,5 +18,10 @@ public static class DebugHelper
     public static void LogError(string message, Object context = null)
     {
         Debug.LogError(message, context);
+    }
+
+    public static void LogException(System.Exception exception, Object context = null)
+    {
+        Debug.LogException(exception, context);
     }
 }

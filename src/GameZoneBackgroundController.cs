@@ -4,6 +4,7 @@
  * until the rush and speed up when its timer ends. Short flashes fade _CrushAlpha or _SkipAlpha
  * from 1 to 0, and every tween shares one property block.
  */
+using ProjectUL.Modularity;
 using UnityEngine;
 
 public class GameZoneBackgroundController : MonoBehaviour

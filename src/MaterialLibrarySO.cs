@@ -16,8 +16,8 @@ public class MaterialLibrarySO : ScriptableObject
     [SerializeField] private Material _outline;
     [SerializeField] private Material _patchworkTriangleBG;
     [SerializeField] private Material _patchworkTriangleBGHoles;
-    [SerializeField] private Material _texFlippedToGenerateFalseUnic;
-    [SerializeField] private Material _texFlippedToGenerateTemporaryFalseUnic;
+    [SerializeField] private Texture _texFlippedToGenerateFalseUnic;
+    [SerializeField] private Texture _texFlippedToGenerateTemporaryFalseUnic;
 
     public Material Flipped { get { return _flipped; } }
     public Material FlippedFalseUnicSpoiled { get { return _flippedFalseUnicSpoiled; } }
@@ -28,6 +28,6 @@ public class MaterialLibrarySO : ScriptableObject
     public Material Outline { get { return _outline; } }
     public Material PatchworkTriangleBG { get { return _patchworkTriangleBG; } }
     public Material PatchworkTriangleBGHoles { get { return _patchworkTriangleBGHoles; } }
-    public Material TexFlippedToGenerateFalseUnic { get { return _texFlippedToGenerateFalseUnic; } }
-    public Material TexFlippedToGenerateTemporaryFalseUnic { get { return _texFlippedToGenerateTemporaryFalseUnic; } }
+    public Texture TexFlippedToGenerateFalseUnic { get { return _texFlippedToGenerateFalseUnic; } }
+    public Texture TexFlippedToGenerateTemporaryFalseUnic { get { return _texFlippedToGenerateTemporaryFalseUnic; } }
 }

@@ -148,7 +148,7 @@ public class NotificationsManager : MonoBehaviour
                 DebugHelper.Log("(NotificationsManager) Push notification received : " + e.Message.Notification.Body);
             }
             // On affiche a l'utilisateur une toastui un peu plus longtemps que d'hab => 2,4 secs
-            GetComponent<MessageBoxUIController>().Toast(e.Message.Notification.Body,ToastTypeEnum.NonBlocking,ToastPositionEnum.Top,0f,2.4f,null);
+            GetComponent<MessageBoxUIController>().Toast(e.Message.Notification.Body,ToastTypeEnum.NonBlocking,ToastPositionEnum.Top,0f,2.4f);
         }
     }
 

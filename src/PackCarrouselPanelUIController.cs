@@ -41,7 +41,7 @@ public class PackCarrouselPanelUIController : MonoBehaviour
 
             // A completed pack reveals every pattern; otherwise only the indexes listed in
             // CollectingIndexes are revealed.
-            if (pack.State == PatternPackCollectionItemState.Completed || pack.CollectingIndexes.Contains(index))
+            if (pack.State == PatternPackCollectionItemState.Complete || pack.CollectingIndexes.Contains(index))
             {
                 StartCoroutine(this.DoChangePattern(index, materialHelper.GetMaterial(pattern)));
             }

@@ -42,6 +42,7 @@ public class SettingsSO : ScriptableObject
     [SerializeField] private float _maxDistanceBetweenClicksForDoubleClick = 0.5f;
     [SerializeField] private float _maxDurationBetweenClicksForDoubleClick = 0.5f;
     [SerializeField] private int _maxNbSkippersToTriggerSkipperStockNotification = 0;
+    [SerializeField] private int _minNbMinutesToTriggerOpenChestNotification = 0;
     [SerializeField] private int _maxNumberOfRewardedVideoAdsWatchPerGame = 1;
     [SerializeField] private int _maximumNbBoostersAllowed = 99;
     [SerializeField] private float _minDistanceForPanning = 0.5f;
@@ -155,6 +156,7 @@ public class SettingsSO : ScriptableObject
     public float MaxDistanceBetweenClicksForDoubleClick { get { return _maxDistanceBetweenClicksForDoubleClick; } }
     public float MaxDurationBetweenClicksForDoubleClick { get { return _maxDurationBetweenClicksForDoubleClick; } }
     public int MaxNbSkippersToTriggerSkipperStockNotification { get { return _maxNbSkippersToTriggerSkipperStockNotification; } }
+    public int MinNbMinutesToTriggerOpenChestNotification { get { return _minNbMinutesToTriggerOpenChestNotification; } }
     public int MaxNumberOfRewardedVideoAdsWatchPerGame { get { return _maxNumberOfRewardedVideoAdsWatchPerGame; } }
     public int MaximumNbBoostersAllowed { get { return _maximumNbBoostersAllowed; } }
     public float MinDistanceForPanning { get { return _minDistanceForPanning; } }

@@ -10,6 +10,7 @@
  */
 using System.Collections;
 using DG.Tweening;
+using ProjectUL.Modularity;
 using UnityEngine;
 
 public class ShapeController : MonoBehaviour

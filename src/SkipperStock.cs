@@ -65,12 +65,7 @@ public class SkipperStock
 
     public bool UpgradeSkipperStockSize(int upgradeIndex)
     {
-        var newSize = upgradeIndex == 2 ? ScriptableObjectsManager.Settings.NbSkipperStockIncrease_2 : StockSize;
-
-        if (upgradeIndex == 1)
-        {
-            newSize = StockSize8Or1();
-        }
+        var newSize = upgradeIndex == 1 ? StockSizeUpgrade1 : upgradeIndex == 2 ? ScriptableObjectsManager.Settings.NbSkipperStockIncrease_2 : StockSize;
 
         if (newSize <= StockSize)
         {
@@ -80,11 +75,6 @@ public class SkipperStock
         StockSize = newSize;
 
         return true;
-    }
-
-    private int StockSize8Or1()
-    {
-        return StockSizeUpgrade1;
     }
 
     public TimeSpan GetTimeSpanLeftBeforeNext(bool update)

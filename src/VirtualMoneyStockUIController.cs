@@ -15,7 +15,8 @@ public class VirtualMoneyStockUIController : MonoBehaviour, IVirtualMoneyFlowDes
 
     public void RefreshView()
     {
-        _valueText.text = UserDataManager.GameCompletion.VirtualMoney(_virtualMoneyType).ToString();
+        var completion = UserDataManager.GameCompletion;
+        _valueText.text = (_virtualMoneyType == VirtualMoneyTypeEnum.Wood ? completion.WoodStock : _virtualMoneyType == VirtualMoneyTypeEnum.Gold ? completion.GoldStock : completion.CoinStock).ToString();
     }
 
     public void AlertValueIsChanging(int addedValue)

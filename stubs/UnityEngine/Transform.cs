@@ -28,6 +28,7 @@ namespace UnityEngine
             set { _localRotation = _parent != null ? Quaternion.Inverse(_parent.rotation) * value : value; }
         }
         public Vector3 lossyScale { get { return _parent != null ? Vector3.Scale(_parent.lossyScale, _localScale) : _localScale; } }
+        public Matrix4x4 localToWorldMatrix { get { return new Matrix4x4 { m00 = (rotation * new Vector3(lossyScale.x, 0f, 0f)).x }; } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 

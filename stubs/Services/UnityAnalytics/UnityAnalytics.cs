@@ -41,4 +41,11 @@ namespace UnityEngine.Analytics
         public static AnalyticsResult SocialShare(string shareType, SocialNetwork network, string senderId = null, string recipientId = null, IDictionary<string, object> data = null) => Rec("social_share " + shareType);
         public static AnalyticsResult Custom(string name, IDictionary<string, object> data = null) => Rec(name + (data == null ? "" : " " + string.Join(", ", data)));
     }
+
+    // The user's data privacy opt-out, as the host sets it (ServiceHost.HasOptedOut); answered at once.
+    public static class DataPrivacy
+    {
+        public static void Initialize() { ServiceHost.Record("unity analytics data privacy initialized"); }
+        public static void FetchOptOutStatus(System.Action<bool> optOutAction) { optOutAction(ServiceHost.HasOptedOut); }
+    }
 }

@@ -29,6 +29,7 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
+        public float fillAmount = 1f;
     }
 
     public class RawImage : MaskableGraphic
