@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,28 +20,37 @@ public static class Inspector
     // The components of each prefab that a library names, by the prefab's object name.
     public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
 
+    // Child objects that a component expects to find under it, by the component's type.
+    public static readonly Dictionary<Type, Type[]> Children = new Dictionary<Type, Type[]>();
+
     public static GameObject Create(string name, Transform parent, params Type[] types)
     {
         var go = new GameObject(name);
+        if (types.Any(t => t.Name.Contains("UI") || t == typeof(Canvas))) go.AddComponent<RectTransform>();
+        go.SetActive(false); // as in a loaded scene, Awake runs once the fields are set
         if (parent != null) go.transform.SetParent(parent, false);
         foreach (Type type in types) Shared[type] = go.AddComponent(type);
         foreach (Type type in types) Fill(go.GetComponent(type), 0);
+        go.SetActive(true);
         return go;
     }
 
     public static T Asset<T>() where T : ScriptableObject { return (T)Asset(typeof(T)); }
 
     // A scriptable object read from Data/<Name without SO>.json, with its own references filled.
-    static object Asset(Type type)
+    // A scriptable object held by another is read from its element in the other's file, items of a list from the list's elements.
+    static object Asset(Type type, JsonElement data = default)
     {
         var so = ScriptableObject.CreateInstance(type);
         string file = Path.Combine(AppContext.BaseDirectory, "Data", type.Name.Replace("SO", "") + ".json");
-        if (File.Exists(file)) JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
-        Fill(so, 0);
+        if (data.ValueKind == JsonValueKind.Undefined && File.Exists(file)) data = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+        if (data.ValueKind == JsonValueKind.Object) JsonUtility.FromJsonOverwrite(data.GetRawText(), so);
+        so.name = data.ValueKind == JsonValueKind.Object && data.TryGetProperty("m_Name", out JsonElement name) ? name.GetString() : type.Name;
+        Fill(so, 0, data);
         return so;
     }
 
-    static void Fill(object owner, int depth)
+    static void Fill(object owner, int depth, JsonElement data = default)
     {
         Type type = owner.GetType();
         for (Type t = type; t != null && t.Assembly != typeof(GameObject).Assembly && t != typeof(object); t = t.BaseType)
@@ -48,14 +58,26 @@ public static class Inspector
             {
                 if (field.IsStatic || field.IsInitOnly || field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField)))) continue;
                 object value = field.GetValue(owner);
+                JsonElement inner = default;
+                if (data.ValueKind == JsonValueKind.Object && data.TryGetProperty(field.Name, out inner) && inner.ValueKind == JsonValueKind.Array && typeof(IList).IsAssignableFrom(field.FieldType)
+                    && field.FieldType.IsGenericType && typeof(ScriptableObject).IsAssignableFrom(field.FieldType.GetGenericArguments()[0]))
+                {
+                    var items = (IList)Activator.CreateInstance(field.FieldType);
+                    foreach (JsonElement item in inner.EnumerateArray()) items.Add(Asset(field.FieldType.GetGenericArguments()[0], item));
+                    field.SetValue(owner, items);
+                    continue;
+                }
+                if (inner.ValueKind == JsonValueKind.Object && typeof(ScriptableObject).IsAssignableFrom(field.FieldType)) { field.SetValue(owner, Asset(field.FieldType, inner)); continue; }
                 object made = Fill(owner, field.FieldType, value, Label(field.Name), depth);
                 if (made != null) field.SetValue(owner, made);
             }
-        if (owner is MonoBehaviour mb)
+        if (owner is MonoBehaviour mb && Children.TryGetValue(type, out Type[] children))
+            foreach (Type child in children) if (mb.GetComponentInChildren(child) == null) Make(child, child.Name, mb, depth);
+        if (owner is MonoBehaviour mb2)
             foreach (MethodInfo handler in type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("ButtonClick") && m.GetParameters().Length == 0))
             {
                 string name = handler.Name.Substring(2, handler.Name.Length - 7);
-                if (mb.transform.Find(name) == null) Make(typeof(Button), name, mb, depth);
+                if (mb2.transform.Find(name) == null) Make(typeof(Button), name, mb2, depth);
             }
     }
 
@@ -65,8 +87,8 @@ public static class Inspector
         Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
         if (element != null && typeof(UnityEngine.Object).IsAssignableFrom(element))
         {
-            var list = (IList)(value ?? Activator.CreateInstance(type, type.IsArray ? new object[] { 4 } : new object[0]));
-            if (!type.IsArray && list.Count == 0) for (int i = 0; i < 4; i++) list.Add(null);
+            var list = (IList)(value ?? Activator.CreateInstance(type, type.IsArray ? new object[] { 6 } : new object[0]));
+            if (!type.IsArray && list.Count == 0) for (int i = 0; i < 6; i++) list.Add(null);
             for (int i = 0; i < list.Count; i++) if (list[i] == null) list[i] = Make(element, name + i, owner, depth);
             return list;
         }
@@ -79,7 +101,7 @@ public static class Inspector
     {
         if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : Asset(type);
         bool scene = typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject);
-        if (!scene) return type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null ? null : Named((UnityEngine.Object)Activator.CreateInstance(type), name);
+        if (!scene) return type.IsAbstract || type.GetConstructor(All, Type.EmptyTypes) == null ? null : Named((UnityEngine.Object)Activator.CreateInstance(type, true), name);
         if (owner is ScriptableObject)
         {
             GameObject prefab = Engine.BuildPrefab(name, root =>
@@ -93,14 +115,19 @@ public static class Inspector
         var go = new GameObject(name);
         Transform parent = (owner as Component)?.transform;
         if (parent != null) go.transform.SetParent(parent, false);
+        if (parent is RectTransform) go.AddComponent<RectTransform>();
         if (type == typeof(GameObject)) return go;
-        Component c = go.AddComponent(type);
+        go.SetActive(false);
+        Component c = go.AddComponent(type == typeof(Transform) ? typeof(RectTransform) : type);
+        if (type == typeof(Transform)) go.AddComponent<MeshRenderer>(); // a transform field may point at a drawn object
+        if (parent is RectTransform && type.Assembly == typeof(Main).Assembly) go.AddComponent<CanvasGroup>();
         if (c is Button button && owner is MonoBehaviour mb)
         {
             MethodInfo handler = owner.GetType().GetMethod("On" + name + "Click", All, null, Type.EmptyTypes, null);
             if (handler != null) button.onClick.AddListener(() => handler.Invoke(mb, null));
         }
         if (!(c is Transform)) Fill(c, depth + 1);
+        go.SetActive(true);
         return c;
     }
 

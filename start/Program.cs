@@ -10,6 +10,19 @@ public static class Program
     public static void Main(string[] args)
     {
         Engine.DataDirectory = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".puzzle-game");
+        Inspector.Children[typeof(OwnedCollectionUIController)] = new[] { typeof(OwnedSubCollectionUIController) };
+        Engine.RegisterScene("MenuScene", () => Scene(typeof(MenuUIController)));
+        Engine.RegisterScene("GameScene", () => Scene(typeof(GameController), typeof(GameUIController), typeof(GameViewController), typeof(SharingController), typeof(PatchworkPickerController), typeof(TrianglePatchworkController)));
+        var main = Inspector.Create("Global Controllers", null, typeof(Main), typeof(AchievementsManager), typeof(FirebaseManager), typeof(IAPManager), typeof(SoundManager),
+            typeof(RemoteConfigManager), typeof(NotificationsManager), typeof(AnalyticsManager), typeof(AdsManager), typeof(MessageBoxUIController), typeof(CrashReporter),
+            typeof(TransitionUIController), typeof(PurchaseController), typeof(PleaseWaitUIController), typeof(UserReportingConfigureOnly), typeof(FramerateMonitor), typeof(SoundHelper), typeof(MusicGenerator)).GetComponent<Main>();
+        UnityEngine.Object.DontDestroyOnLoad(main.gameObject);
+        Engine.Frame(1f / 30f);
+        main.StartCoroutine(main.DoWaitLoad());
+        Engine.Frame(1f / 30f);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene");
+        Engine.Run(2f);
+        Show();
         Console.WriteLine("Save folder: " + Engine.DataDirectory + ". Commands: frames N, press NAME, escape, show, quit");
         string line;
         while ((line = Console.ReadLine()) != null && !Engine.QuitRequested)
@@ -29,6 +42,15 @@ public static class Program
             Show();
         }
         Engine.SendApplicationQuit();
+    }
+
+    // A scene's objects: the camera, the canvas and the scene's controllers with their serialized fields set.
+    static void Scene(params Type[] controllers)
+    {
+        foreach (Type type in Inspector.Shared.Keys.ToList()) if (!Inspector.Shared[type]) Inspector.Shared.Remove(type);
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        Transform canvas = Inspector.Create("Canvas", null, typeof(Canvas)).transform;
+        Inspector.Create(controllers[0].Name.Replace("Controller", ""), canvas, controllers);
     }
 
     static void Press(string name)
