@@ -23,7 +23,8 @@ public class ChevronsBackPanelUIController : MonoBehaviour
 
     public IEnumerator DoWaitQuickChevrons()
     {
-        yield return StartCoroutine(DoWaitDisplayChevrons());
-        yield return StartCoroutine(DoWaitHideChevrons());
+        // Run inside the caller's coroutine: this panel may still be inactive.
+        yield return DoWaitDisplayChevrons();
+        yield return DoWaitHideChevrons();
     }
 }

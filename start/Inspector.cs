@@ -20,8 +20,8 @@ public static class Inspector
     // The components of each prefab that a library names, by the prefab's object name.
     public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
 
-    // Child objects that a component expects to find under it, by the component's type.
-    public static readonly Dictionary<Type, Type[]> Children = new Dictionary<Type, Type[]>();
+    // Child objects that an object expects to find under it, by its name or its component's type name.
+    public static readonly Dictionary<string, Type[]> Children = new Dictionary<string, Type[]>();
 
     public static GameObject Create(string name, Transform parent, params Type[] types)
     {
@@ -71,8 +71,6 @@ public static class Inspector
                 object made = Fill(owner, field.FieldType, value, Label(field.Name), depth);
                 if (made != null) field.SetValue(owner, made);
             }
-        if (owner is MonoBehaviour mb && Children.TryGetValue(type, out Type[] children))
-            foreach (Type child in children) if (mb.GetComponentInChildren(child) == null) Make(child, child.Name, mb, depth);
         if (owner is MonoBehaviour mb2)
             foreach (MethodInfo handler in type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("ButtonClick") && m.GetParameters().Length == 0))
             {
@@ -116,10 +114,12 @@ public static class Inspector
         Transform parent = (owner as Component)?.transform;
         if (parent != null) go.transform.SetParent(parent, false);
         if (parent is RectTransform) go.AddComponent<RectTransform>();
+        if (Children.TryGetValue(name, out Type[] children) || Children.TryGetValue(type.Name, out children))
+            foreach (Type child in children) Make(child, child.Name, go.transform, depth + 1);
         if (type == typeof(GameObject)) return go;
         go.SetActive(false);
         Component c = go.AddComponent(type == typeof(Transform) ? typeof(RectTransform) : type);
-        if (type == typeof(Transform)) go.AddComponent<MeshRenderer>(); // a transform field may point at a drawn object
+        if (type == typeof(Transform) || type.Assembly == typeof(Main).Assembly && !type.Name.Contains("UI")) go.AddComponent<MeshRenderer>(); // a drawn object
         if (parent is RectTransform && type.Assembly == typeof(Main).Assembly) go.AddComponent<CanvasGroup>();
         if (c is Button button && owner is MonoBehaviour mb)
         {

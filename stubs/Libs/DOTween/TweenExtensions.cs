@@ -17,7 +17,7 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t, bool complete = false) { DOTween.Kill(t, complete); }
+        public static void Kill(this Tween t, bool complete = false) { if (t != null) DOTween.Kill(t, complete); } // a null tween is ignored, as the library does
         public static CustomYieldInstruction WaitForCompletion(this Tween t) { return new Completion(t); }
     }
 }
