@@ -23,6 +23,12 @@ public static class Inspector
     // Child objects that an object expects to find under it, by its name or its component's type name.
     public static readonly Dictionary<string, Type[]> Children = new Dictionary<string, Type[]>();
 
+    // Buttons that sit inside a panel rather than beside their handler's component, by the button's name.
+    public static readonly Dictionary<string, Type> Inside = new Dictionary<string, Type>();
+
+    // Components whose object starts hidden in the scene, shown by their own code.
+    public static readonly HashSet<Type> Hidden = new HashSet<Type>();
+
     public static GameObject Create(string name, Transform parent, params Type[] types)
     {
         var go = new GameObject(name);
@@ -75,7 +81,10 @@ public static class Inspector
             foreach (MethodInfo handler in type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("ButtonClick") && m.GetParameters().Length == 0))
             {
                 string name = handler.Name.Substring(2, handler.Name.Length - 7);
-                if (mb2.transform.Find(name) == null) Make(typeof(Button), name, mb2, depth);
+                if (mb2.transform.Find(name) != null) continue;
+                var button = (Button)Make(typeof(Button), name, mb2, depth);
+                Component panel = Inside.TryGetValue(name, out Type panelType) ? mb2.GetComponentInChildren(panelType, true) : null;
+                if (panel != null) button.transform.SetParent(panel.transform, false);
             }
     }
 
@@ -127,7 +136,7 @@ public static class Inspector
             if (handler != null) button.onClick.AddListener(() => handler.Invoke(mb, null));
         }
         if (!(c is Transform)) Fill(c, depth + 1);
-        go.SetActive(true);
+        go.SetActive(!Hidden.Contains(type));
         return c;
     }
 

@@ -7,11 +7,41 @@ using UnityEngine.UI;
 
 public static class Program
 {
+    public const string Help = "Commands: frames N, press NAME, tap SHAPE, pinch, escape, ad complete|skip|fail, show, quit";
+
     public static void Main(string[] args)
     {
-        Engine.DataDirectory = args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".puzzle-game");
+        // Values after the save folder, KEY=VALUE, are served by the remote config stand-in.
+        foreach (string pair in args.Skip(1)) Stubs.ServiceHost.RemoteConfigValues[pair.Split('=')[0]] = pair.Substring(pair.IndexOf('=') + 1);
+        Boot(args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".puzzle-game"));
+        Show();
+        Console.WriteLine("Save folder: " + Engine.DataDirectory + ". " + Help);
+        string line;
+        while ((line = Console.ReadLine()) != null && Do(line)) Show();
+        Engine.SendApplicationQuit();
+    }
+
+    // Plays the editor and the engine's start: the global controllers, Main's loading, then the menu.
+    public static void Boot(string saveFolder)
+    {
+        Engine.Reset();
+        Engine.DataDirectory = saveFolder;
+        Inspector.Shared.Clear();
         Inspector.Children["OwnedCollectionUIController"] = new[] { typeof(OwnedSubCollectionUIController) };
         Inspector.Children["ShapeContainer"] = new[] { typeof(HintController), typeof(StarterHintController) };
+        foreach (Type panel in new[] { typeof(BrowseCollectionPanelUIController), typeof(BuyGameModePanelUIController), typeof(ChevronsBackPanelUIController), typeof(EndOfGamePanelUIController),
+            typeof(GiftDefaultPanelUIController), typeof(GiftLevelCompletedPanelUIController), typeof(GiftPatternPackPanelUIController), typeof(GiftPatternPackShardPanelUIController),
+            typeof(NoSkipperAvailablePanelUIController), typeof(OpenChestNowPanelUIController), typeof(PausePanelUIController), typeof(PreviewBoosterPanelUIController), typeof(ReceiveGiftPanelUIController),
+            typeof(ShopUIController), typeof(SkipUnicPanelUIController), typeof(ChooseGameModePanelUIController), typeof(ConfirmQuitPanelUIController), typeof(SettingsPanelUIController), typeof(RateGamePanelUIController), typeof(SpoilUnicPanelUIController), typeof(TutorialBottomPanelUIController), typeof(TutorialStartOrContinuePanelUIController), typeof(UnicRushPanelUIController) })
+            Inspector.Hidden.Add(panel);
+        foreach (var (panel, buttons) in new[] { (typeof(ConfirmQuitPanelUIController), "ConfirmQuit CancelQuit"), (typeof(PausePanelUIController), "Resume"),
+            (typeof(TutorialStartOrContinuePanelUIController), "TutorialStartOrContinue"), (typeof(ChooseGameModePanelUIController), "ChooseUnlimitedTimeMode ChooseUnlimitedFlipMode ChooseNormalMode"),
+            (typeof(PreviewBoosterPanelUIController), "BackFromPreviewBooster GetMoreBooster ValidatePreviewBooster"), (typeof(BuyGameModePanelUIController), "ValidateBuyGameModeToken"),
+            (typeof(SkipUnicPanelUIController), "ValidateSkipUnic"), (typeof(SpoilUnicPanelUIController), "ValidateSpoilUnic"), (typeof(UnicRushPanelUIController), "ValidateUnicRush"),
+            (typeof(EndOfGamePanelUIController), "SkipEndOfGame"), (typeof(NoSkipperAvailablePanelUIController), "WatchVideo AskAFriend ContinueAfterTimeOver"),
+            (typeof(OpenChestNowPanelUIController), "AccelerateChest DiscardOpenChestNowPopup"), (typeof(BrowseCollectionPanelUIController), "BuyPatternPack CloseBrowseCollection"),
+            (typeof(SettingsPanelUIController), "DiscardSettingsPopup"), (typeof(ShopUIController), "RestorePurchase BackFromShopPanel") })
+            foreach (string button in buttons.Split(' ')) Inspector.Inside[button + "Button"] = panel;
         Engine.RegisterScene("MenuScene", () => Scene(typeof(MenuUIController)));
         Engine.RegisterScene("GameScene", () => Scene(typeof(GameController), typeof(GameUIController), typeof(GameViewController), typeof(SharingController), typeof(PatchworkPickerController), typeof(TrianglePatchworkController)));
         var main = Inspector.Create("Global Controllers", null, typeof(Main), typeof(AchievementsManager), typeof(FirebaseManager), typeof(IAPManager), typeof(SoundManager),
@@ -23,27 +53,27 @@ public static class Program
         Engine.Frame(1f / 30f);
         UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene");
         Engine.Run(2f);
-        Show();
-        Console.WriteLine("Save folder: " + Engine.DataDirectory + ". Commands: frames N, press NAME, tap SHAPE, escape, show, quit");
-        string line;
-        while ((line = Console.ReadLine()) != null && !Engine.QuitRequested)
+    }
+
+    // Runs one typed command and half a second of frames after it; false once the game quits.
+    public static bool Do(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        switch (words[0])
         {
-            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0) continue;
-            switch (words[0])
-            {
-                case "frames": Engine.Run(words.Length > 1 ? int.Parse(words[1]) / 30f : 1f / 30f); break;
-                case "press": Press(words.Length > 1 ? words[1] : ""); break;
-                case "tap": Tap(int.Parse(words[1])); break;
-                case "escape": Input.SetKey(KeyCode.Escape, true); Engine.Frame(1f / 30f); Input.SetKey(KeyCode.Escape, false); break;
-                case "show": Show(); continue;
-                case "quit": Engine.SendApplicationQuit(); return;
-                default: Console.WriteLine("Unknown command: " + words[0]); continue;
-            }
-            Engine.Run(0.5f);
-            Show();
+            case "frames": Engine.Run(words.Length > 1 ? int.Parse(words[1]) / 30f : 1f / 30f); return true;
+            case "press": Press(words.Length > 1 ? words[1] : ""); break;
+            case "tap": Tap(int.Parse(words[1])); break;
+            case "pinch": Pinch(); break;
+            case "escape": Input.SetKey(KeyCode.Escape, true); Engine.Frame(1f / 30f); Input.SetKey(KeyCode.Escape, false); break;
+            case "ad": Stubs.ServiceHost.RewardedAdOutcome = (Stubs.RewardedAdOutcome)Enum.Parse(typeof(Stubs.RewardedAdOutcome), words[1], true); return true;
+            case "show": return true;
+            case "quit": return false;
+            default: Console.WriteLine("Unknown command. " + Help); return true;
         }
-        Engine.SendApplicationQuit();
+        Engine.Run(0.5f);
+        return !Engine.QuitRequested;
     }
 
     // A scene's objects: the camera, the canvas and the scene's controllers with their serialized fields set.
@@ -61,7 +91,7 @@ public static class Program
         if (button == null || !button.HostClick()) Console.WriteLine("No active button " + name);
     }
 
-    static ShapeController[] Shapes() { return Engine.AllGameObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<ShapeController>()).Where(s => s != null).ToArray(); }
+    public static ShapeController[] Shapes() { return Engine.AllGameObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<ShapeController>()).Where(s => s != null).ToArray(); }
 
     // A tap on a point inside the shape's first triangle, as the screen shows it.
     static void Tap(int index)
@@ -77,8 +107,22 @@ public static class Program
 
     static bool Visible(Transform t) { return t == null || ((t.GetComponent<CanvasGroup>()?.alpha ?? 1f) > 0f && t.localScale.x != 0f && Visible(t.parent)); }
 
+    // Two fingers on the board moving apart over a few frames, then lifted.
+    static void Pinch()
+    {
+        for (int i = 0; i <= 4; i++)
+        {
+            TouchPhase phase = i == 0 ? TouchPhase.Began : i == 4 ? TouchPhase.Ended : TouchPhase.Moved;
+            Input.SetTouches(new Touch { fingerId = 0, phase = phase, position = new Vector2(400 - 20 * i, 600), deltaPosition = new Vector2(-20, 0) },
+                             new Touch { fingerId = 1, phase = phase, position = new Vector2(600 + 20 * i, 600), deltaPosition = new Vector2(20, 0) });
+            Engine.Frame(1f / 30f);
+        }
+        Input.SetTouches();
+        Engine.Frame(1f / 30f);
+    }
+
     // What the screen shows: the visible buttons and texts, and the board's shapes.
-    static void Show()
+    public static void Show()
     {
         foreach (GameObject go in Engine.AllGameObjects.Where(g => g.activeInHierarchy && Visible(g.transform)))
         {
