@@ -59,7 +59,7 @@ public static class Inspector
     static void Fill(object owner, int depth, JsonElement data = default)
     {
         Type type = owner.GetType();
-        for (Type t = type; t != null && t.Assembly != typeof(GameObject).Assembly && t != typeof(object); t = t.BaseType)
+        for (Type t = type; t != null && !(t.Assembly == typeof(GameObject).Assembly && typeof(UnityEngine.Object).IsAssignableFrom(t)) && t != typeof(object); t = t.BaseType)
             foreach (FieldInfo field in t.GetFields(All | BindingFlags.DeclaredOnly))
             {
                 if (field.IsStatic || field.IsInitOnly || field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField)))) continue;
@@ -100,6 +100,13 @@ public static class Inspector
             return list;
         }
         if (value is UnityEngine.Object existing && existing) return null;
+        if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !(type.Namespace ?? "").StartsWith("System") && element == null && depth < 6)
+        {
+            // The engine never leaves a serialized plain class empty.
+            object plain = value ?? Activator.CreateInstance(type, true);
+            Fill(plain, depth + 1);
+            return plain;
+        }
         if (!typeof(UnityEngine.Object).IsAssignableFrom(type)) return null;
         return Make(type, name, owner, depth);
     }

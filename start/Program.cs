@@ -93,19 +93,24 @@ public static class Program
 
     public static ShapeController[] Shapes() { return Engine.AllGameObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<ShapeController>()).Where(s => s != null).ToArray(); }
 
-    // A tap on a point inside the shape's first triangle, as the screen shows it.
+    // A tap on a point of the shape that is in view: the first of its triangles' centres that no other shape covers.
     static void Tap(int index)
     {
-        Mesh mesh = Shapes()[index].GetComponent<MeshCollider>().sharedMesh;
-        Vector3 inside = (mesh.vertices[mesh.triangles[0]] + mesh.vertices[mesh.triangles[1]] + mesh.vertices[mesh.triangles[2]]) / 3f;
-        Input.SetMousePosition(Camera.main.WorldToScreenPoint(Shapes()[index].transform.TransformPoint(inside)));
+        ShapeController shape = Shapes()[index];
+        Mesh mesh = shape.GetComponent<MeshCollider>().sharedMesh;
+        Vector3 screen = Vector3.zero;
+        for (int t = 0; t + 2 < mesh.triangles.Length; t += 3)
+        {
+            Vector3 inside = (mesh.vertices[mesh.triangles[t]] + mesh.vertices[mesh.triangles[t + 1]] + mesh.vertices[mesh.triangles[t + 2]]) / 3f;
+            screen = Camera.main.WorldToScreenPoint(shape.transform.TransformPoint(inside));
+            if (Physics.Raycast(Camera.main.ScreenPointToRay(screen), out RaycastHit hit) && hit.collider.gameObject == shape.gameObject) break;
+        }
+        Input.SetMousePosition(screen);
         Input.SetMouseButton(0, true);
         Engine.Frame(1f / 30f);
         Input.SetMouseButton(0, false);
         Engine.Frame(1f / 30f);
     }
-
-    static bool Visible(Transform t) { return t == null || ((t.GetComponent<CanvasGroup>()?.alpha ?? 1f) > 0f && t.localScale.x != 0f && Visible(t.parent)); }
 
     // Two fingers on the board moving apart over a few frames, then lifted.
     static void Pinch()
@@ -120,6 +125,8 @@ public static class Program
         Input.SetTouches();
         Engine.Frame(1f / 30f);
     }
+
+    static bool Visible(Transform t) { return t == null || ((t.GetComponent<CanvasGroup>()?.alpha ?? 1f) > 0f && t.localScale.x != 0f && Visible(t.parent)); }
 
     // What the screen shows: the visible buttons and texts, and the board's shapes.
     public static void Show()

@@ -1,7 +1,6 @@
-// Stand-in for TriangulatorLib: triangulates a simple polygon via Poly2Tri, triangles in clockwise (Unity front-facing) order.
+// Stand-in for TriangulatorLib: triangulates a simple polygon by ear clipping (collinear points allowed), triangles in clockwise (Unity front-facing) order.
 using System.Collections.Generic;
 using System.Linq;
-using Poly2Tri;
 using UnityEngine;
 
 namespace TriangulatorLib
@@ -12,19 +11,39 @@ namespace TriangulatorLib
 
         public Triangulator(Vector2[] points) { this.points = points; }
 
+        float Cross(int a, int b, int c)
+        {
+            return (points[b].x - points[a].x) * (points[c].y - points[a].y) - (points[b].y - points[a].y) * (points[c].x - points[a].x);
+        }
+
+        bool Inside(int p, int a, int b, int c)
+        {
+            return Cross(a, b, p) >= 0f && Cross(b, c, p) >= 0f && Cross(c, a, p) >= 0f;
+        }
+
         public int[] Triangulate()
         {
-            List<int> indices = new List<int>();
-            if (points.Length < 3) return indices.ToArray();
-            Polygon polygon = new Polygon(points.Select((p, i) => new PolygonPoint(p.x, p.y, i)).ToList());
-            P2T.Triangulate(polygon);
-            foreach (DelaunayTriangle t in polygon.Triangles)
+            var indices = new List<int>();
+            List<int> left = Enumerable.Range(0, points.Length).ToList();
+            float area = 0f;
+            for (int i = 0; i < points.Length; i++) area += Cross(0, i, (i + 1) % points.Length);
+            if (area < 0f) left.Reverse(); // counter-clockwise from here on
+            while (left.Count > 2)
             {
-                TriangulationPoint a = t.Points[0], b = t.Points[1], c = t.Points[2];
-                bool ccw = (b.X - a.X) * (c.Y - a.Y) - (b.Y - a.Y) * (c.X - a.X) > 0;
-                indices.Add(a.Index);
-                indices.Add(ccw ? c.Index : b.Index);
-                indices.Add(ccw ? b.Index : c.Index);
+                int ear = -1, flat = -1;
+                for (int i = 0; i < left.Count && ear < 0; i++)
+                {
+                    int a = left[(i + left.Count - 1) % left.Count], b = left[i], c = left[(i + 1) % left.Count];
+                    float turn = Cross(a, b, c);
+                    if (Mathf.Abs(turn) <= 1e-7f) { flat = i; continue; }
+                    if (turn > 0f && !left.Any(p => p != a && p != b && p != c && points[p] != points[a] && points[p] != points[b] && points[p] != points[c] && Inside(p, a, b, c)))
+                    {
+                        ear = i;
+                        indices.AddRange(new[] { a, c, b });
+                    }
+                }
+                if (ear < 0 && flat < 0) break;
+                left.RemoveAt(ear >= 0 ? ear : flat);
             }
             return indices.ToArray();
         }
