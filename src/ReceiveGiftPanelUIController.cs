@@ -9,6 +9,10 @@ using UnityEngine.UI;
 public class ReceiveGiftPanelUIController : MonoBehaviour
 {
     [SerializeField] private Transform _panelTransform;
+    [SerializeField] private GiftDefaultPanelUIController _giftDefaultPanelUIController;
+    [SerializeField] private GiftLevelCompletedPanelUIController _giftLevelCompletedPanelUIController;
+    [SerializeField] private GiftPatternPackPanelUIController _giftPatternPackPanelUIController;
+    [SerializeField] private GiftPatternPackShardPanelUIController _giftPatternPackShardPanelUIController;
 
     public event EventHandler<AnimateMenuPanelEventArgs> OnRequestAnimateMenuPanelEvent;
 
@@ -19,6 +23,28 @@ public class ReceiveGiftPanelUIController : MonoBehaviour
         gameObject.SetActive(true);
         _panelTransform.localScale = Vector3.zero;
         yield return _panelTransform.DOScale(1f, 0.3f).SetEase(Ease.OutBack).WaitForCompletion();
+
+        // Each awaiting gift opens in the panel made for its kind, then its contents are applied
+        // and it leaves the queue.
+        IGift gift;
+        while ((gift = UserDataManager.GameCompletion.GiftCollection.GetAwaitingGift()) != null)
+        {
+            BaseGiftPanelUIController panel = gift is LevelCompletedGift ? _giftLevelCompletedPanelUIController
+                : gift is PatternPackGift ? _giftPatternPackPanelUIController
+                : gift is PatternPackShardGift ? (BaseGiftPanelUIController)_giftPatternPackShardPanelUIController
+                : _giftDefaultPanelUIController;
+            CurrentGiftPanelUIController = panel;
+            panel.OnRequestAnimateMenuPanelEvent += Panel_OnRequestAnimateMenuPanelEvent;
+            yield return StartCoroutine(panel.DoOpenGift(gift));
+            panel.OnRequestAnimateMenuPanelEvent -= Panel_OnRequestAnimateMenuPanelEvent;
+            UserDataManager.GameCompletion.TransacPopGift();
+        }
+        HidePanel();
+    }
+
+    private void Panel_OnRequestAnimateMenuPanelEvent(object sender, AnimateMenuPanelEventArgs e)
+    {
+        RequestAnimateMenuPanel(e);
     }
 
     public void RequestAnimateMenuPanel(AnimateMenuPanelEventArgs e)

@@ -78,7 +78,7 @@ public static class Inspector
                 if (made != null) field.SetValue(owner, made);
             }
         if (owner is MonoBehaviour mb2)
-            foreach (MethodInfo handler in type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("ButtonClick") && m.GetParameters().Length == 0))
+            foreach (MethodInfo handler in type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Click") && m.GetParameters().Length == 0))
             {
                 string name = handler.Name.Substring(2, handler.Name.Length - 7);
                 if (mb2.transform.Find(name) != null) continue;

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    public const string Help = "Commands: frames N, press NAME, tap SHAPE, pinch, escape, ad complete|skip|fail, show, quit";
+    public const string Help = "Commands: frames N, press NAME [N], tap SHAPE, pinch, escape, ad complete|skip|fail, show, quit";
 
     public static void Main(string[] args)
     {
@@ -63,7 +63,7 @@ public static class Program
         switch (words[0])
         {
             case "frames": Engine.Run(words.Length > 1 ? int.Parse(words[1]) / 30f : 1f / 30f); return true;
-            case "press": Press(words.Length > 1 ? words[1] : ""); break;
+            case "press": Press(words.Length > 1 ? words[1] : "", words.Length > 2 ? int.Parse(words[2]) : 0); break;
             case "tap": Tap(int.Parse(words[1])); break;
             case "pinch": Pinch(); break;
             case "escape": Input.SetKey(KeyCode.Escape, true); Engine.Frame(1f / 30f); Input.SetKey(KeyCode.Escape, false); break;
@@ -85,9 +85,10 @@ public static class Program
         Inspector.Create(controllers[0].Name.Replace("Controller", ""), canvas, controllers);
     }
 
-    static void Press(string name)
+    // The button of that name on screen; the N-th one (from 0) when several share the name.
+    static void Press(string name, int n)
     {
-        Button button = Engine.AllGameObjects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).FirstOrDefault(b => b != null);
+        Button button = Engine.AllGameObjects.Where(g => g.name == name && g.activeInHierarchy && Visible(g.transform)).Select(g => g.GetComponent<Button>()).Where(b => b != null).ElementAtOrDefault(n);
         if (button == null || !button.HostClick()) Console.WriteLine("No active button " + name);
     }
 
