@@ -27,12 +27,15 @@ public static class Program
         Engine.Reset();
         Engine.DataDirectory = saveFolder;
         Inspector.Shared.Clear();
+        Inspector.Prefabs["PatternPackCollectionItemPrefab"] = new[] { typeof(PatternPackCollectionItemUIController) };
+        Inspector.Prefabs["TopAlignedSubCollection"] = Inspector.Prefabs["BottomAlignedSubCollection"] = new[] { typeof(OwnedSubCollectionUIController) };
+        Inspector.Prefabs["EndGameCoinFlowPrefab"] = new[] { typeof(CanvasGroup) };
         Inspector.Children["OwnedCollectionUIController"] = new[] { typeof(OwnedSubCollectionUIController) };
         Inspector.Children["ShapeContainer"] = new[] { typeof(HintController), typeof(StarterHintController) };
         foreach (Type panel in new[] { typeof(BrowseCollectionPanelUIController), typeof(BuyGameModePanelUIController), typeof(ChevronsBackPanelUIController), typeof(EndOfGamePanelUIController),
             typeof(GiftDefaultPanelUIController), typeof(GiftLevelCompletedPanelUIController), typeof(GiftPatternPackPanelUIController), typeof(GiftPatternPackShardPanelUIController),
             typeof(NoSkipperAvailablePanelUIController), typeof(OpenChestNowPanelUIController), typeof(PausePanelUIController), typeof(PreviewBoosterPanelUIController), typeof(ReceiveGiftPanelUIController),
-            typeof(ShopUIController), typeof(SkipUnicPanelUIController), typeof(ChooseGameModePanelUIController), typeof(ConfirmQuitPanelUIController), typeof(SettingsPanelUIController), typeof(RateGamePanelUIController), typeof(SpoilUnicPanelUIController), typeof(TutorialBottomPanelUIController), typeof(TutorialStartOrContinuePanelUIController), typeof(UnicRushPanelUIController) })
+            typeof(ShopUIController), typeof(SkipUnicPanelUIController), typeof(ChooseGameModePanelUIController), typeof(ChoosePackToDiscoverPanelUIController), typeof(ConfirmQuitPanelUIController), typeof(SettingsPanelUIController), typeof(RateGamePanelUIController), typeof(SpoilUnicPanelUIController), typeof(TutorialBottomPanelUIController), typeof(TutorialStartOrContinuePanelUIController), typeof(UnicRushPanelUIController) })
             Inspector.Hidden.Add(panel);
         foreach (var (panel, buttons) in new[] { (typeof(ConfirmQuitPanelUIController), "ConfirmQuit CancelQuit"), (typeof(PausePanelUIController), "Resume"),
             (typeof(TutorialStartOrContinuePanelUIController), "TutorialStartOrContinue"), (typeof(ChooseGameModePanelUIController), "ChooseUnlimitedTimeMode ChooseUnlimitedFlipMode ChooseNormalMode"),
