@@ -24,8 +24,9 @@ public class ReceiveGiftPanelUIController : MonoBehaviour
         _panelTransform.localScale = Vector3.zero;
         yield return _panelTransform.DOScale(1f, 0.3f).SetEase(Ease.OutBack).WaitForCompletion();
 
-        // Each awaiting gift opens in the panel made for its kind, then its contents are applied
-        // and it leaves the queue.
+        // Each awaiting gift opens in the panel made for its kind and leaves the queue. Its contents
+        // are applied first, so the menu's animations see the new slot or pack, except for shards,
+        // whose panel counts from the progress before them and may let the player choose the pack.
         IGift gift;
         while ((gift = UserDataManager.GameCompletion.GiftCollection.GetAwaitingGift()) != null)
         {
@@ -34,10 +35,12 @@ public class ReceiveGiftPanelUIController : MonoBehaviour
                 : gift is PatternPackShardGift ? (BaseGiftPanelUIController)_giftPatternPackShardPanelUIController
                 : _giftDefaultPanelUIController;
             CurrentGiftPanelUIController = panel;
+            bool hasShard = gift.GiftParts.Exists(e => e is PatternPackShardGiftPart);
+            if (!hasShard) UserDataManager.GameCompletion.TransacPopGift();
             panel.OnRequestAnimateMenuPanelEvent += Panel_OnRequestAnimateMenuPanelEvent;
             yield return StartCoroutine(panel.DoOpenGift(gift));
             panel.OnRequestAnimateMenuPanelEvent -= Panel_OnRequestAnimateMenuPanelEvent;
-            UserDataManager.GameCompletion.TransacPopGift();
+            if (hasShard) UserDataManager.GameCompletion.TransacPopGift();
         }
         HidePanel();
     }
