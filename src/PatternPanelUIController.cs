@@ -56,7 +56,8 @@ public class PatternPanelUIController : MonoBehaviour
         _patternDeckPanelUIController.RefreshView();
         foreach (OwnedPackUIController ownedPack in GetComponentsInChildren<OwnedPackUIController>())
         {
-            ownedPack.RefreshView();
+            // Empty placeholders hold no pack yet.
+            if (ownedPack.Pack != null) ownedPack.RefreshView();
         }
     }
 

@@ -20,7 +20,8 @@ public class TutorialBottomPanelUIController : MonoBehaviour
 
     public IEnumerator DoDisplayNewBlockingMessage(string message, float delay)
     {
-        yield return StartCoroutine(DoDisplayNewMessage(message, delay));
+        // Runs inside the caller's coroutine: this panel may still be inactive.
+        yield return DoDisplayNewMessage(message, delay);
         yield return new WaitUntil(() => Input.GetMouseButtonDown(0) || Input.touchCount > 0);
     }
 

@@ -45,7 +45,7 @@ public static class Program
             (typeof(OpenChestNowPanelUIController), "AccelerateChest DiscardOpenChestNowPopup"), (typeof(BrowseCollectionPanelUIController), "BuyPatternPack CloseBrowseCollection"),
             (typeof(SettingsPanelUIController), "DiscardSettingsPopup"), (typeof(ShopUIController), "RestorePurchase BackFromShopPanel") })
             foreach (string button in buttons.Split(' ')) Inspector.Inside[button + "Button"] = panel;
-        Engine.RegisterScene("MenuScene", () => Scene(typeof(MenuUIController)));
+        Engine.RegisterScene("MenuScene", () => { Scene(typeof(MenuUIController)); DeckButtons(); });
         Engine.RegisterScene("GameScene", () => Scene(typeof(GameController), typeof(GameUIController), typeof(GameViewController), typeof(SharingController), typeof(PatchworkPickerController), typeof(TrianglePatchworkController)));
         var main = Inspector.Create("Global Controllers", null, typeof(Main), typeof(AchievementsManager), typeof(FirebaseManager), typeof(IAPManager), typeof(SoundManager),
             typeof(RemoteConfigManager), typeof(NotificationsManager), typeof(AnalyticsManager), typeof(AdsManager), typeof(MessageBoxUIController), typeof(CrashReporter),
@@ -89,6 +89,20 @@ public static class Program
     }
 
     // The button of that name on screen; the N-th one (from 0) when several share the name.
+    // Each deck slot's button calls the menu with the slot's index, as the scene's button events do.
+    static void DeckButtons()
+    {
+        MenuUIController menu = UnityEngine.Object.FindObjectOfType<MenuUIController>();
+        PatternDeckItemUIController[] items = menu.GetComponentsInChildren<PatternDeckItemUIController>(true);
+        for (int i = 0; i < items.Length; i++)
+        {
+            int index = i;
+            Button button = items[i].GetComponentInChildren<Button>(true);
+            button.name = "DeckItem" + i;
+            button.onClick.AddListener(() => menu.OnPatternPanel_DeckItemButtonClick(index));
+        }
+    }
+
     static void Press(string name, int n)
     {
         Button button = Engine.AllGameObjects.Where(g => g.name == name && g.activeInHierarchy && Visible(g.transform)).Select(g => g.GetComponent<Button>()).Where(b => b != null).ElementAtOrDefault(n);

@@ -13,7 +13,8 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) { _calls.Add(call); }
         public void RemoveListener(UnityAction call) { _calls.Remove(call); }
         public void RemoveAllListeners() { _calls.Clear(); }
-        public void Invoke() { foreach (UnityAction c in _calls.ToArray()) c(); }
+        // Like the engine, a failing listener is logged and the others still run.
+        public void Invoke() { foreach (UnityAction c in _calls.ToArray()) try { c(); } catch (System.Exception e) { Debug.LogException(e); } }
     }
 
     public class UnityEvent<T0>
