@@ -11,7 +11,9 @@ public class PatternPackCollectionPreviewUIController : MonoBehaviour
     [SerializeField] private Image _stateImage;
 
     private PackTypeEnum _packType;
-    private List<PatternPackCollectionItem> _items = new List<PatternPackCollectionItem>();
+
+    // Read from the player's progress each time, so gifts opened after Setup are seen.
+    private List<PatternPackCollectionItem> _items => Items();
 
     public bool HasCompletePack => _items.Exists(e => e.State == PatternPackCollectionItemState.Complete);
 
@@ -22,11 +24,15 @@ public class PatternPackCollectionPreviewUIController : MonoBehaviour
     public void Setup(PackTypeEnum packType)
     {
         _packType = packType;
-        _items = new List<PatternPackCollectionItem>();
+    }
+
+    private List<PatternPackCollectionItem> Items()
+    {
+        var items = new List<PatternPackCollectionItem>();
         GameCompletion completion = UserDataManager.GameCompletion;
         foreach (PatternPackSO pack in ScriptableObjectsManager.PatternPackLibrary.Packs)
         {
-            if (pack.PackType != packType || pack.IsObsolete || completion.SavedOwnedPatternPackIds.Contains(pack.ID))
+            if (pack.PackType != _packType || pack.IsObsolete || completion.SavedOwnedPatternPackIds.Contains(pack.ID))
             {
                 continue;
             }
@@ -34,22 +40,23 @@ public class PatternPackCollectionPreviewUIController : MonoBehaviour
             CollectingPatternPack collectingPack = completion.ShardCollection.CollectingPatternPacks.FirstOrDefault(e => e.PatternPackID == pack.ID);
             if (completion.ShardCollection.UnlockedPatternPackIDs.Contains(pack.ID))
             {
-                _items.Add(new PatternPackCollectionItem(pack, true));
+                items.Add(new PatternPackCollectionItem(pack, true));
             }
             else if (collectingPack != null)
             {
-                _items.Add(new PatternPackCollectionItem(pack, collectingPack.CollectedShardIndexes));
+                items.Add(new PatternPackCollectionItem(pack, collectingPack.CollectedShardIndexes));
             }
             else
             {
-                _items.Add(new PatternPackCollectionItem(pack, false));
+                items.Add(new PatternPackCollectionItem(pack, false));
             }
         }
+        return items;
     }
 
     public void RemovePack(PatternPackSO pack)
     {
-        _items.RemoveAll(e => e.PatternPack.ID == pack.ID);
+        // An owned pack is no longer listed.
         RefreshView();
     }
 

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    public const string Help = "Commands: frames N, press NAME [N], tap SHAPE, pinch, escape, ad complete|skip|fail, show, quit";
+    public const string Help = "Commands: frames N, press NAME [N], tap [SHAPE], pinch, escape, ad complete|skip|fail, show, quit";
 
     public static void Main(string[] args)
     {
@@ -67,7 +67,7 @@ public static class Program
         {
             case "frames": Engine.Run(words.Length > 1 ? int.Parse(words[1]) / 30f : 1f / 30f); return true;
             case "press": Press(words.Length > 1 ? words[1] : "", words.Length > 2 ? int.Parse(words[2]) : 0); break;
-            case "tap": Tap(int.Parse(words[1])); break;
+            case "tap": if (words.Length > 1) Tap(int.Parse(words[1])); else TapAt(new Vector3(Screen.width / 2f, Screen.height / 2f)); break;
             case "pinch": Pinch(); break;
             case "escape": Input.SetKey(KeyCode.Escape, true); Engine.Frame(1f / 30f); Input.SetKey(KeyCode.Escape, false); break;
             case "ad": Stubs.ServiceHost.RewardedAdOutcome = (Stubs.RewardedAdOutcome)Enum.Parse(typeof(Stubs.RewardedAdOutcome), words[1], true); return true;
@@ -123,6 +123,11 @@ public static class Program
             screen = Camera.main.WorldToScreenPoint(shape.transform.TransformPoint(inside));
             if (Physics.Raycast(Camera.main.ScreenPointToRay(screen), out RaycastHit hit) && hit.collider.gameObject == shape.gameObject) break;
         }
+        TapAt(screen);
+    }
+
+    static void TapAt(Vector3 screen)
+    {
         Input.SetMousePosition(screen);
         Input.SetMouseButton(0, true);
         Engine.Frame(1f / 30f);
