@@ -1,0 +1,69 @@
+// One test per job, played through the start as a user plays it: typed commands on the real scenes.
+using System.Linq;
+using Xunit;
+
+[Collection("Game")]
+public class JobTests
+{
+    static GameCompletion Progress { get { return UserDataManager.GameCompletion; } }
+
+    [Fact]
+    public void ARoundIsPlayedFromTheMenuToItsResults()
+    {
+        Program.Boot(Play.NewSaveFolder());
+        Play.Round();
+        Assert.Empty(Program.Shapes());
+        Assert.True(Play.Visible("PlayButton"));
+        Assert.Equal(1, Progress.Tuto.Step);
+        Assert.True(Progress.LevelCollection.CurrentDeckLevel.XP > 0);
+    }
+
+    [Fact]
+    public void TheEndOfARoundPaysCoinsFillsAChestAndGivesGifts()
+    {
+        Program.Boot(Play.NewSaveFolder());
+        int coins = Progress.CoinStock, chests = Progress.ChestCollection.NbWoodInChest + Progress.ChestCollection.NbGoldInChest;
+        Play.Round();
+        Assert.True(Progress.CoinStock > coins);
+        Assert.True(Progress.ChestCollection.NbWoodInChest + Progress.ChestCollection.NbGoldInChest > chests);
+        Play.Round();
+        Assert.True(UserDataManager.PlayerHasAwaitingGift());
+        Play.Gifts();
+        Assert.False(UserDataManager.PlayerHasAwaitingGift());
+    }
+
+    [Fact]
+    public void TheTutorialLeadsToABoughtPackInTheDeckAndResumesAfterARestart()
+    {
+        string folder = Play.NewSaveFolder();
+        Program.Boot(folder);
+        Play.Round();
+        Play.Round();
+        Assert.Equal(2, Progress.Tuto.Step);
+        Program.Do("quit");
+        UnityEngine.Engine.SendApplicationQuit();
+
+        Program.Boot(folder);
+        Assert.Equal(2, Progress.Tuto.Step);
+        Play.Tutorial();
+        Assert.True(Progress.Tuto.Step > 5);
+        Assert.Equal(2, Progress.SavedOwnedPatternPackIds.Count);
+        Assert.All(UserDataManager.Deck.DeckItems.Take(2), item => Assert.Contains(item.PatternPackID, Progress.SavedOwnedPatternPackIds));
+        Assert.Equal(0, Progress.PatternPackTokenStock);
+    }
+
+    [Fact]
+    public void ProgressIsThereAfterQuittingAndRestarting()
+    {
+        string folder = Play.NewSaveFolder();
+        Program.Boot(folder);
+        Play.Round();
+        Play.Gifts();
+        var before = (Progress.CoinStock, Progress.WoodStock, Progress.GoldStock, Progress.Tuto.Step, Progress.LevelCollection.CurrentDeckLevel.XP, Progress.SavedOwnedPatternPackIds.Count);
+        Program.Do("quit");
+        UnityEngine.Engine.SendApplicationQuit();
+
+        Program.Boot(folder);
+        Assert.Equal(before, (Progress.CoinStock, Progress.WoodStock, Progress.GoldStock, Progress.Tuto.Step, Progress.LevelCollection.CurrentDeckLevel.XP, Progress.SavedOwnedPatternPackIds.Count));
+    }
+}

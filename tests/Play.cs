@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+// Plays the game through the start as a player reading the screen would.
+public static class Play
+{
+    public static string NewSaveFolder() { return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")); }
+
+    public static bool Visible(string name) { return Engine.AllGameObjects.Any(g => g.name == name && g.activeInHierarchy); }
+
+    static bool Open(ShapeController s) { return s.IsDoublon || s.IsTrueOrFalseUnic() || s.IsTemporaryFalseUnic; }
+
+    // Opens the gifts waiting in the menu, letting the game pick the packs to discover.
+    public static void Gifts()
+    {
+        for (int i = 0; i < 40 && (Visible("GiftPanel") || Visible("PickRandomPack")); i++)
+            Program.Do(Visible("PickRandomPack") ? "press PickRandomPack" : "press GiftPanel");
+    }
+
+    // From the menu: starts a round and plays it to the results, then steps back to the menu.
+    public static void Round(params string[] panelButtons)
+    {
+        Gifts();
+        Program.Do("press PlayButton");
+        Program.Do("frames 60");
+        int stuck = 0;
+        string last = "";
+        for (int k = 0; k < 150 && Program.Shapes().Any(Open) && !Visible("SkipEndOfGameButton"); k++)
+        {
+            foreach (string button in panelButtons.Concat(new[] { "TutorialStartOrContinueButton", "ValidatePreviewBoosterButton", "ValidateUnicRushButton", "ValidateSpoilUnicButton", "ValidateSkipUnicButton", "ChooseNormalModeButton" }))
+                if (Visible(button)) Program.Do("press " + button);
+            ShapeController[] shapes = Program.Shapes();
+            string state = string.Join(",", shapes.Select(s => s.Uniqueness));
+            stuck = state == last ? stuck + 1 : 0;
+            last = state;
+            // Tries the moves in turn while the board does not change: the unic, a pair, twins of any kind, a false unic.
+            int unic = Array.FindIndex(shapes, s => s.IsTrueUnic), falseUnic = Array.FindIndex(shapes, s => s.IsFalseUnic);
+            int pair = Array.FindIndex(shapes, s => s.IsDoublon && s.Doublon != null && s.Doublon.IsDoublon);
+            int twins = Array.FindIndex(shapes, s => Open(s) && s.Doublon != null && Open(s.Doublon));
+            int[] moves = { unic, pair, twins, falseUnic };
+            int move = Enumerable.Range(0, 4).Select(i => (stuck + i) % 4).FirstOrDefault(i => moves[i] >= 0, -1);
+            if (move == 0 || move == 3) { Program.Do("tap " + moves[move]); Program.Do("tap " + moves[move]); }
+            else if (move > 0) { Program.Do("tap " + moves[move]); Program.Do("tap " + Array.IndexOf(shapes, shapes[moves[move]].Doublon)); }
+            else Program.Do("frames 30");
+        }
+        for (int i = 0; i < 20 && Program.Shapes().Length > 0; i++) Program.Do(Visible("SkipEndOfGameButton") ? "press SkipEndOfGameButton" : "frames 15");
+        Program.Do("frames 60");
+    }
+
+    // Plays rounds and the menu's lessons (buying a first pack into slot 0, then adding a pack to slot 1) until the tutorial ends.
+    public static void Tutorial()
+    {
+        GameCompletion progress = UserDataManager.GameCompletion;
+        for (int round = 0; round < 14 && progress.Tuto.Step <= 5; round++)
+        {
+            Gifts();
+            if (progress.Tuto.Step == 4 && progress.NbNormalPatternPackBought == 0)
+            {
+                PackTypeEnum type = ScriptableObjectsManager.PatternPackLibrary.Get(progress.ShardCollection.UnlockedPatternPackIDs[0]).PackType;
+                foreach (string command in new[] { "press PatternPanel_FoldButton", "press Browse" + type + "CollectionButton", "press BuyPatternPackButton", "frames 60",
+                                                   "press PackButton 1", "press DeckItem0", "press PatternPanel_FoldButton", "frames 30", "tap" })
+                    Program.Do(command);
+            }
+            if (progress.Tuto.Step == 5 && !progress.Tuto.HasLearnedToAddPackInDeck)
+                foreach (string command in new[] { "press DeckItem1", "frames 60", "press PackButton 0", "press PatternPanel_FoldButton", "frames 30", "tap" })
+                    Program.Do(command);
+            Round();
+        }
+        Gifts();
+    }
+}

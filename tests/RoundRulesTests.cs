@@ -1,0 +1,182 @@
+// Issue 10 (pairs, unic promotion, timer expiry) and issue 11 (boosters and skippers) rules, played through the start's host.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class RoundRulesTests : IDisposable
+{
+    readonly string _saveDir = Path.Combine(Path.GetTempPath(), "round-rules-" + Guid.NewGuid().ToString("N"));
+
+    public RoundRulesTests() { Program.Boot(_saveDir); }
+
+    public void Dispose()
+    {
+        SaveGameHelper.Exit();
+        Engine.Reset();
+        try { Directory.Delete(_saveDir, true); } catch (IOException) { }
+    }
+
+    static GameCompletion Completion => UserDataManager.GameCompletion;
+
+    static bool Visible(string name) { return Engine.AllGameObjects.Any(g => g.name == name && g.activeInHierarchy); }
+
+    // A Normal round past the tutorial on a two-pack deck with no XP yet: one pair per pattern of a deck item, no unic rush.
+    static ShapeController[] StartNormalRound()
+    {
+        Tutorial t = Completion.Tuto;
+        t.Step = 6;
+        t.HasLearnedTrueUnicSelection = t.HasLearnedTrueUnicDoubleTap = t.HasLearnedNewUnicGeneration = t.HasTrainedTrueUnicDoubleTap = true;
+        t.HasLearnedToRepairMistake = t.HasLearnedFlip = t.HasLearnedAboutTemporaryFlip = t.HasLearnedAboutUnicRush = t.HasLearnedAboutCrazyFlip = true;
+        while (UserDataManager.PlayerHasAwaitingGift()) Completion.TransacPopGift();
+        Completion.TransacForceUnlockNextSlot();
+        Assert.Equal(AttemptTransacResultEnum.Success, Completion.AttemptTransacBuyPatternPack(ScriptableObjectsManager.PatternPackLibrary.Get("wood_2"), 0, 0, 0));
+        UserDataManager.Deck.DeckItems[1].SetAsPacked("wood_2");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene"); // the menu as it opens on this progress
+        Engine.Run(2f);
+        Program.Do("press PlayButton");
+        Program.Do("frames 60");
+        Program.Do("press ChooseNormalModeButton");
+        Program.Do("press ValidatePreviewBoosterButton");
+        Program.Do("frames 60");
+        ShapeController[] shapes = Program.Shapes();
+        Assert.Single(shapes, s => s.IsTrueUnic);
+        Assert.True(shapes.Count(s => s.IsDoublon) >= 6);
+        return shapes;
+    }
+
+    static void Tap(ShapeController shape) { Program.Do("tap " + Array.IndexOf(Program.Shapes(), shape)); }
+
+    static void RunUntil(Func<bool> condition)
+    {
+        for (int i = 0; i < 3000 && !condition(); i++) Engine.Frame(1f / 30f);
+        Assert.True(condition());
+    }
+
+    [Fact]
+    public void TwinsTappedInTurnFlipWhileAMismatchTurnsEachPickIntoAFalseUnic()
+    {
+        ShapeController[] shapes = StartNormalRound();
+        ShapeController first = shapes.First(s => s.IsDoublon);
+        Tap(first);
+        Tap(first.Doublon);
+        Assert.Equal(UniquenessEnum.Flipped, first.Uniqueness);
+        Assert.Equal(UniquenessEnum.Flipped, first.Doublon.Uniqueness);
+
+        ShapeController a = shapes.First(s => s.IsDoublon);
+        ShapeController b = shapes.First(s => s.IsDoublon && s != a && s != a.Doublon);
+        Tap(a);
+        Tap(b);
+        foreach (ShapeController picked in new[] { a, b })
+        {
+            Assert.Equal(UniquenessEnum.FlippedToGenerateFalseUnic, picked.Uniqueness);
+            Assert.Equal(UniquenessEnum.FalseUnic, picked.Doublon.Uniqueness);
+        }
+        Assert.Single(shapes, s => s.IsTrueUnic);
+    }
+
+    [Fact]
+    public void FindingTheTrueUnicPromotesTheNextDoublonAndAPerfectRoundPaysTheNormalReward()
+    {
+        ShapeController[] shapes = StartNormalRound();
+        GameConfigSO config = ScriptableObjectsManager.GameConfig;
+        Level level = Completion.LevelCollection.CurrentDeckLevel;
+        float xp = level.XP;
+        int coins = Completion.CoinStock, full = UserDataManager.NbFilledDeckItem * config.BaseXPPerDeckItem;
+        float baseXP = full - (float)Completion.LevelCollection.NbPatternLockedByProgressInCurrentDeck * config.BaseXPPerDeckItem / config.NbPatternPerDeckItem;
+        for (int pairsLeft = shapes.Count(s => s.IsDoublon) / 2 - 1; pairsLeft >= 0; pairsLeft--)
+        {
+            ShapeController unic = shapes.Single(s => s.IsTrueUnic);
+            Tap(unic);
+            Tap(unic);
+            RunUntil(() => unic.Uniqueness == UniquenessEnum.FlippedTrueUnicFound && shapes.Count(s => s.IsTrueUnic) == 1);
+            ShapeController promoted = shapes.Single(s => s.IsTrueUnic);
+            Assert.Equal(UniquenessEnum.FlippedToGenerateTrueUnic, promoted.Doublon.Uniqueness);
+            Assert.Equal(pairsLeft * 2, shapes.Count(s => s.IsDoublon));
+        }
+        ShapeController last = shapes.Single(s => s.IsTrueUnic);
+        Tap(last);
+        Tap(last);
+        RunUntil(() => Visible("SkipEndOfGameButton"));
+        Assert.Equal(UniquenessEnum.FlippedTrueUnicFound, last.Uniqueness);
+        Assert.DoesNotContain(shapes, s => s.IsTrueUnic || s.IsDoublon);
+
+        // No mistake, skip or booster: a perfect Normal round, its XP and coins multiplied, coins being XP over the level's scaled rate.
+        Assert.Equal(Math.Min(xp + baseXP * config.XPPerfect_XPGainMultiplicator, level.Config.XPBound), level.XP, 3);
+        float coinGain = baseXP / (level.Config.XPToCoinRate * baseXP / full) * config.XPPerfect_CoinGainMultiplicator;
+        Assert.Equal(coins + (int)Math.Floor(coinGain), Completion.CoinStock);
+    }
+
+    [Fact]
+    public void TimerRunningOutSpendsASkipperOnTheUnicAndWithNoneLeftOffersNoSkip()
+    {
+        ShapeController[] shapes = StartNormalRound();
+        SkipperStock stock = Completion.SkipperStock;
+        int skippers = stock.Count;
+        ShapeController unic = shapes.Single(s => s.IsTrueUnic);
+
+        RunUntil(() => Visible("ValidateSkipUnicButton"));
+        Assert.True(unic.IsTrueUnic);
+        Assert.Equal(skippers, stock.Count);
+        Program.Do("press ValidateSkipUnicButton");
+        RunUntil(() => shapes.Count(s => s.IsTrueUnic) == 1 && !unic.IsTrueUnic);
+        Assert.Equal(UniquenessEnum.FlippedTrueUnicSkipped, unic.Uniqueness);
+        Assert.Equal(skippers - ScriptableObjectsManager.Settings.NbSkipperConsumedDefault, stock.Count);
+
+        stock.ConsumeSkippers(stock.Count);
+        ShapeController next = shapes.Single(s => s.IsTrueUnic);
+        RunUntil(() => Visible("ContinueAfterTimeOverButton"));
+        Assert.False(Visible("ValidateSkipUnicButton"));
+        Assert.True(next.IsTrueUnic);
+        Assert.Equal(0, stock.Count);
+    }
+
+    [Fact]
+    public void ABoosterIsSpentOnUseAndRefusedAtZero()
+    {
+        Completion.TansacGiveTutoBoosters();
+        int hints = Completion.HintBoostStock;
+        Assert.True(hints > 0);
+        Assert.Equal(0, Completion.UnicBombBoostStock);
+        ShapeController[] shapes = StartNormalRound();
+        ShapeController unic = shapes.Single(s => s.IsTrueUnic);
+
+        Program.Do("press BoosterHintButton");
+        Assert.Equal(hints - 1, Completion.HintBoostStock);
+
+        Program.Do("press BoosterUnicBombButton");
+        Program.Do("frames 60");
+        Assert.True(unic.IsTrueUnic);
+        Assert.Equal(0, Completion.UnicBombBoostStock);
+        Assert.False(Completion.AttemptTransacConsumeSkipUnicBoost());
+        Assert.Equal(0, Completion.UnicBombBoostStock);
+    }
+
+    [Fact]
+    public void SkippersRefillOneAPeriodUpToTheStockSizeLiveAndAcrossASave()
+    {
+        SkipperStock stock = Completion.SkipperStock;
+        int size = stock.StockSize;
+        stock.ConsumeSkippers(2);
+        float period = (float)stock.GetTimeSpanLeftBeforeNext(true).TotalSeconds;
+        Assert.True(period > 10);
+
+        Engine.Run(period - 5, 1f);
+        Assert.False(stock.HasAtLeast(size - 1));
+        Engine.Run(10, 1f);
+        Assert.True(stock.HasAtLeast(size - 1));
+        Assert.False(stock.HasAtLeast(size));
+        Assert.InRange(stock.GetTimeSpanLeftBeforeNext(true).TotalSeconds, period - 10, period - 1);
+        Engine.Run(period * 2, 1f);
+        Assert.Equal(size, stock.Count);
+        Assert.Equal(TimeSpan.Zero, stock.GetTimeSpanLeftBeforeNext(true));
+
+        // Closed with an empty stock, the first countdown having ended half a period ago: one skipper back, half a period to the next.
+        stock.ConsumeSkippers(size);
+        stock.InitializeOnLoad(new SkipperStockDateTimes { NextSkipperDateTime = DateTime.Now.AddSeconds(-period / 2) });
+        Assert.Equal(1, stock.Count);
+        Assert.InRange(stock.GetTimeSpanLeftBeforeNext(true).TotalSeconds, period / 2 - 5, period / 2 + 1);
+    }
+}
