@@ -25,17 +25,19 @@ public class ShopUIController : MonoBehaviour
         gameObject.SetActive(false);
     }
 
+    // The shop stays open after a purchase; the purchase controller closes it when its filter says so.
     public void PurchaseController_OnProductPurchased(UnityEngine.Purchasing.Product product)
     {
-        HidePanel();
+        _panelTransform.DOPunchScale(Vector3.one * 0.05f, 0.3f);
     }
 
     public void PurchaseController_OnVirtualMoneyItemPurchased(VirtualMoneyPurchaseSO virtualMoneyPurchase)
     {
-        HidePanel();
+        _panelTransform.DOPunchScale(Vector3.one * 0.05f, 0.3f);
     }
 
     public void PurchaseController_OnVirtualMoneyItemPurchaseFailed(VirtualMoneyPurchaseSO virtualMoneyPurchase)
     {
+        GameObject.Find("Global Controllers").GetComponent<MessageBoxUIController>().Toast(I2.Loc.ScriptLocalization.desc.refuse_buy_notenoughcoin, ToastTypeEnum.NonBlocking, ToastPositionEnum.Top, 0f, 3.2f);
     }
 }

@@ -43,6 +43,13 @@ public static class Inspector
 
     public static T Asset<T>() where T : ScriptableObject { return (T)Asset(typeof(T)); }
 
+    // Scriptable objects that only a scene refers to, read from the array in Data/<file>.json.
+    public static List<T> Assets<T>(string file) where T : ScriptableObject
+    {
+        using (JsonDocument json = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", file + ".json"))))
+            return json.RootElement.EnumerateArray().Select(item => (T)Asset(typeof(T), item.Clone())).ToList();
+    }
+
     // A scriptable object read from Data/<Name without SO>.json, with its own references filled.
     // A scriptable object held by another is read from its element in the other's file, items of a list from the list's elements.
     static object Asset(Type type, JsonElement data = default)
@@ -64,6 +71,13 @@ public static class Inspector
             {
                 if (field.IsStatic || field.IsInitOnly || field.IsNotSerialized || !(field.IsPublic || field.IsDefined(typeof(SerializeField)))) continue;
                 object value = field.GetValue(owner);
+                if (field.FieldType.IsEnum && owner is Component named)
+                {
+                    // An enum the scene sets per object, read from the object's name: "CoinStock" holds Coin.
+                    string match = Enum.GetNames(field.FieldType).Where(n => named.name.StartsWith(n)).OrderByDescending(n => n.Length).FirstOrDefault();
+                    if (match != null) field.SetValue(owner, Enum.Parse(field.FieldType, match));
+                    continue;
+                }
                 JsonElement inner = default;
                 if (data.ValueKind == JsonValueKind.Object && data.TryGetProperty(field.Name, out inner) && inner.ValueKind == JsonValueKind.Array && typeof(IList).IsAssignableFrom(field.FieldType)
                     && field.FieldType.IsGenericType && typeof(ScriptableObject).IsAssignableFrom(field.FieldType.GetGenericArguments()[0]))

@@ -56,6 +56,7 @@ public static class Program
         Engine.Frame(1f / 30f);
         UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene");
         Engine.Run(2f);
+        ShopButtons(main.GetComponent<PurchaseController>());
     }
 
     // Runs one typed command and half a second of frames after it; false once the game quits.
@@ -89,6 +90,23 @@ public static class Program
     }
 
     // The button of that name on screen; the N-th one (from 0) when several share the name.
+    // The shop's buttons: the coin items and the store's products, each calling the purchase controller with its item.
+    static void ShopButtons(PurchaseController purchase)
+    {
+        Transform shop = purchase.GetComponentInChildren<ShopUIController>(true).transform;
+        foreach (VirtualMoneyPurchaseSO item in Inspector.Assets<VirtualMoneyPurchaseSO>("Shop").Append(ScriptableObjectsManager.VirtualMoneyPurchaseLibrary.RefillSkippers))
+            NewButton(shop, "Buy_" + item.ID).onClick.AddListener(() => purchase.OnVirtualMoneyBuyButtonClick(item));
+        foreach (InAppPurchaseSO iap in ScriptableObjectsManager.InAppPurchaseLibrary.GetAllValidIAPs())
+            NewButton(shop, "Buy_" + iap.ID).onClick.AddListener(() => purchase.OnStoreBuyButtonClick(iap));
+    }
+
+    static Button NewButton(Transform parent, string name)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        return go.AddComponent<Button>();
+    }
+
     // Each deck slot's button calls the menu with the slot's index, as the scene's button events do.
     static void DeckButtons()
     {

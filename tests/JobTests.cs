@@ -66,4 +66,26 @@ public class JobTests
         Program.Boot(folder);
         Assert.Equal(before, (Progress.CoinStock, Progress.WoodStock, Progress.GoldStock, Progress.Tuto.Step, Progress.LevelCollection.CurrentDeckLevel.XP, Progress.SavedOwnedPatternPackIds.Count));
     }
+
+    [Fact]
+    public void TheShopSellsForCoinsRefusesWhatIsNotPaidAndTheStoreAnswersUnpaid()
+    {
+        Program.Boot(Play.NewSaveFolder());
+        Play.Tutorial();
+        int coins = Progress.CoinStock, hints = Progress.HintBoostStock;
+        Program.Do("press ShopButton");
+        Program.Do("press Buy_hint_3");
+        Assert.Equal((coins - 20, hints + 3), (Progress.CoinStock, Progress.HintBoostStock));
+
+        while (Progress.CoinStock >= 50) Program.Do("press Buy_unlimited_time_token");
+        coins = Progress.CoinStock;
+        Program.Do("press Buy_unlimited_time_token");
+        Assert.Equal(coins, Progress.CoinStock);
+        Assert.Equal("Not enough coins.", Play.Text("ToastDescription"));
+
+        int slot = Progress.UnlockedDeckSlotIndex;
+        Program.Do("press Buy_unlock_next_slot");
+        Assert.Equal("Purchase Failed", Play.Text("MessageBoxTitle"));
+        Assert.Equal((coins, slot), (Progress.CoinStock, Progress.UnlockedDeckSlotIndex));
+    }
 }

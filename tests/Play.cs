@@ -10,6 +10,8 @@ public static class Play
 
     public static bool Visible(string name) { return Engine.AllGameObjects.Any(g => g.name == name && g.activeInHierarchy); }
 
+    public static string Text(string name) { return Engine.AllGameObjects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<TMPro.TMP_Text>()?.text).FirstOrDefault(); }
+
     static bool Open(ShapeController s) { return s.IsDoublon || s.IsTrueOrFalseUnic() || s.IsTemporaryFalseUnic; }
 
     // Opens the gifts waiting in the menu, letting the game pick the packs to discover.
