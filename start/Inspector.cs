@@ -92,7 +92,7 @@ public static class Inspector
                 if (made != null) field.SetValue(owner, made);
             }
         if (owner is MonoBehaviour mb2)
-            foreach (MethodInfo handler in type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Click") && m.GetParameters().Length == 0))
+            foreach (MethodInfo handler in type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Click") && m.GetParameters().All(p => p.IsOptional)))
             {
                 string name = handler.Name.Substring(2, handler.Name.Length - 7);
                 if (mb2.transform.Find(name) != null) continue;
@@ -153,8 +153,9 @@ public static class Inspector
         if (parent is RectTransform && type.Assembly == typeof(Main).Assembly) go.AddComponent<CanvasGroup>();
         if (c is Button button && owner is MonoBehaviour mb)
         {
-            MethodInfo handler = owner.GetType().GetMethod("On" + name + "Click", All, null, Type.EmptyTypes, null);
-            if (handler != null) button.onClick.AddListener(() => handler.Invoke(mb, null));
+            // A handler's optional arguments keep their defaults, as the scene's button events leave them.
+            MethodInfo handler = owner.GetType().GetMethods(All).FirstOrDefault(m => m.Name == "On" + name + "Click" && m.GetParameters().All(p => p.IsOptional));
+            if (handler != null) button.onClick.AddListener(() => handler.Invoke(mb, handler.GetParameters().Select(p => p.DefaultValue).ToArray()));
         }
         if (!(c is Transform)) Fill(c, depth + 1);
         go.SetActive(!Hidden.Contains(type));

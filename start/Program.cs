@@ -37,7 +37,7 @@ public static class Program
             typeof(NoSkipperAvailablePanelUIController), typeof(OpenChestNowPanelUIController), typeof(PausePanelUIController), typeof(PreviewBoosterPanelUIController), typeof(ReceiveGiftPanelUIController),
             typeof(ShopUIController), typeof(SkipUnicPanelUIController), typeof(ChooseGameModePanelUIController), typeof(ChoosePackToDiscoverPanelUIController), typeof(ConfirmQuitPanelUIController), typeof(SettingsPanelUIController), typeof(RateGamePanelUIController), typeof(SpoilUnicPanelUIController), typeof(TutorialBottomPanelUIController), typeof(TutorialStartOrContinuePanelUIController), typeof(UnicRushPanelUIController) })
             Inspector.Hidden.Add(panel);
-        foreach (var (panel, buttons) in new[] { (typeof(ConfirmQuitPanelUIController), "ConfirmQuit CancelQuit"), (typeof(PausePanelUIController), "Resume"),
+        foreach (var (panel, buttons) in new[] { (typeof(ConfirmQuitPanelUIController), "ConfirmQuit CancelQuit"), (typeof(PausePanelUIController), "Resume Abandon"),
             (typeof(TutorialStartOrContinuePanelUIController), "TutorialStartOrContinue"), (typeof(ChooseGameModePanelUIController), "ChooseUnlimitedTimeMode ChooseUnlimitedFlipMode ChooseNormalMode"),
             (typeof(PreviewBoosterPanelUIController), "BackFromPreviewBooster GetMoreBooster ValidatePreviewBooster"), (typeof(BuyGameModePanelUIController), "ValidateBuyGameModeToken"),
             (typeof(SkipUnicPanelUIController), "ValidateSkipUnic"), (typeof(SpoilUnicPanelUIController), "ValidateSpoilUnic"), (typeof(UnicRushPanelUIController), "ValidateUnicRush"),
@@ -45,6 +45,7 @@ public static class Program
             (typeof(OpenChestNowPanelUIController), "AccelerateChest DiscardOpenChestNowPopup"), (typeof(BrowseCollectionPanelUIController), "BuyPatternPack CloseBrowseCollection"),
             (typeof(SettingsPanelUIController), "DiscardSettingsPopup"), (typeof(ShopUIController), "RestorePurchase BackFromShopPanel") })
             foreach (string button in buttons.Split(' ')) Inspector.Inside[button + "Button"] = panel;
+        Inspector.Inside["BackFromBuyGameModePanel"] = typeof(BuyGameModePanelUIController);
         Engine.RegisterScene("MenuScene", () => { Scene(typeof(MenuUIController)); DeckButtons(); });
         Engine.RegisterScene("GameScene", () => Scene(typeof(GameController), typeof(GameUIController), typeof(GameViewController), typeof(SharingController), typeof(PatchworkPickerController), typeof(TrianglePatchworkController)));
         var main = Inspector.Create("Global Controllers", null, typeof(Main), typeof(AchievementsManager), typeof(FirebaseManager), typeof(IAPManager), typeof(SoundManager),

@@ -88,4 +88,32 @@ public class JobTests
         Assert.Equal("Purchase Failed", Play.Text("MessageBoxTitle"));
         Assert.Equal((coins, slot), (Progress.CoinStock, Progress.UnlockedDeckSlotIndex));
     }
+
+    [Fact]
+    public void BoostersAndASkipperAreSpentFromTheStockDuringARound()
+    {
+        Program.Boot(Play.NewSaveFolder());
+        Play.Tutorial();
+        foreach (string command in new[] { "press PlayButton", "frames 60", "press ChooseNormalModeButton", "frames 60", "press ValidatePreviewBoosterButton", "frames 60" })
+            Program.Do(command);
+        int hints = Progress.HintBoostStock, freezes = Progress.TimeFreezeBoostStock;
+        Program.Do("press BoosterHintButton");
+        Program.Do("press BoosterTimeFreezeButton");
+        Assert.Equal((hints - 1, freezes - 1), (Progress.HintBoostStock, Progress.TimeFreezeBoostStock));
+        Assert.Equal(0, Progress.UnicBombBoostStock);
+        Program.Do("press BoosterUnicBombButton");
+        Assert.Equal(0, Progress.UnicBombBoostStock);
+
+        // The frozen timer waits for the next unic, then runs out.
+        Program.Do("frames 900");
+        Assert.False(Play.Visible("ValidateSkipUnicButton"));
+        int unic = System.Array.FindIndex(Program.Shapes(), shape => shape.IsTrueUnic);
+        Program.Do("tap " + unic);
+        Program.Do("tap " + unic);
+        for (int i = 0; i < 20 && !Play.Visible("ValidateSkipUnicButton"); i++) Program.Do("frames 300");
+        int skippers = Progress.SkipperStock.Count;
+        Program.Do("press ValidateSkipUnicButton");
+        Assert.Equal(skippers - ScriptableObjectsManager.Settings.NbSkipperConsumedDefault, Progress.SkipperStock.Count);
+        Assert.Contains(Program.Shapes(), shape => shape.Uniqueness == UniquenessEnum.FlippedTrueUnicSkipped);
+    }
 }
