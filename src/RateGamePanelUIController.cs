@@ -20,4 +20,15 @@ public class RateGamePanelUIController : MonoBehaviour
     {
         gameObject.SetActive(false);
     }
+
+    public void OnRateGameButtonClick()
+    {
+        Application.OpenURL("market://details?id=" + Application.identifier);
+        HidePanel();
+    }
+
+    public void OnLaterButtonClick()
+    {
+        HidePanel();
+    }
 }

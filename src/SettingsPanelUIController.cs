@@ -20,4 +20,17 @@ public class SettingsPanelUIController : MonoBehaviour
     {
         gameObject.SetActive(false);
     }
+
+    // Each toggle takes effect at once and is kept in the saved preferences.
+    public void OnMusicButtonClick()
+    {
+        GameObject.Find("Global Controllers").GetComponent<SoundManager>().ToggleMusicOnOff();
+        UserDataManager.SaveUserPreferences();
+    }
+
+    public void OnSoundButtonClick()
+    {
+        GameObject.Find("Global Controllers").GetComponent<SoundManager>().ToggleSoundOnOff();
+        UserDataManager.SaveUserPreferences();
+    }
 }

@@ -26,8 +26,9 @@ public static class Inspector
     // Buttons that sit inside a panel rather than beside their handler's component, by the button's name.
     public static readonly Dictionary<string, Type> Inside = new Dictionary<string, Type>();
 
-    // Components whose object starts hidden in the scene, shown by their own code.
+    // Objects that start hidden in the scene and are shown by the game's code, by component type or object name.
     public static readonly HashSet<Type> Hidden = new HashSet<Type>();
+    public static readonly HashSet<string> HiddenNames = new HashSet<string>();
 
     public static GameObject Create(string name, Transform parent, params Type[] types)
     {
@@ -146,7 +147,7 @@ public static class Inspector
         if (parent is RectTransform) go.AddComponent<RectTransform>();
         if (Children.TryGetValue(name, out Type[] children) || Children.TryGetValue(type.Name, out children))
             foreach (Type child in children) Make(child, child.Name, go.transform, depth + 1);
-        if (type == typeof(GameObject)) return go;
+        if (type == typeof(GameObject)) { go.SetActive(!HiddenNames.Contains(name)); return go; }
         go.SetActive(false);
         Component c = go.AddComponent(type == typeof(Transform) ? typeof(RectTransform) : type);
         if (type == typeof(Transform) || type.Assembly == typeof(Main).Assembly && !type.Name.Contains("UI")) go.AddComponent<MeshRenderer>(); // a drawn object

@@ -18,6 +18,14 @@ public static class Program
         Console.WriteLine("Save folder: " + Engine.DataDirectory + ". " + Help);
         string line;
         while ((line = Console.ReadLine()) != null && Do(line)) Show();
+        Quit();
+    }
+
+    // The app leaves as on a phone: focus lost, paused, then quit.
+    public static void Quit()
+    {
+        Engine.SendApplicationFocus(false);
+        Engine.SendApplicationPause(true);
         Engine.SendApplicationQuit();
     }
 
@@ -37,6 +45,7 @@ public static class Program
             typeof(NoSkipperAvailablePanelUIController), typeof(OpenChestNowPanelUIController), typeof(PausePanelUIController), typeof(PreviewBoosterPanelUIController), typeof(ReceiveGiftPanelUIController),
             typeof(ShopUIController), typeof(SkipUnicPanelUIController), typeof(ChooseGameModePanelUIController), typeof(ChoosePackToDiscoverPanelUIController), typeof(ConfirmQuitPanelUIController), typeof(SettingsPanelUIController), typeof(RateGamePanelUIController), typeof(SpoilUnicPanelUIController), typeof(TutorialBottomPanelUIController), typeof(TutorialStartOrContinuePanelUIController), typeof(UnicRushPanelUIController) })
             Inspector.Hidden.Add(panel);
+        Inspector.HiddenNames.UnionWith(new[] { "MessageBoxPanel", "ToastPanel" });
         foreach (var (panel, buttons) in new[] { (typeof(ConfirmQuitPanelUIController), "ConfirmQuit CancelQuit"), (typeof(PausePanelUIController), "Resume Abandon"),
             (typeof(TutorialStartOrContinuePanelUIController), "TutorialStartOrContinue"), (typeof(ChooseGameModePanelUIController), "ChooseUnlimitedTimeMode ChooseUnlimitedFlipMode ChooseNormalMode"),
             (typeof(PreviewBoosterPanelUIController), "BackFromPreviewBooster GetMoreBooster ValidatePreviewBooster"), (typeof(BuyGameModePanelUIController), "ValidateBuyGameModeToken"),
@@ -58,6 +67,7 @@ public static class Program
         UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene");
         Engine.Run(2f);
         ShopButtons(main.GetComponent<PurchaseController>());
+        NewButton(main.transform.Find("MessageBoxPanel"), "MessageBoxOkButton").onClick.AddListener(main.GetComponent<MessageBoxUIController>().Hide);
     }
 
     // Runs one typed command and half a second of frames after it; false once the game quits.

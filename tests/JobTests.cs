@@ -40,8 +40,7 @@ public class JobTests
         Play.Round();
         Play.Round();
         Assert.Equal(2, Progress.Tuto.Step);
-        Program.Do("quit");
-        UnityEngine.Engine.SendApplicationQuit();
+        Program.Quit();
 
         Program.Boot(folder);
         Assert.Equal(2, Progress.Tuto.Step);
@@ -60,8 +59,7 @@ public class JobTests
         Play.Round();
         Play.Gifts();
         var before = (Progress.CoinStock, Progress.WoodStock, Progress.GoldStock, Progress.Tuto.Step, Progress.LevelCollection.CurrentDeckLevel.XP, Progress.SavedOwnedPatternPackIds.Count);
-        Program.Do("quit");
-        UnityEngine.Engine.SendApplicationQuit();
+        Program.Quit();
 
         Program.Boot(folder);
         Assert.Equal(before, (Progress.CoinStock, Progress.WoodStock, Progress.GoldStock, Progress.Tuto.Step, Progress.LevelCollection.CurrentDeckLevel.XP, Progress.SavedOwnedPatternPackIds.Count));
@@ -115,5 +113,31 @@ public class JobTests
         Program.Do("press ValidateSkipUnicButton");
         Assert.Equal(skippers - ScriptableObjectsManager.Settings.NbSkipperConsumedDefault, Progress.SkipperStock.Count);
         Assert.Contains(Program.Shapes(), shape => shape.Uniqueness == UniquenessEnum.FlippedTrueUnicSkipped);
+    }
+
+    [Fact]
+    public void SettingsAreSavedAchievementsReportedNotificationsScheduledAndAnOutdatedVersionMustUpdate()
+    {
+        string folder = Play.NewSaveFolder();
+        Program.Boot(folder);
+        Play.Tutorial();
+        foreach (string command in new[] { "press SettingsButton", "press MusicButton", "press DiscardSettingsPopupButton", "press AchievementsButton" })
+            Program.Do(command);
+        Assert.False(UserDataManager.UserPreferences.IsMusicOn);
+        Assert.Equal("achievements list shown", Stubs.ServiceHost.Log.Last());
+        Stubs.ServiceHost.Log.Clear();
+        Program.Quit();
+        Assert.Contains(Stubs.ServiceHost.Log, line => line.StartsWith("notification ") && line.Contains(" scheduled in "));
+
+        Stubs.ServiceHost.RemoteConfigValues["MinimumVersion"] = "999";
+        try
+        {
+            Program.Boot(folder);
+            Assert.False(UserDataManager.UserPreferences.IsMusicOn);
+            for (int i = 0; i < 10 && string.IsNullOrEmpty(Play.Text("MessageBoxTitle")); i++) Program.Do("frames 30");
+            Assert.Equal("Update required", Play.Text("MessageBoxTitle"));
+            Assert.False(Program.Do("press MessageBoxOkButton"));
+        }
+        finally { Stubs.ServiceHost.RemoteConfigValues.Remove("MinimumVersion"); }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Google Play Games and UnityEngine.Social: no sign-in service; authentication and reports answer false.
+// Stand-in for Google Play Games and UnityEngine.Social: signed in locally, without any account; achievement reports and the list are recorded.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -38,12 +38,12 @@ namespace UnityEngine
     {
         private class LocalUser : ILocalUser
         {
-            public bool authenticated => false;
-            public void Authenticate(Action<bool> callback) => callback?.Invoke(false);
+            public bool authenticated { get; private set; }
+            public void Authenticate(Action<bool> callback) { authenticated = true; Stubs.ServiceHost.Record("game services signed in locally"); callback?.Invoke(true); }
         }
 
         public static ILocalUser localUser { get; } = new LocalUser();
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
-        public static void ShowAchievementsUI() { }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Stubs.ServiceHost.Record("achievement " + achievementID + " " + progress); callback?.Invoke(true); }
+        public static void ShowAchievementsUI() { Stubs.ServiceHost.Record("achievements list shown"); }
     }
 }
