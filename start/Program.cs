@@ -63,6 +63,9 @@ public static class Program
         UnityEngine.Object.DontDestroyOnLoad(main.gameObject);
         Engine.Frame(1f / 30f);
         main.StartCoroutine(main.DoWaitLoad());
+        // Firebase answers on another thread, as on a device, well within the two seconds Main waits for it; frames here must not outrun it.
+        FirebaseManager firebase = main.GetComponent<FirebaseManager>();
+        for (int i = 0; i < 400 && !firebase.IsInitialized; i++) { System.Threading.Thread.Sleep(5); Engine.Frame(0f); }
         Engine.Frame(1f / 30f);
         UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene");
         Engine.Run(2f);

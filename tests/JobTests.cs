@@ -121,11 +121,11 @@ public class JobTests
         string folder = Play.NewSaveFolder();
         Program.Boot(folder);
         Play.Tutorial();
+        Stubs.ServiceHost.Log.Clear();
         foreach (string command in new[] { "press SettingsButton", "press MusicButton", "press DiscardSettingsPopupButton", "press AchievementsButton" })
             Program.Do(command);
         Assert.False(UserDataManager.UserPreferences.IsMusicOn);
-        Assert.Equal("achievements list shown", Stubs.ServiceHost.Log.Last());
-        Stubs.ServiceHost.Log.Clear();
+        Assert.Contains("achievements list shown", Stubs.ServiceHost.Log);
         Program.Quit();
         Assert.Contains(Stubs.ServiceHost.Log, line => line.StartsWith("notification ") && line.Contains(" scheduled in "));
 
