@@ -19,6 +19,23 @@ public class JobTests
     }
 
     [Fact]
+    public void TimeOverWithNoSkipperLeftIsContinuedByARewardedAdThenTheRoundIsAbandoned()
+    {
+        Program.Boot(Play.NewSaveFolder());
+        Play.Tutorial();
+        string[] start = { "press PlayButton", "frames 60", "press ChooseNormalModeButton", "frames 60", "press ValidatePreviewBoosterButton", "frames 30" };
+        string[] abandon = { "press PauseButton", "press AbandonButton", "press ConfirmQuitButton", "frames 60" };
+        while (Progress.SkipperStock.Count > 0) foreach (string command in start.Concat(abandon)) Program.Do(command);
+        foreach (string command in start.Concat(new[] { "pinch", "frames 1800", "ad complete", "press WatchVideoButton" })) Program.Do(command);
+        Assert.Equal("Timer refilled.", Play.Text("StatusText"));
+        Program.Do("press ContinueAfterTimeOverButton");
+        Assert.False(Play.Visible("WatchVideoButton"));
+        Assert.Contains(Program.Shapes(), shape => shape.IsTrueUnic);
+        foreach (string command in abandon) Program.Do(command);
+        Assert.Empty(Program.Shapes());
+    }
+
+    [Fact]
     public void TheEndOfARoundPaysCoinsFillsAChestAndGivesGifts()
     {
         Program.Boot(Play.NewSaveFolder());
