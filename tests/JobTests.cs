@@ -157,4 +157,27 @@ public class JobTests
         }
         finally { Stubs.ServiceHost.RemoteConfigValues.Remove("MinimumVersion"); }
     }
+
+    [Fact]
+    public void AChestOpensForCoinsOrOnceItsCountdownEnds()
+    {
+        Program.Boot(Play.NewSaveFolder());
+        Play.Tutorial();
+        ChestCollection chests = Progress.ChestCollection;
+        Assert.False(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
+        int coins = Progress.CoinStock, wood = Progress.WoodStock, content = chests.NbWoodInChest;
+        Program.Do("press WoodChestButton");
+        Assert.True(coins < int.Parse(Play.Text("NbCoinToAccelerateText")));
+        Program.Do("press AccelerateChestButton");
+        Assert.True(Play.Visible("BackFromShopPanelButton"));
+        Assert.Equal((coins, content), (Progress.CoinStock, chests.NbWoodInChest));
+
+        Program.Do("press BackFromShopPanelButton");
+        Program.Do("press DiscardOpenChestNowPopupButton");
+        Program.Do("frames " + (int)(chests.NbSecondsLeftOnChest(VirtualMoneyTypeEnum.Wood) * 30 + 60));
+        Assert.True(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
+        Program.Do("press WoodChestButton");
+        Program.Do("frames 60");
+        Assert.Equal((wood + content, 0), (Progress.WoodStock, chests.NbWoodInChest));
+    }
 }
