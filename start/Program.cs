@@ -7,17 +7,26 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    public const string Help = "Commands: frames N, press NAME [N], tap [SHAPE], pinch, escape, ad complete|skip|fail, show, quit";
+    public const string Help = "Commands: click NAME [N], tap X Y | tap SHAPE | tap, shapes, pinch, key escape, wait SECONDS, focus, unfocus, show, quit";
 
     public static void Main(string[] args)
     {
-        // Values after the save folder, KEY=VALUE, are served by the remote config stand-in.
-        foreach (string pair in args.Skip(1)) Stubs.ServiceHost.RemoteConfigValues[pair.Split('=')[0]] = pair.Substring(pair.IndexOf('=') + 1);
+        // Options: --ad complete|skip|fail (how rewarded ads end), --remote KEY=VALUE (served by the remote config stand-in); then the save folder.
+        for (int i = 0; i + 1 < args.Length && args[i].StartsWith("--"); args = args.Skip(2).ToArray())
+        {
+            if (args[i] == "--ad") Stubs.ServiceHost.RewardedAdOutcome = (Stubs.RewardedAdOutcome)Enum.Parse(typeof(Stubs.RewardedAdOutcome), args[i + 1], true);
+            else Stubs.ServiceHost.RemoteConfigValues[args[i + 1].Split('=')[0]] = args[i + 1].Substring(args[i + 1].IndexOf('=') + 1);
+        }
         Boot(args.Length > 0 ? args[0] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".puzzle-game"));
         Show();
         Console.WriteLine("Save folder: " + Engine.DataDirectory + ". " + Help);
         string line;
-        while ((line = Console.ReadLine()) != null && Do(line)) Show();
+        while ((line = Console.ReadLine()) != null)
+        {
+            try { if (!Do(line)) break; }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("Bad command: " + line + ". " + Help); }
+            Show();
+        }
         Quit();
     }
 
@@ -56,7 +65,13 @@ public static class Program
             foreach (string button in buttons.Split(' ')) Inspector.Inside[button + "Button"] = panel;
         Inspector.Inside["BackFromBuyGameModePanel"] = typeof(BuyGameModePanelUIController);
         Engine.RegisterScene("MenuScene", () => { Scene(typeof(MenuUIController)); DeckButtons(); });
-        Engine.RegisterScene("GameScene", () => Scene(typeof(GameController), typeof(GameUIController), typeof(GameViewController), typeof(SharingController), typeof(PatchworkPickerController), typeof(TrianglePatchworkController)));
+        Engine.RegisterScene("GameScene", () =>
+        {
+            Scene(typeof(GameController), typeof(GameUIController), typeof(GameViewController), typeof(SharingController), typeof(PatchworkPickerController), typeof(TrianglePatchworkController));
+            // The board's shapes sit in the game zone, which the view centres on the camera.
+            Transform game = UnityEngine.Object.FindObjectOfType<GameViewController>().transform;
+            game.Find("ShapeContainer").SetParent(game.Find("GameZone"), false);
+        });
         var main = Inspector.Create("Global Controllers", null, typeof(Main), typeof(AchievementsManager), typeof(FirebaseManager), typeof(IAPManager), typeof(SoundManager),
             typeof(RemoteConfigManager), typeof(NotificationsManager), typeof(AnalyticsManager), typeof(AdsManager), typeof(MessageBoxUIController), typeof(CrashReporter),
             typeof(TransitionUIController), typeof(PurchaseController), typeof(PleaseWaitUIController), typeof(UserReportingConfigureOnly), typeof(FramerateMonitor), typeof(SoundHelper), typeof(MusicGenerator)).GetComponent<Main>();
@@ -80,12 +95,13 @@ public static class Program
         if (words.Length == 0) return true;
         switch (words[0])
         {
-            case "frames": Engine.Run(words.Length > 1 ? int.Parse(words[1]) / 30f : 1f / 30f); return true;
-            case "press": Press(words.Length > 1 ? words[1] : "", words.Length > 2 ? int.Parse(words[2]) : 0); break;
-            case "tap": if (words.Length > 1) Tap(int.Parse(words[1])); else TapAt(new Vector3(Screen.width / 2f, Screen.height / 2f)); break;
+            case "wait": Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return true;
+            case "click": Click(words.Length > 1 ? words[1] : "", words.Length > 2 ? int.Parse(words[2]) : 0); break;
+            case "tap": TapAt(words.Length > 2 ? new Vector3(float.Parse(words[1]), float.Parse(words[2])) : words.Length > 1 ? AimPoint(Shapes()[int.Parse(words[1])]) : new Vector3(Screen.width / 2f, Screen.height / 2f)); break;
+            case "shapes": ShowShapes(); return true;
             case "pinch": Pinch(); break;
-            case "escape": Input.SetKey(KeyCode.Escape, true); Engine.Frame(1f / 30f); Input.SetKey(KeyCode.Escape, false); break;
-            case "ad": Stubs.ServiceHost.RewardedAdOutcome = (Stubs.RewardedAdOutcome)Enum.Parse(typeof(Stubs.RewardedAdOutcome), words[1], true); return true;
+            case "key": Input.SetKey(KeyCode.Escape, true); Engine.Frame(1f / 30f); Input.SetKey(KeyCode.Escape, false); break;
+            case "focus": case "unfocus": Engine.SendApplicationFocus(words[0] == "focus"); Engine.SendApplicationPause(words[0] == "unfocus"); break;
             case "show": return true;
             case "quit": return false;
             default: Console.WriteLine("Unknown command. " + Help); return true;
@@ -103,7 +119,6 @@ public static class Program
         Inspector.Create(controllers[0].Name.Replace("Controller", ""), canvas, controllers);
     }
 
-    // The button of that name on screen; the N-th one (from 0) when several share the name.
     // The shop's buttons: the coin items and the store's products, each calling the purchase controller with its item.
     static void ShopButtons(PurchaseController purchase)
     {
@@ -135,7 +150,8 @@ public static class Program
         }
     }
 
-    static void Press(string name, int n)
+    // The button of that name on screen; the N-th one (from 0) when several share the name.
+    static void Click(string name, int n)
     {
         Button button = Engine.AllGameObjects.Where(g => g.name == name && g.activeInHierarchy && Visible(g.transform)).Select(g => g.GetComponent<Button>()).Where(b => b != null).ElementAtOrDefault(n);
         if (button == null || !button.HostClick()) Console.WriteLine("No active button " + name);
@@ -143,10 +159,9 @@ public static class Program
 
     public static ShapeController[] Shapes() { return Engine.AllGameObjects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<ShapeController>()).Where(s => s != null).ToArray(); }
 
-    // A tap on a point of the shape that is in view: the first of its triangles' centres that no other shape covers.
-    static void Tap(int index)
+    // Where to tap a shape: the first of its triangles' centres that no other shape covers, in screen coordinates.
+    static Vector3 AimPoint(ShapeController shape)
     {
-        ShapeController shape = Shapes()[index];
         Mesh mesh = shape.GetComponent<MeshCollider>().sharedMesh;
         Vector3 screen = Vector3.zero;
         for (int t = 0; t + 2 < mesh.triangles.Length; t += 3)
@@ -155,7 +170,7 @@ public static class Program
             screen = Camera.main.WorldToScreenPoint(shape.transform.TransformPoint(inside));
             if (Physics.Raycast(Camera.main.ScreenPointToRay(screen), out RaycastHit hit) && hit.collider.gameObject == shape.gameObject) break;
         }
-        TapAt(screen);
+        return screen;
     }
 
     static void TapAt(Vector3 screen)
@@ -191,7 +206,16 @@ public static class Program
             string text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text;
             if (go.GetComponent<Button>() != null || !string.IsNullOrEmpty(text)) Console.WriteLine("  " + go.name + (!string.IsNullOrEmpty(text) ? ": " + text : " [button]"));
         }
+        ShowShapes();
+    }
+
+    static void ShowShapes()
+    {
         ShapeController[] shapes = Shapes();
-        for (int i = 0; i < shapes.Length; i++) Console.WriteLine("  shape " + i + ": " + shapes[i].Uniqueness + (shapes[i].Doublon != null ? " twin of " + Array.IndexOf(shapes, shapes[i].Doublon) : ""));
+        for (int i = 0; i < shapes.Length; i++)
+        {
+            Vector3 at = AimPoint(shapes[i]);
+            Console.WriteLine($"  shape {i} at {at.x:0} {at.y:0}: {shapes[i].Uniqueness}" + (shapes[i].Doublon != null ? " twin of " + Array.IndexOf(shapes, shapes[i].Doublon) : ""));
+        }
     }
 }

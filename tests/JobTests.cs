@@ -23,12 +23,12 @@ public class JobTests
     {
         Program.Boot(Play.NewSaveFolder());
         Play.Tutorial();
-        string[] start = { "press PlayButton", "frames 60", "press ChooseNormalModeButton", "frames 60", "press ValidatePreviewBoosterButton", "frames 30" };
-        string[] abandon = { "press PauseButton", "press AbandonButton", "press ConfirmQuitButton", "frames 60" };
+        string[] start = { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "wait 2", "click ValidatePreviewBoosterButton", "wait 1" };
+        string[] abandon = { "click PauseButton", "click AbandonButton", "click ConfirmQuitButton", "wait 2" };
         while (Progress.SkipperStock.Count > 0) foreach (string command in start.Concat(abandon)) Program.Do(command);
-        foreach (string command in start.Concat(new[] { "pinch", "frames 1800", "ad complete", "press WatchVideoButton" })) Program.Do(command);
+        foreach (string command in start.Concat(new[] { "pinch", "wait 60", "click WatchVideoButton" })) Program.Do(command);
         Assert.Equal("Timer refilled.", Play.Text("StatusText"));
-        Program.Do("press ContinueAfterTimeOverButton");
+        Program.Do("click ContinueAfterTimeOverButton");
         Assert.False(Play.Visible("WatchVideoButton"));
         Assert.Contains(Program.Shapes(), shape => shape.IsTrueUnic);
         foreach (string command in abandon) Program.Do(command);
@@ -88,18 +88,18 @@ public class JobTests
         Program.Boot(Play.NewSaveFolder());
         Play.Tutorial();
         int coins = Progress.CoinStock, hints = Progress.HintBoostStock;
-        Program.Do("press ShopButton");
-        Program.Do("press Buy_hint_3");
+        Program.Do("click ShopButton");
+        Program.Do("click Buy_hint_3");
         Assert.Equal((coins - 20, hints + 3), (Progress.CoinStock, Progress.HintBoostStock));
 
-        while (Progress.CoinStock >= 50) Program.Do("press Buy_unlimited_time_token");
+        while (Progress.CoinStock >= 50) Program.Do("click Buy_unlimited_time_token");
         coins = Progress.CoinStock;
-        Program.Do("press Buy_unlimited_time_token");
+        Program.Do("click Buy_unlimited_time_token");
         Assert.Equal(coins, Progress.CoinStock);
         Assert.Equal("Not enough coins.", Play.Text("ToastDescription"));
 
         int slot = Progress.UnlockedDeckSlotIndex;
-        Program.Do("press Buy_unlock_next_slot");
+        Program.Do("click Buy_unlock_next_slot");
         Assert.Equal("Purchase Failed", Play.Text("MessageBoxTitle"));
         Assert.Equal((coins, slot), (Progress.CoinStock, Progress.UnlockedDeckSlotIndex));
     }
@@ -109,25 +109,25 @@ public class JobTests
     {
         Program.Boot(Play.NewSaveFolder());
         Play.Tutorial();
-        foreach (string command in new[] { "press PlayButton", "frames 60", "press ChooseNormalModeButton", "frames 60", "press ValidatePreviewBoosterButton", "frames 60" })
+        foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "wait 2", "click ValidatePreviewBoosterButton", "wait 2" })
             Program.Do(command);
         int hints = Progress.HintBoostStock, freezes = Progress.TimeFreezeBoostStock;
-        Program.Do("press BoosterHintButton");
-        Program.Do("press BoosterTimeFreezeButton");
+        Program.Do("click BoosterHintButton");
+        Program.Do("click BoosterTimeFreezeButton");
         Assert.Equal((hints - 1, freezes - 1), (Progress.HintBoostStock, Progress.TimeFreezeBoostStock));
         Assert.Equal(0, Progress.UnicBombBoostStock);
-        Program.Do("press BoosterUnicBombButton");
+        Program.Do("click BoosterUnicBombButton");
         Assert.Equal(0, Progress.UnicBombBoostStock);
 
         // The frozen timer waits for the next unic, then runs out.
-        Program.Do("frames 900");
+        Program.Do("wait 30");
         Assert.False(Play.Visible("ValidateSkipUnicButton"));
         int unic = System.Array.FindIndex(Program.Shapes(), shape => shape.IsTrueUnic);
         Program.Do("tap " + unic);
         Program.Do("tap " + unic);
-        for (int i = 0; i < 20 && !Play.Visible("ValidateSkipUnicButton"); i++) Program.Do("frames 300");
+        for (int i = 0; i < 20 && !Play.Visible("ValidateSkipUnicButton"); i++) Program.Do("wait 10");
         int skippers = Progress.SkipperStock.Count;
-        Program.Do("press ValidateSkipUnicButton");
+        Program.Do("click ValidateSkipUnicButton");
         Assert.Equal(skippers - ScriptableObjectsManager.Settings.NbSkipperConsumedDefault, Progress.SkipperStock.Count);
         Assert.Contains(Program.Shapes(), shape => shape.Uniqueness == UniquenessEnum.FlippedTrueUnicSkipped);
     }
@@ -139,7 +139,7 @@ public class JobTests
         Program.Boot(folder);
         Play.Tutorial();
         Stubs.ServiceHost.Log.Clear();
-        foreach (string command in new[] { "press SettingsButton", "press MusicButton", "press DiscardSettingsPopupButton", "press AchievementsButton" })
+        foreach (string command in new[] { "click SettingsButton", "click MusicButton", "click DiscardSettingsPopupButton", "click AchievementsButton" })
             Program.Do(command);
         Assert.False(UserDataManager.UserPreferences.IsMusicOn);
         Assert.Contains("achievements list shown", Stubs.ServiceHost.Log);
@@ -151,9 +151,9 @@ public class JobTests
         {
             Program.Boot(folder);
             Assert.False(UserDataManager.UserPreferences.IsMusicOn);
-            for (int i = 0; i < 10 && string.IsNullOrEmpty(Play.Text("MessageBoxTitle")); i++) Program.Do("frames 30");
+            for (int i = 0; i < 10 && string.IsNullOrEmpty(Play.Text("MessageBoxTitle")); i++) Program.Do("wait 1");
             Assert.Equal("Update required", Play.Text("MessageBoxTitle"));
-            Assert.False(Program.Do("press MessageBoxOkButton"));
+            Assert.False(Program.Do("click MessageBoxOkButton"));
         }
         finally { Stubs.ServiceHost.RemoteConfigValues.Remove("MinimumVersion"); }
     }
@@ -166,18 +166,18 @@ public class JobTests
         ChestCollection chests = Progress.ChestCollection;
         Assert.False(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
         int coins = Progress.CoinStock, wood = Progress.WoodStock, content = chests.NbWoodInChest;
-        Program.Do("press WoodChestButton");
+        Program.Do("click WoodChestButton");
         Assert.True(coins < int.Parse(Play.Text("NbCoinToAccelerateText")));
-        Program.Do("press AccelerateChestButton");
+        Program.Do("click AccelerateChestButton");
         Assert.True(Play.Visible("BackFromShopPanelButton"));
         Assert.Equal((coins, content), (Progress.CoinStock, chests.NbWoodInChest));
 
-        Program.Do("press BackFromShopPanelButton");
-        Program.Do("press DiscardOpenChestNowPopupButton");
-        Program.Do("frames " + (int)(chests.NbSecondsLeftOnChest(VirtualMoneyTypeEnum.Wood) * 30 + 60));
+        Program.Do("click BackFromShopPanelButton");
+        Program.Do("click DiscardOpenChestNowPopupButton");
+        Program.Do("wait " + (int)(chests.NbSecondsLeftOnChest(VirtualMoneyTypeEnum.Wood) + 2));
         Assert.True(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
-        Program.Do("press WoodChestButton");
-        Program.Do("frames 60");
+        Program.Do("click WoodChestButton");
+        Program.Do("wait 2");
         Assert.Equal((wood + content, 0), (Progress.WoodStock, chests.NbWoodInChest));
     }
 }

@@ -18,21 +18,21 @@ public static class Play
     public static void Gifts()
     {
         for (int i = 0; i < 40 && (Visible("GiftPanel") || Visible("PickRandomPack")); i++)
-            Program.Do(Visible("PickRandomPack") ? "press PickRandomPack" : "press GiftPanel");
+            Program.Do(Visible("PickRandomPack") ? "click PickRandomPack" : "click GiftPanel");
     }
 
     // From the menu: starts a round and plays it to the results, then steps back to the menu.
     public static void Round(params string[] panelButtons)
     {
         Gifts();
-        Program.Do("press PlayButton");
-        Program.Do("frames 60");
+        Program.Do("click PlayButton");
+        Program.Do("wait 2");
         int stuck = 0;
         string last = "";
         for (int k = 0; k < 150 && Program.Shapes().Any(Open) && !Visible("SkipEndOfGameButton"); k++)
         {
             foreach (string button in panelButtons.Concat(new[] { "TutorialStartOrContinueButton", "ValidatePreviewBoosterButton", "ValidateUnicRushButton", "ValidateSpoilUnicButton", "ValidateSkipUnicButton", "ChooseNormalModeButton" }))
-                if (Visible(button)) Program.Do("press " + button);
+                if (Visible(button)) Program.Do("click " + button);
             ShapeController[] shapes = Program.Shapes();
             string state = string.Join(",", shapes.Select(s => s.Uniqueness));
             stuck = state == last ? stuck + 1 : 0;
@@ -45,10 +45,10 @@ public static class Play
             int move = Enumerable.Range(0, 4).Select(i => (stuck + i) % 4).FirstOrDefault(i => moves[i] >= 0, -1);
             if (move == 0 || move == 3) { Program.Do("tap " + moves[move]); Program.Do("tap " + moves[move]); }
             else if (move > 0) { Program.Do("tap " + moves[move]); Program.Do("tap " + Array.IndexOf(shapes, shapes[moves[move]].Doublon)); }
-            else Program.Do("frames 30");
+            else Program.Do("wait 1");
         }
-        for (int i = 0; i < 20 && Program.Shapes().Length > 0; i++) Program.Do(Visible("SkipEndOfGameButton") ? "press SkipEndOfGameButton" : "frames 15");
-        Program.Do("frames 60");
+        for (int i = 0; i < 20 && Program.Shapes().Length > 0; i++) Program.Do(Visible("SkipEndOfGameButton") ? "click SkipEndOfGameButton" : "wait 0.5");
+        Program.Do("wait 2");
     }
 
     // Plays rounds and the menu's lessons (buying a first pack into slot 0, then adding a pack to slot 1) until the tutorial ends.
@@ -61,12 +61,12 @@ public static class Play
             if (progress.Tuto.Step == 4 && progress.NbNormalPatternPackBought == 0)
             {
                 PackTypeEnum type = ScriptableObjectsManager.PatternPackLibrary.Get(progress.ShardCollection.UnlockedPatternPackIDs[0]).PackType;
-                foreach (string command in new[] { "press PatternPanel_FoldButton", "press Browse" + type + "CollectionButton", "press BuyPatternPackButton", "frames 60",
-                                                   "press PackButton 1", "press DeckItem0", "press PatternPanel_FoldButton", "frames 30", "tap" })
+                foreach (string command in new[] { "click PatternPanel_FoldButton", "click Browse" + type + "CollectionButton", "click BuyPatternPackButton", "wait 2",
+                                                   "click PackButton 1", "click DeckItem0", "click PatternPanel_FoldButton", "wait 1", "tap" })
                     Program.Do(command);
             }
             if (progress.Tuto.Step == 5 && !progress.Tuto.HasLearnedToAddPackInDeck)
-                foreach (string command in new[] { "press DeckItem1", "frames 60", "press PackButton 0", "press PatternPanel_FoldButton", "frames 30", "tap" })
+                foreach (string command in new[] { "click DeckItem1", "wait 2", "click PackButton 0", "click PatternPanel_FoldButton", "wait 1", "tap" })
                     Program.Do(command);
             Round();
         }

@@ -36,11 +36,11 @@ public class RoundRulesTests : IDisposable
         UserDataManager.Deck.DeckItems[1].SetAsPacked("wood_2");
         UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene"); // the menu as it opens on this progress
         Engine.Run(2f);
-        Program.Do("press PlayButton");
-        Program.Do("frames 60");
-        Program.Do("press ChooseNormalModeButton");
-        Program.Do("press ValidatePreviewBoosterButton");
-        Program.Do("frames 60");
+        Program.Do("click PlayButton");
+        Program.Do("wait 2");
+        Program.Do("click ChooseNormalModeButton");
+        Program.Do("click ValidatePreviewBoosterButton");
+        Program.Do("wait 2");
         ShapeController[] shapes = Program.Shapes();
         Assert.Single(shapes, s => s.IsTrueUnic);
         Assert.True(shapes.Count(s => s.IsDoublon) >= 6);
@@ -120,7 +120,7 @@ public class RoundRulesTests : IDisposable
         RunUntil(() => Visible("ValidateSkipUnicButton"));
         Assert.True(unic.IsTrueUnic);
         Assert.Equal(skippers, stock.Count);
-        Program.Do("press ValidateSkipUnicButton");
+        Program.Do("click ValidateSkipUnicButton");
         RunUntil(() => shapes.Count(s => s.IsTrueUnic) == 1 && !unic.IsTrueUnic);
         Assert.Equal(UniquenessEnum.FlippedTrueUnicSkipped, unic.Uniqueness);
         Assert.Equal(skippers - ScriptableObjectsManager.Settings.NbSkipperConsumedDefault, stock.Count);
@@ -143,11 +143,11 @@ public class RoundRulesTests : IDisposable
         ShapeController[] shapes = StartNormalRound();
         ShapeController unic = shapes.Single(s => s.IsTrueUnic);
 
-        Program.Do("press BoosterHintButton");
+        Program.Do("click BoosterHintButton");
         Assert.Equal(hints - 1, Completion.HintBoostStock);
 
-        Program.Do("press BoosterUnicBombButton");
-        Program.Do("frames 60");
+        Program.Do("click BoosterUnicBombButton");
+        Program.Do("wait 2");
         Assert.True(unic.IsTrueUnic);
         Assert.Equal(0, Completion.UnicBombBoostStock);
         Assert.False(Completion.AttemptTransacConsumeSkipUnicBoost());
