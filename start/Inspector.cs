@@ -114,6 +114,8 @@ public static class Inspector
             for (int i = 0; i < list.Count; i++) if (list[i] == null) list[i] = Make(element, name + i, owner, depth);
             return list;
         }
+        if (element != null && value is IList plains && element.IsClass && element.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(element) && depth < 6)
+            foreach (object plain in plains) if (plain != null) Fill(plain, depth + 1); // a list's serialized items get their art too
         if (value is UnityEngine.Object existing && existing) return null;
         if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !(type.Namespace ?? "").StartsWith("System") && element == null && depth < 6)
         {

@@ -204,8 +204,11 @@ public static class Program
         foreach (GameObject go in Engine.AllGameObjects.Where(g => g.activeInHierarchy && Visible(g.transform)))
         {
             string text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text;
+            float fill = go.GetComponent<Image>()?.fillAmount ?? 1f;
+            if (fill < 1f) Console.WriteLine($"  {go.name}: {fill:P0}"); // gauges and timers
             if (go.GetComponent<Button>() != null || !string.IsNullOrEmpty(text)) Console.WriteLine("  " + go.name + (!string.IsNullOrEmpty(text) ? ": " + text : " [button]"));
         }
+        if (DG.DeAudio.DeAudioManager.sources.Any(source => source.groupId == DG.DeAudio.DeAudioGroupId.Music && Time.time - source.startTime < 1f)) Console.WriteLine("  (music playing)");
         ShowShapes();
     }
 
