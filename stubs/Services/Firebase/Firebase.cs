@@ -10,7 +10,7 @@ namespace Firebase
 
     public class FirebaseApp
     {
-        public static Task<DependencyStatus> CheckAndFixDependenciesAsync() => Task.FromResult(DependencyStatus.Available);
+        public static Task<DependencyStatus> CheckAndFixDependenciesAsync() { ServiceHost.Record("firebase dependencies available"); return Task.FromResult(DependencyStatus.Available); }
     }
 }
 
@@ -77,7 +77,7 @@ namespace Firebase.RemoteConfig
             foreach (var pair in defaults) _defaults[pair.Key] = pair.Value;
         }
 
-        public static Task FetchAsync(TimeSpan cacheExpiration) => Task.CompletedTask;
+        public static Task FetchAsync(TimeSpan cacheExpiration) { ServiceHost.Record("remote config fetched"); return Task.CompletedTask; }
         public static bool ActivateFetched() => true;
 
         public static ConfigValue GetValue(string key)
