@@ -8,6 +8,21 @@ public static class Play
 {
     public static string NewSaveFolder() { return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")); }
 
+    // The save loaded as Main loads it, without the scenes: for the rules beneath the jobs.
+    public static string LoadProgress()
+    {
+        string folder = NewSaveFolder();
+        Engine.Reset();
+        Engine.DataDirectory = folder;
+        Inspector.Shared.Clear();
+        ScriptableObjectsManager.Settings = Inspector.Asset<SettingsSO>();
+        ScriptableObjectsManager.GameConfig = Inspector.Asset<GameConfigSO>();
+        ScriptableObjectsManager.PatternPackLibrary = Inspector.Asset<PatternPackLibrarySO>();
+        SaveGameHelper.Init();
+        UserDataManager.Load();
+        return folder;
+    }
+
     public static bool Visible(string name) { return Engine.AllGameObjects.Any(g => g.name == name && g.activeInHierarchy); }
 
     public static string Text(string name) { return Engine.AllGameObjects.Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<TMPro.TMP_Text>()?.text).FirstOrDefault(); }

@@ -8,18 +8,11 @@ using Xunit;
 [Collection("Game")]
 public class ProgressRulesTests : IDisposable
 {
-    readonly string _saveDir = Path.Combine(Path.GetTempPath(), "progress-rules-" + Guid.NewGuid().ToString("N"));
+    readonly string _saveDir;
 
     public ProgressRulesTests()
     {
-        Engine.Reset();
-        Engine.DataDirectory = _saveDir;
-        foreach (Type type in Inspector.Shared.Keys.ToList()) if (!Inspector.Shared[type]) Inspector.Shared.Remove(type);
-        ScriptableObjectsManager.Settings = Inspector.Asset<SettingsSO>();
-        ScriptableObjectsManager.GameConfig = Inspector.Asset<GameConfigSO>();
-        ScriptableObjectsManager.PatternPackLibrary = Inspector.Asset<PatternPackLibrarySO>();
-        SaveGameHelper.Init();
-        UserDataManager.Load();
+        _saveDir = Play.LoadProgress();
         while (UserDataManager.PlayerHasAwaitingGift()) Completion.TransacPopGift();
     }
 
