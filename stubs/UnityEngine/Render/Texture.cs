@@ -65,6 +65,7 @@ namespace UnityEngine
         public int depth;
         public RenderTextureFormat format = RenderTextureFormat.ARGB32;
 
+        RenderTexture() : this(Screen.width, Screen.height, 24) { } // an asset made in the editor
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
     }
