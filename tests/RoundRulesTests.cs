@@ -8,7 +8,7 @@ using Xunit;
 [Collection("Game")]
 public class RoundRulesTests : IDisposable
 {
-    readonly string _saveDir = Path.Combine(Path.GetTempPath(), "round-rules-" + Guid.NewGuid().ToString("N"));
+    readonly string _saveDir = Play.NewSaveFolder();
 
     public RoundRulesTests() { Program.Boot(_saveDir); }
 
