@@ -36,6 +36,48 @@ public class JobTests
     }
 
     [Fact]
+    public void WithFourPacksInTheDeckTheUnlimitedModesArePlayedWithATokenElseTheBuyPanelOpens()
+    {
+        string folder = Play.NewSaveFolder();
+        Program.Boot(folder);
+        Play.Tutorial();
+        // Two more slots, each with a pack token, and two more packs bought with them into the deck.
+        Progress.TransacForceUnlockNextSlot();
+        Progress.TransacForceUnlockNextSlot();
+        var packs = ScriptableObjectsManager.PatternPackLibrary.Packs.Where(pack => pack.PackType != PackTypeEnum.Special && !Progress.SavedOwnedPatternPackIds.Contains(pack.ID)).Take(2).ToList();
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.Equal(AttemptTransacResultEnum.Success, Progress.AttemptTransacBuyPatternPack(packs[i], 0, 0, 0));
+            UserDataManager.Deck.DeckItems[2 + i].SetAsPacked(packs[i].ID);
+        }
+        UserDataManager.SaveDeck();
+        Program.Quit();
+        Program.Boot(folder);
+
+        // The first unlimited flip round is the free crazy flip lesson.
+        Play.Round();
+        Assert.True(Progress.Tuto.HasLearnedAboutCrazyFlip);
+        Play.Gifts();
+        foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseUnlimitedTimeModeButton", "wait 1", "click ValidateBuyGameModeTokenButton" })
+            Program.Do(command);
+        Assert.Equal("Not enough gold to play Unlimited Time.", Play.Text("ToastDescription"));
+        Assert.Equal("0", Play.Text("TokenStockText"));
+        foreach (string command in new[] { "click BackFromBuyGameModePanel", "wait 1", "click PauseButton", "click AbandonButton", "click ConfirmQuitButton", "wait 2" })
+            Program.Do(command);
+
+        for (int i = 0; i < 5 && Progress.CoinStock < 50; i++) Play.Round();
+        Play.Gifts();
+        Program.Do("click ShopButton");
+        Program.Do("click Buy_unlimited_time_token");
+        Program.Do("click BackFromShopPanelButton");
+        Assert.Equal(1, Progress.GameModeTokenCollection.TokenStock(GameModeTokenEnum.UnlimitedTime));
+        Play.Round("ChooseUnlimitedTimeModeButton");
+        Assert.Equal(0, Progress.GameModeTokenCollection.TokenStock(GameModeTokenEnum.UnlimitedTime));
+        Assert.Empty(Program.Shapes());
+        Assert.True(Play.Visible("PlayButton"));
+    }
+
+    [Fact]
     public void TheEndOfARoundPaysCoinsFillsAChestAndGivesGifts()
     {
         Program.Boot(Play.NewSaveFolder());

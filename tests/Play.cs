@@ -58,7 +58,7 @@ public static class Play
             int twins = Array.FindIndex(shapes, s => Open(s) && s.Doublon != null && Open(s.Doublon));
             int[] moves = { unic, pair, twins, falseUnic };
             int move = Enumerable.Range(0, 4).Select(i => (stuck + i) % 4).FirstOrDefault(i => moves[i] >= 0, -1);
-            if (move == 0 || move == 3) { Program.Do("tap " + moves[move]); Program.Do("tap " + moves[move]); }
+            if (move == 0 || move == 3) { Program.Do("tap " + moves[move]); Program.Do("tap " + moves[move]); Program.Do("wait 1"); }
             else if (move > 0) { Program.Do("tap " + moves[move]); Program.Do("tap " + Array.IndexOf(shapes, shapes[moves[move]].Doublon)); }
             else Program.Do("wait 1");
         }
