@@ -93,7 +93,7 @@ public static class Inspector
                 if (made != null) field.SetValue(owner, made);
             }
         if (owner is MonoBehaviour mb2)
-            foreach (MethodInfo handler in type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Click") && m.GetParameters().All(p => p.IsOptional)))
+            foreach (MethodInfo handler in ClickHandlers(type))
             {
                 string name = handler.Name.Substring(2, handler.Name.Length - 7);
                 if (mb2.transform.Find(name) != null) continue;
@@ -157,13 +157,16 @@ public static class Inspector
         if (c is Button button && owner is MonoBehaviour mb)
         {
             // A handler's optional arguments keep their defaults, as the scene's button events leave them.
-            MethodInfo handler = owner.GetType().GetMethods(All).FirstOrDefault(m => m.Name == "On" + name + "Click" && m.GetParameters().All(p => p.IsOptional));
+            MethodInfo handler = ClickHandlers(owner.GetType()).FirstOrDefault(m => m.Name == "On" + name + "Click");
             if (handler != null) button.onClick.AddListener(() => handler.Invoke(mb, handler.GetParameters().Select(p => p.DefaultValue).ToArray()));
         }
         if (!(c is Transform)) Fill(c, depth + 1);
         go.SetActive(!Hidden.Contains(type));
         return c;
     }
+
+    // A button's handlers: "On<Name>Click" methods that the button can call with no argument.
+    static IEnumerable<MethodInfo> ClickHandlers(Type type) { return type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Click") && m.GetParameters().All(p => p.IsOptional)); }
 
     static T Named<T>(T obj, string name) where T : UnityEngine.Object { obj.name = name; return obj; }
 

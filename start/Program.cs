@@ -38,12 +38,9 @@ public static class Program
         Engine.SendApplicationQuit();
     }
 
-    // Plays the editor and the engine's start: the global controllers, Main's loading, then the menu.
-    public static void Boot(string saveFolder)
+    // The scenes' layout that the editor holds: prefabs, children, panels that start hidden and the buttons inside them.
+    static Program()
     {
-        Engine.Reset();
-        Engine.DataDirectory = saveFolder;
-        Inspector.Shared.Clear();
         Inspector.Prefabs["PatternPackCollectionItemPrefab"] = new[] { typeof(PatternPackCollectionItemUIController) };
         Inspector.Prefabs["TopAlignedSubCollection"] = Inspector.Prefabs["BottomAlignedSubCollection"] = new[] { typeof(OwnedSubCollectionUIController) };
         Inspector.Prefabs["EndGameCoinFlowPrefab"] = new[] { typeof(CanvasGroup) };
@@ -64,6 +61,14 @@ public static class Program
             (typeof(SettingsPanelUIController), "DiscardSettingsPopup"), (typeof(ShopUIController), "RestorePurchase BackFromShopPanel") })
             foreach (string button in buttons.Split(' ')) Inspector.Inside[button + "Button"] = panel;
         Inspector.Inside["BackFromBuyGameModePanel"] = typeof(BuyGameModePanelUIController);
+    }
+
+    // Plays the editor and the engine's start: the global controllers, Main's loading, then the menu.
+    public static void Boot(string saveFolder)
+    {
+        Engine.Reset();
+        Engine.DataDirectory = saveFolder;
+        Inspector.Shared.Clear();
         Engine.RegisterScene("MenuScene", () => { Scene(typeof(MenuUIController)); DeckButtons(); });
         Engine.RegisterScene("GameScene", () =>
         {
