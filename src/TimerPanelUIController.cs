@@ -8,6 +8,9 @@ public class TimerPanelUIController : MonoBehaviour
 {
     [SerializeField] private RectTransform _panelTransform;
     [SerializeField] private Image _fillImage;
+    [SerializeField] private RectTransform _markerTemplate;
+
+    private readonly List<RectTransform> _markers = new List<RectTransform>();
 
     private float _duration;
     private float _timeLeft;
@@ -17,7 +20,7 @@ public class TimerPanelUIController : MonoBehaviour
     public bool IsStarted { get; private set; }
     public TimerSplitModeEnum SplitMode { get; private set; }
     public float Width => _panelTransform.rect.width;
-    public float TimeLeftBeforeDualStep => SplitMode == TimerSplitModeEnum.Dual ? Mathf.Max(0f, _timeLeft - _dualStep) : _timeLeft;
+    public float TimeLeftBeforeDualStep => SplitMode == TimerSplitModeEnum.Dual ? _timeLeft - _dualStep : _timeLeft;
 
     public void NoSplitModeSetup(float timerDuration)
     {
@@ -30,7 +33,7 @@ public class TimerPanelUIController : MonoBehaviour
         SplitMode = TimerSplitModeEnum.Dual;
         Setup(timerDuration);
         _dualStep = dualStep;
-        _timeLeft = Mathf.Min(timerDuration, timeLeftFromPrevious + bonusTime);
+        _timeLeft = Mathf.Min(timerDuration, dualStep + timeLeftFromPrevious + bonusTime);
         RefreshView();
         yield return null;
     }
@@ -39,6 +42,14 @@ public class TimerPanelUIController : MonoBehaviour
     {
         SplitMode = TimerSplitModeEnum.Many;
         Setup(timerDuration);
+        // A mark on the bar where each marker's time runs out.
+        foreach (float markerDuration in markerDurations)
+        {
+            RectTransform marker = Instantiate(_markerTemplate, _panelTransform);
+            marker.anchorMin = marker.anchorMax = new Vector2(markerDuration / timerDuration, 0.5f);
+            marker.gameObject.SetActive(true);
+            _markers.Add(marker);
+        }
     }
 
     private void Setup(float timerDuration)
@@ -47,6 +58,8 @@ public class TimerPanelUIController : MonoBehaviour
         _timeLeft = timerDuration;
         _dualStep = 0f;
         IsStarted = false;
+        _markers.ForEach(marker => Destroy(marker.gameObject));
+        _markers.Clear();
         RefreshView();
     }
 
@@ -79,6 +92,7 @@ public class TimerPanelUIController : MonoBehaviour
     public IEnumerator DoAlertTimeFreeze()
     {
         _timeFrozen = true;
+        StopTimer();
         yield return _panelTransform.DOPunchScale(Vector3.one * 0.1f, 0.3f).WaitForCompletion();
     }
 

@@ -26,6 +26,9 @@ public static class Inspector
     // Buttons that sit inside a panel rather than beside their handler's component, by the button's name.
     public static readonly Dictionary<string, Type> Inside = new Dictionary<string, Type>();
 
+    // A handler's button that its panel holds under another name, by the handler's button name.
+    public static readonly Dictionary<string, string> Renamed = new Dictionary<string, string>();
+
     // Objects that start hidden in the scene and are shown by the game's code, by component type or object name.
     public static readonly HashSet<Type> Hidden = new HashSet<Type>();
     public static readonly HashSet<string> HiddenNames = new HashSet<string>();
@@ -97,8 +100,11 @@ public static class Inspector
             {
                 string name = handler.Name.Substring(2, handler.Name.Length - 7);
                 if (mb2.transform.Find(name) != null) continue;
-                var button = (Button)Make(typeof(Button), name, mb2, depth);
+                // The panel's own button where it holds one, else a new one in the panel or beside the handler.
                 Component panel = Inside.TryGetValue(name, out Type panelType) ? mb2.GetComponentInChildren(panelType, true) : null;
+                Transform own = panel?.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == (Renamed.TryGetValue(name, out string held) ? held : name));
+                if (own != null) { Wire(own.GetComponent<Button>() ?? own.gameObject.AddComponent<Button>(), handler, mb2); continue; }
+                var button = (Button)Make(typeof(Button), name, mb2, depth);
                 if (panel != null) button.transform.SetParent(panel.transform, false);
             }
     }
@@ -156,17 +162,19 @@ public static class Inspector
         if (parent is RectTransform && type.Assembly == typeof(Main).Assembly) go.AddComponent<CanvasGroup>();
         if (c is Button button && owner is MonoBehaviour mb)
         {
-            // A handler's optional arguments keep their defaults, as the scene's button events leave them.
-            MethodInfo handler = ClickHandlers(owner.GetType()).FirstOrDefault(m => m.Name == "On" + name + "Click");
-            if (handler != null) button.onClick.AddListener(() => handler.Invoke(mb, handler.GetParameters().Select(p => p.DefaultValue).ToArray()));
+            MethodInfo handler = ClickHandlers(owner.GetType()).FirstOrDefault(m => m.Name.Equals("On" + name + "Click", StringComparison.OrdinalIgnoreCase));
+            if (handler != null) Wire(button, handler, mb);
         }
         if (!(c is Transform)) Fill(c, depth + 1);
-        go.SetActive(!Hidden.Contains(type));
+        go.SetActive(!Hidden.Contains(type) && !HiddenNames.Contains(name));
         return c;
     }
 
     // A button's handlers: "On<Name>Click" methods that the button can call with no argument.
-    static IEnumerable<MethodInfo> ClickHandlers(Type type) { return type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Click") && m.GetParameters().All(p => p.IsOptional)); }
+    static IEnumerable<MethodInfo> ClickHandlers(Type type) { return type.GetMethods(All).Where(m => m.Name.StartsWith("On") && m.Name.EndsWith("Click", StringComparison.OrdinalIgnoreCase) && m.GetParameters().All(p => p.IsOptional)); }
+
+    // A handler's optional arguments keep their defaults, as the scene's button events leave them.
+    static void Wire(Button button, MethodInfo handler, MonoBehaviour owner) { button.onClick.AddListener(() => handler.Invoke(owner, handler.GetParameters().Select(p => p.DefaultValue).ToArray())); }
 
     static T Named<T>(T obj, string name) where T : UnityEngine.Object { obj.name = name; return obj; }
 

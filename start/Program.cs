@@ -51,9 +51,9 @@ public static class Program
             typeof(NoSkipperAvailablePanelUIController), typeof(OpenChestNowPanelUIController), typeof(PausePanelUIController), typeof(PreviewBoosterPanelUIController), typeof(ReceiveGiftPanelUIController),
             typeof(ShopUIController), typeof(SkipUnicPanelUIController), typeof(ChooseGameModePanelUIController), typeof(ChoosePackToDiscoverPanelUIController), typeof(ConfirmQuitPanelUIController), typeof(SettingsPanelUIController), typeof(RateGamePanelUIController), typeof(SpoilUnicPanelUIController), typeof(TutorialBottomPanelUIController), typeof(TutorialStartOrContinuePanelUIController), typeof(UnicRushPanelUIController) })
             Inspector.Hidden.Add(panel);
-        Inspector.HiddenNames.UnionWith(new[] { "MessageBoxPanel", "ToastPanel" });
+        Inspector.HiddenNames.UnionWith(new[] { "MessageBoxPanel", "ToastPanel", "MarkerTemplate" });
         foreach (var (panel, buttons) in new[] { (typeof(ConfirmQuitPanelUIController), "ConfirmQuit CancelQuit"), (typeof(PausePanelUIController), "Resume Abandon"),
-            (typeof(TutorialStartOrContinuePanelUIController), "TutorialStartOrContinue"), (typeof(ChooseGameModePanelUIController), "ChooseUnlimitedTimeMode ChooseUnlimitedFlipMode ChooseNormalMode"),
+            (typeof(TutorialStartOrContinuePanelUIController), "TutorialStartOrContinue"), (typeof(ChooseGameModePanelUIController), "ChooseUnlimitedTimeMode ChooseUnlimitedFlipMode ChooseNormalMode GetMoreUnlimitedTimeToken GetMoreUnlimitedFlipToken"),
             (typeof(PreviewBoosterPanelUIController), "BackFromPreviewBooster GetMoreBooster ValidatePreviewBooster"), (typeof(BuyGameModePanelUIController), "ValidateBuyGameModeToken"),
             (typeof(SkipUnicPanelUIController), "ValidateSkipUnic"), (typeof(SpoilUnicPanelUIController), "ValidateSpoilUnic"), (typeof(UnicRushPanelUIController), "ValidateUnicRush"),
             (typeof(EndOfGamePanelUIController), "SkipEndOfGame"), (typeof(NoSkipperAvailablePanelUIController), "WatchVideo AskAFriend ContinueAfterTimeOver"),
@@ -61,6 +61,7 @@ public static class Program
             (typeof(SettingsPanelUIController), "DiscardSettingsPopup"), (typeof(ShopUIController), "RestorePurchase BackFromShopPanel") })
             foreach (string button in buttons.Split(' ')) Inspector.Inside[button + "Button"] = panel;
         Inspector.Inside["BackFromBuyGameModePanel"] = typeof(BuyGameModePanelUIController);
+        Inspector.Renamed["WatchVideoButton"] = "WatchAdsButton";
     }
 
     // Plays the editor and the engine's start: the global controllers, Main's loading, then the menu.
@@ -76,6 +77,9 @@ public static class Program
             // The board's shapes sit in the game zone, which the view centres on the camera.
             Transform game = UnityEngine.Object.FindObjectOfType<GameViewController>().transform;
             game.Find("ShapeContainer").SetParent(game.Find("GameZone"), false);
+            // The continue button shows once a way to continue is taken.
+            Transform noSkipper = UnityEngine.Object.FindObjectOfType<GameUIController>().GetComponentInChildren<NoSkipperAvailablePanelUIController>(true).transform;
+            noSkipper.Find("ContinueAfterTimeOverButton").SetParent(noSkipper.Find("ContinueButtonPanel"), false);
         });
         var main = Inspector.Create("Global Controllers", null, typeof(Main), typeof(AchievementsManager), typeof(FirebaseManager), typeof(IAPManager), typeof(SoundManager),
             typeof(RemoteConfigManager), typeof(NotificationsManager), typeof(AnalyticsManager), typeof(AdsManager), typeof(MessageBoxUIController), typeof(CrashReporter),
@@ -91,6 +95,9 @@ public static class Program
         Engine.Run(2f);
         ShopButtons(main.GetComponent<PurchaseController>());
         NewButton(main.transform.Find("MessageBoxPanel"), "MessageBoxOkButton").onClick.AddListener(main.GetComponent<MessageBoxUIController>().Hide);
+        // The message box's and the toast's texts sit in their panels.
+        foreach (var (panel, parts) in new[] { ("MessageBoxPanel", "MessageBoxTitle MessageBoxDescription"), ("ToastPanel", "ToastInnerPanelRectTransform ToastDiscardButton ToastDescription") })
+            foreach (string part in parts.Split(' ')) main.transform.Find(part).SetParent(main.transform.Find(panel), false);
     }
 
     // Runs one typed command and half a second of frames after it; false once the game quits.
@@ -119,7 +126,11 @@ public static class Program
     static void Scene(params Type[] controllers)
     {
         foreach (Type type in Inspector.Shared.Keys.ToList()) if (!Inspector.Shared[type]) Inspector.Shared.Remove(type);
-        Inspector.Create("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+        // The scene's camera: orthographic, in front of the board.
+        GameObject camera = Inspector.Create("Main Camera", null, typeof(Camera));
+        camera.tag = "MainCamera";
+        camera.GetComponent<Camera>().orthographic = true;
+        camera.transform.position = new Vector3(0f, 0f, -10f);
         Transform canvas = Inspector.Create("Canvas", null, typeof(Canvas), typeof(CanvasScaler)).transform;
         Inspector.Create(controllers[0].Name.Replace("Controller", ""), canvas, controllers);
     }
@@ -211,7 +222,8 @@ public static class Program
             string text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text;
             float fill = go.GetComponent<Image>()?.fillAmount ?? 1f;
             if (fill < 1f) Console.WriteLine($"  {go.name}: {fill:P0}"); // gauges and timers
-            if (go.GetComponent<Button>() != null || !string.IsNullOrEmpty(text)) Console.WriteLine("  " + go.name + (!string.IsNullOrEmpty(text) ? ": " + text : " [button]"));
+            Button button = go.GetComponent<Button>();
+            if (button != null || !string.IsNullOrEmpty(text)) Console.WriteLine("  " + go.name + (!string.IsNullOrEmpty(text) ? ": " + text : button.interactable ? " [button]" : " [button, disabled]"));
         }
         if (DG.DeAudio.DeAudioManager.sources.Any(source => source.groupId == DG.DeAudio.DeAudioGroupId.Music && Time.time - source.startTime < 1f)) Console.WriteLine("  (music playing)");
         ShowShapes();

@@ -26,10 +26,12 @@ public class JobTests
         string[] start = { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "wait 2", "click ValidatePreviewBoosterButton", "wait 1" };
         string[] abandon = { "click PauseButton", "click AbandonButton", "click ConfirmQuitButton", "wait 2" };
         while (Progress.SkipperStock.Count > 0) foreach (string command in start.Concat(abandon)) Program.Do(command);
-        foreach (string command in start.Concat(new[] { "pinch", "wait 60", "click WatchVideoButton" })) Program.Do(command);
+        foreach (string command in start.Concat(new[] { "pinch", "wait 60" })) Program.Do(command);
+        Assert.False(Play.Visible("ContinueAfterTimeOverButton"));
+        Program.Do("click WatchAdsButton");
         Assert.Equal("Timer refilled.", Play.Text("StatusText"));
         Program.Do("click ContinueAfterTimeOverButton");
-        Assert.False(Play.Visible("WatchVideoButton"));
+        Assert.False(Play.Visible("WatchAdsButton"));
         Assert.Contains(Program.Shapes(), shape => shape.IsTrueUnic);
         foreach (string command in abandon) Program.Do(command);
         Assert.Empty(Program.Shapes());

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [Collection("Game")]
@@ -127,10 +128,56 @@ public class RoundRulesTests : IDisposable
 
         stock.ConsumeSkippers(stock.Count);
         ShapeController next = shapes.Single(s => s.IsTrueUnic);
-        RunUntil(() => Visible("ContinueAfterTimeOverButton"));
+        RunUntil(() => Visible("WatchAdsButton"));
         Assert.False(Visible("ValidateSkipUnicButton"));
         Assert.True(next.IsTrueUnic);
         Assert.Equal(0, stock.Count);
+    }
+
+    [Fact]
+    public void AUnicFoundPastItsDualStepStartsTheNextOneShorterByTheMalus()
+    {
+        ShapeController[] shapes = StartNormalRound();
+        GameUIController ui = UnityEngine.Object.FindObjectOfType<GameUIController>();
+        ShapeController unic = shapes.Single(s => s.IsTrueUnic);
+        RunUntil(() => ui.TimeLeftBeforeDualTime < -2f);
+        float malus = ui.TimeLeftBeforeDualTime;
+        Tap(unic);
+        Tap(unic);
+        RunUntil(() => shapes.Count(s => s.IsTrueUnic) == 1 && !unic.IsTrueUnic);
+        float full = ScriptableObjectsManager.GameConfig.GetNormalTimer(UserDataManager.NbFilledDeckItem, shapes.Count(s => s.IsDoublon) / 2, out _);
+        Assert.True(ui.TimeLeftBeforeDualTime <= full + malus);
+    }
+
+    [Fact]
+    public void ATimeFreezeJustBeforeTheRushLeavesTheRushTimerRunningToItsEnd()
+    {
+        Play.Tutorial();
+        Play.Round(); // the deck's XP now brings the unic rush
+        Assert.True(Completion.LevelCollection.WillCurrentDeckTriggerUnishRush);
+        Play.Gifts();
+        foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "click ValidatePreviewBoosterButton", "wait 2" }) Program.Do(command);
+        ShapeController[] shapes = Program.Shapes();
+        int freezes = Completion.TimeFreezeBoostStock;
+        // The unics are found until the next one brings the rush; that one is found under a time freeze.
+        for (int pairs = shapes.Count(s => s.IsDoublon) / 2; pairs > ScriptableObjectsManager.Settings.NbDoublonLeftToTriggerUnicRush; pairs--)
+        {
+            Program.Do("wait 1"); // input reopens
+            if (pairs == ScriptableObjectsManager.Settings.NbDoublonLeftToTriggerUnicRush + 1) Program.Do("click BoosterTimeFreezeButton");
+            ShapeController unic = shapes.Single(s => s.IsTrueUnic);
+            Tap(unic);
+            Tap(unic);
+            RunUntil(() => !unic.IsTrueUnic && (shapes.Count(s => s.IsTrueUnic) == 1 || Visible("ValidateUnicRushButton")));
+        }
+        Assert.Equal(freezes - 1, Completion.TimeFreezeBoostStock);
+        RunUntil(() => Visible("ValidateUnicRushButton"));
+        Program.Do("click ValidateUnicRushButton");
+        Image timer = UnityEngine.Object.FindObjectOfType<TimerPanelUIController>().transform.Find("FillImage").GetComponent<Image>();
+        float start = timer.fillAmount;
+        Program.Do("wait 2");
+        Assert.True(timer.fillAmount < start);
+        RunUntil(() => Visible("SkipEndOfGameButton"));
+        Assert.Contains(shapes, s => s.Uniqueness == UniquenessEnum.FlippedTrueUnicSpoiled);
     }
 
     [Fact]
