@@ -14,13 +14,15 @@ public class InAppPurchaseLibrarySO : ScriptableObject
     [SerializeField] private InAppPurchaseSO _unlimitedTimeToken_ForXHours;
     [SerializeField] private InAppPurchaseSO _unlimitedTimeToken_Forever;
     [SerializeField] private InAppPurchaseSO _unlockNextSlot;
+    [SerializeField] private List<InAppPurchaseSO> _coinPacks = new List<InAppPurchaseSO>();
 
     /// <summary>
-    /// The named products that are not obsolete.
+    /// The named products and the coin packs that are not obsolete.
     /// </summary>
     public List<InAppPurchaseSO> GetAllValidIAPs()
     {
         var iaps = new List<InAppPurchaseSO> { _increaseSkipperStockSize_1, _increaseSkipperStockSize_2, _unlimitedFlipToken_ForXHours, _unlimitedFlipToken_Forever, _unlimitedTimeToken_ForXHours, _unlimitedTimeToken_Forever, _unlockNextSlot };
+        iaps.AddRange(_coinPacks);
         return iaps.FindAll(e => e != null && !e.IsObsolete);
     }
 

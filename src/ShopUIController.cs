@@ -9,12 +9,20 @@ using UnityEngine.UI;
 public class ShopUIController : MonoBehaviour
 {
     [SerializeField] private Transform _panelTransform;
+    [SerializeField] private GameObject _coinsSection;
+    [SerializeField] private GameObject _skippersSection;
+    [SerializeField] private GameObject _boostersSection;
+    [SerializeField] private GameObject _otherItemsSection;
 
     public ShopFilterEnum Filter { get; private set; }
 
     public IEnumerator DoDisplayPanel(ShopFilterEnum filter)
     {
         Filter = filter;
+        _coinsSection.SetActive(filter == ShopFilterEnum.NoFilter || filter == ShopFilterEnum.CoinsOnly);
+        _skippersSection.SetActive(filter == ShopFilterEnum.NoFilter || filter == ShopFilterEnum.SkippersOnly);
+        _boostersSection.SetActive(filter == ShopFilterEnum.NoFilter || filter == ShopFilterEnum.Boosters);
+        _otherItemsSection.SetActive(filter == ShopFilterEnum.NoFilter);
         gameObject.SetActive(true);
         _panelTransform.localScale = Vector3.zero;
         yield return _panelTransform.DOScale(1f, 0.3f).SetEase(Ease.OutBack).WaitForCompletion();

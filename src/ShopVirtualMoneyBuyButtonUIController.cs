@@ -10,10 +10,17 @@ public class ShopVirtualMoneyBuyButtonUIController : MonoBehaviour
     [SerializeField] private Button _button;
     [SerializeField] private TextMeshProUGUI _priceText;
     [SerializeField] private GameObject _paidMark;
+    [SerializeField] private VirtualMoneyPurchaseSO _virtualMoneyPurchase;
+
+    private void Awake()
+    {
+        _button.onClick.AddListener(() => GameObject.Find("Global Controllers").GetComponent<PurchaseController>().OnVirtualMoneyBuyButtonClick(_virtualMoneyPurchase));
+    }
 
     public void RefreshView(bool hasPaid, bool interactable = true)
     {
         _button.interactable = interactable && !hasPaid;
+        _priceText.text = _virtualMoneyPurchase.Price.ToString();
         if (_paidMark != null)
         {
             _paidMark.SetActive(hasPaid);

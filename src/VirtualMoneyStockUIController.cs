@@ -13,6 +13,11 @@ public class VirtualMoneyStockUIController : MonoBehaviour, IVirtualMoneyFlowDes
 
     public Vector3 FlowDestinationPosition => transform.position;
 
+    private void Start()
+    {
+        RefreshView();
+    }
+
     public void RefreshView()
     {
         var completion = UserDataManager.GameCompletion;

@@ -26,6 +26,9 @@ public static class Inspector
     // Buttons that sit inside a panel rather than beside their handler's component, by the button's name.
     public static readonly Dictionary<string, Type> Inside = new Dictionary<string, Type>();
 
+    // Controllers whose button is on their own object.
+    public static readonly HashSet<Type> OwnButton = new HashSet<Type>();
+
     // A handler's button that its panel holds under another name, by the handler's button name.
     public static readonly Dictionary<string, string> Renamed = new Dictionary<string, string>();
 
@@ -148,6 +151,7 @@ public static class Inspector
             return type == typeof(GameObject) ? (object)prefab : prefab.GetComponent(type);
         }
         if (Shared.TryGetValue(type, out Component shared)) return shared;
+        if (type == typeof(Button) && owner is Component self && OwnButton.Contains(self.GetType())) return self.gameObject.AddComponent<Button>();
         if (depth > 6 || type.IsAbstract || type == typeof(Component) || type == typeof(MonoBehaviour) || type == typeof(Behaviour)) return null;
         var go = new GameObject(name);
         Transform parent = (owner as Component)?.transform;
@@ -175,6 +179,10 @@ public static class Inspector
 
     // A handler's optional arguments keep their defaults, as the scene's button events leave them.
     static void Wire(Button button, MethodInfo handler, MonoBehaviour owner) { button.onClick.AddListener(() => handler.Invoke(owner, handler.GetParameters().Select(p => p.DefaultValue).ToArray())); }
+
+    // A serialized field that the scene points at an asset, as the editor sets it, and a field's value.
+    public static void Set(object owner, string field, object value) { owner.GetType().GetField(field, All).SetValue(owner, value); }
+    public static object Get(object owner, string field) { return owner.GetType().GetField(field, All).GetValue(owner); }
 
     static T Named<T>(T obj, string name) where T : UnityEngine.Object { obj.name = name; return obj; }
 

@@ -62,6 +62,7 @@ public static class Program
             foreach (string button in buttons.Split(' ')) Inspector.Inside[button + "Button"] = panel;
         Inspector.Inside["BackFromBuyGameModePanel"] = typeof(BuyGameModePanelUIController);
         Inspector.Renamed["WatchVideoButton"] = "WatchAdsButton";
+        Inspector.OwnButton.UnionWith(new[] { typeof(ShopVirtualMoneyBuyButtonUIController), typeof(ShopMultiVirtualMoneyBuyButtonUIController) });
     }
 
     // Plays the editor and the engine's start: the global controllers, Main's loading, then the menu.
@@ -77,9 +78,14 @@ public static class Program
             // The board's shapes sit in the game zone, which the view centres on the camera.
             Transform game = UnityEngine.Object.FindObjectOfType<GameViewController>().transform;
             game.Find("ShapeContainer").SetParent(game.Find("GameZone"), false);
-            // The continue button shows once a way to continue is taken.
+            // The continue button shows once a way to continue is taken, the skipper refill until then.
             Transform noSkipper = UnityEngine.Object.FindObjectOfType<GameUIController>().GetComponentInChildren<NoSkipperAvailablePanelUIController>(true).transform;
             noSkipper.Find("ContinueAfterTimeOverButton").SetParent(noSkipper.Find("ContinueButtonPanel"), false);
+            noSkipper.Find("RefillSkipperBuyButton").SetParent(noSkipper.Find("RefillSkipperButtonPanel"), false);
+            // Its buy buttons refer to the library's purchases, as the scene's asset references do.
+            VirtualMoneyPurchaseLibrarySO library = ScriptableObjectsManager.VirtualMoneyPurchaseLibrary;
+            Inspector.Set(noSkipper.GetComponentInChildren<ShopVirtualMoneyBuyButtonUIController>(true), "_virtualMoneyPurchase", library.RefillSkippers);
+            Inspector.Set(noSkipper.GetComponentInChildren<ShopMultiVirtualMoneyBuyButtonUIController>(true), "_virtualMoneyPurchases", Inspector.Get(library, "_continueWithCoinPurchases"));
         });
         var main = Inspector.Create("Global Controllers", null, typeof(Main), typeof(AchievementsManager), typeof(FirebaseManager), typeof(IAPManager), typeof(SoundManager),
             typeof(RemoteConfigManager), typeof(NotificationsManager), typeof(AnalyticsManager), typeof(AdsManager), typeof(MessageBoxUIController), typeof(CrashReporter),
@@ -135,14 +141,21 @@ public static class Program
         Inspector.Create(controllers[0].Name.Replace("Controller", ""), canvas, controllers);
     }
 
-    // The shop's buttons: the coin items and the store's products, each calling the purchase controller with its item.
+    // The shop's buttons in its sections: the coin items and the store's products, each calling the purchase controller with its item.
     static void ShopButtons(PurchaseController purchase)
     {
         Transform shop = purchase.GetComponentInChildren<ShopUIController>(true).transform;
+        InAppPurchaseLibrarySO store = ScriptableObjectsManager.InAppPurchaseLibrary;
         foreach (VirtualMoneyPurchaseSO item in Inspector.Assets<VirtualMoneyPurchaseSO>("Shop").Append(ScriptableObjectsManager.VirtualMoneyPurchaseLibrary.RefillSkippers))
-            NewButton(shop, "Buy_" + item.ID).onClick.AddListener(() => purchase.OnVirtualMoneyBuyButtonClick(item));
-        foreach (InAppPurchaseSO iap in ScriptableObjectsManager.InAppPurchaseLibrary.GetAllValidIAPs())
-            NewButton(shop, "Buy_" + iap.ID).onClick.AddListener(() => purchase.OnStoreBuyButtonClick(iap));
+        {
+            string section = item == ScriptableObjectsManager.VirtualMoneyPurchaseLibrary.RefillSkippers ? "SkippersSection" : item.Payouts.All(p => p.PayoutType <= VirtualMoneyPayoutType.Booster_FlipBunch) ? "BoostersSection" : "OtherItemsSection";
+            NewButton(shop.Find(section), "Buy_" + item.ID).onClick.AddListener(() => purchase.OnVirtualMoneyBuyButtonClick(item));
+        }
+        foreach (InAppPurchaseSO iap in store.GetAllValidIAPs())
+        {
+            string section = iap.Payouts.Count > 0 ? "CoinsSection" : iap == store.IncreaseSkipperStockSize_1 || iap == store.IncreaseSkipperStockSize_2 ? "SkippersSection" : "OtherItemsSection";
+            NewButton(shop.Find(section), "Buy_" + iap.ID).onClick.AddListener(() => purchase.OnStoreBuyButtonClick(iap));
+        }
     }
 
     static Button NewButton(Transform parent, string name)

@@ -181,6 +181,32 @@ public class RoundRulesTests : IDisposable
     }
 
     [Fact]
+    public void WithNoSkipperCoinsContinueATimeOverAtARisingPriceAndWhenShortTheCoinShopOpens()
+    {
+        Play.Tutorial();
+        Completion.SkipperStock.ConsumeSkippers(Completion.SkipperStock.Count);
+        Play.Gifts();
+        foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "click ValidatePreviewBoosterButton", "wait 2" }) Program.Do(command);
+        int lastPrice = 0, paid = 0;
+        for (int coins = Completion.CoinStock; ; coins = Completion.CoinStock)
+        {
+            RunUntil(() => Visible("ContinueWithCoinBuyButton"));
+            int price = int.Parse(Engine.AllGameObjects.First(g => g.name == "ContinueWithCoinBuyButton").transform.Find("PriceText").GetComponent<TMPro.TMP_Text>().text);
+            Assert.True(price > lastPrice);
+            lastPrice = price;
+            Program.Do("click ContinueWithCoinBuyButton");
+            if (coins < price) break;
+            Assert.Equal(coins - price, Completion.CoinStock);
+            paid++;
+            Program.Do("click ContinueAfterTimeOverButton");
+            Assert.Single(Program.Shapes(), s => s.IsTrueUnic);
+        }
+        Assert.True(paid > 0);
+        Assert.True(Visible("Buy_coins_100"));
+        Assert.False(Visible("Buy_hint_3"));
+    }
+
+    [Fact]
     public void ABoosterIsSpentOnUseAndRefusedAtZero()
     {
         Completion.TansacGiveTutoBoosters();
