@@ -1,3 +1,7 @@
+/*
+ * The menu's achievements button: shows the achievements list once the game services are
+ * signed in, and otherwise tries to sign in.
+ */
 using UnityEngine;
 
 public class AchievementsButtonUIController : MonoBehaviour

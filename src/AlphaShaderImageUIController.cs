@@ -1,3 +1,6 @@
+/*
+ * An image that fades in when shown and is hidden at once, its alpha back to zero.
+ */
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,3 +1,7 @@
+/*
+ * Base of the gift panels: parked below the screen on wake, it waits for a tap to move on,
+ * unwraps the gift box and asks the menu to animate what the current gift part adds.
+ */
 using System;
 using System.Collections;
 using DG.Tweening;

@@ -1,3 +1,6 @@
+/*
+ * One booster of a round: shows its stock, dims when it is not allowed or empty, and bumps.
+ */
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

@@ -1,3 +1,7 @@
+/*
+ * The panel opened for an unlimited mode with no token: shows the mode's title and token
+ * stock, and shakes the stock when there is not enough.
+ */
 using System.Collections;
 using DG.Tweening;
 using TMPro;

@@ -1,3 +1,7 @@
+/*
+ * One image of the pack carrousel: the pattern's material, or the mystery image when there is
+ * none.
+ */
 using UnityEngine;
 using UnityEngine.UI;
 

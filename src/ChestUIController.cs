@@ -1,8 +1,11 @@
+/*
+ * A wood or gold chest of the menu: its content out of its size, the countdown until it is
+ * ready, a ready mark, and a punch when virtual money flows out of it or into it.
+ */
 using System;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class ChestUIController : MonoBehaviour, IVirtualMoneyFlowOrigin, IVirtualMoneyFlowDestination
 {

@@ -1,3 +1,6 @@
+/*
+ * The menu's wood and gold chests, found by money type and refreshed together.
+ */
 using UnityEngine;
 
 public class ChestsPanelUIController : MonoBehaviour

@@ -1,3 +1,6 @@
+/*
+ * Chevrons that unfold over the game screen and fold back, alone or as one quick pass.
+ */
 using System.Collections;
 using DG.Tweening;
 using UnityEngine;

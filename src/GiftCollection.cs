@@ -1,3 +1,7 @@
+/*
+ * The player's gifts waiting to be opened, oldest first; a shard gift takes the shard the
+ * player chose.
+ */
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,8 @@
+/*
+ * The gifts and their parts (level completed, booster, mode token, pack token, coins, wood or
+ * gold, pattern pack, pattern pack shard): each part adds itself to a completion offset and gives
+ * its name, preview, tip, message and menu animation.
+ */
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,3 +1,6 @@
+/*
+ * Where a flow of coins, wood or gold starts on screen, and the animation it plays there.
+ */
 using UnityEngine;
 
 public interface IVirtualMoneyFlowOrigin

@@ -1,3 +1,8 @@
+/*
+ * The menu's preview of one pack type's collection: counts the complete packs not yet owned
+ * and lists the packs not owned (complete, collecting, then mysterious), read from the player's
+ * progress each time.
+ */
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;

@@ -1,3 +1,6 @@
+/*
+ * The pause panel of a round, scaled in and out.
+ */
 using System.Collections;
 using DG.Tweening;
 using UnityEngine;

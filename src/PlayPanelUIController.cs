@@ -1,3 +1,6 @@
+/*
+ * MonoBehaviour component with no fields or behaviour of its own.
+ */
 using UnityEngine;
 
 public class PlayPanelUIController : MonoBehaviour

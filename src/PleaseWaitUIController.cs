@@ -1,3 +1,6 @@
+/*
+ * The please-wait panel, shown while the board's picture is made for sharing.
+ */
 using UnityEngine;
 
 public class PleaseWaitUIController : MonoBehaviour

@@ -1,3 +1,7 @@
+/*
+ * The panel before a round that shows the booster stocks, with a button to get more outside
+ * the tutorial.
+ */
 using System.Collections;
 using DG.Tweening;
 using TMPro;

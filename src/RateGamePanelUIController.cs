@@ -1,10 +1,8 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
+/*
+ * The panel asking the player to rate the game: opens the store page, or closes for later.
+ */
 using DG.Tweening;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class RateGamePanelUIController : MonoBehaviour
 {

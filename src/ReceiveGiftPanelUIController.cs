@@ -1,10 +1,11 @@
+/*
+ * Opens the player's awaiting gifts one after another, each in the panel made for its kind,
+ * and passes their requests to animate the menu on.
+ */
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using DG.Tweening;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class ReceiveGiftPanelUIController : MonoBehaviour
 {

@@ -1,10 +1,8 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
+/*
+ * The settings panel: the music and sound toggles, saved at once.
+ */
 using DG.Tweening;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class SettingsPanelUIController : MonoBehaviour
 {

@@ -1,6 +1,7 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
+/*
+ * A shop buy button for one of several purchases of an item: its index, and interactable until
+ * paid, with a paid mark.
+ */
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,10 +1,9 @@
-using System;
+/*
+ * The shop panel: opens with a filter, punches on a purchase and toasts when coins are short.
+ */
 using System.Collections;
-using System.Collections.Generic;
 using DG.Tweening;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class ShopUIController : MonoBehaviour
 {

@@ -1,6 +1,6 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
+/*
+ * A shop buy button paid with virtual money: interactable until paid, with a paid mark.
+ */
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,10 +1,10 @@
-using System;
+/*
+ * The panel shown when the unic is skipped, with the number of skippers it takes.
+ */
 using System.Collections;
-using System.Collections.Generic;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class SkipUnicPanelUIController : MonoBehaviour
 {

@@ -1,10 +1,10 @@
-using System;
+/*
+ * The round's skipper stock counter, scaled in and out.
+ */
 using System.Collections;
-using System.Collections.Generic;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class SkipperStockPanelUIController : MonoBehaviour
 {

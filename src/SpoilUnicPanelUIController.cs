@@ -1,10 +1,9 @@
-using System;
+/*
+ * The panel shown when the unic is spoiled, scaled in and out.
+ */
 using System.Collections;
-using System.Collections.Generic;
 using DG.Tweening;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class SpoilUnicPanelUIController : MonoBehaviour
 {

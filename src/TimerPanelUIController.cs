@@ -1,3 +1,7 @@
+/*
+ * The round's timer bar: counts down unless frozen, can be refilled or extended, and in dual
+ * split mode drops to its dual step once the unic is found.
+ */
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;

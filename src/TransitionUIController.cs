@@ -1,9 +1,8 @@
-using System;
+/*
+ * The transition between scenes: waits its duration, then loads the next scene.
+ */
 using System.Collections;
-using System.Collections.Generic;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 using UnityEngine.SceneManagement;
 

@@ -1,9 +1,9 @@
-using System;
+/*
+ * The tutorial's message panel at the bottom of the screen; a blocking message waits for a tap.
+ */
 using System.Collections;
-using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class TutorialBottomPanelUIController : MonoBehaviour
 {

@@ -1,9 +1,8 @@
-using System;
+/*
+ * A mask of the menu's tutorial over the screen, shown at once or after a delay, and hidden.
+ */
 using System.Collections;
-using System.Collections.Generic;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class TutorialMaskUIController : MonoBehaviour
 {

@@ -1,10 +1,9 @@
-using System;
+/*
+ * The panel that starts or continues a round's tutorial, in the mode it is opened with.
+ */
 using System.Collections;
-using System.Collections.Generic;
 using DG.Tweening;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class TutorialStartOrContinuePanelUIController : MonoBehaviour
 {

@@ -1,10 +1,9 @@
-using System;
+/*
+ * The panel that announces the unic rush of a round.
+ */
 using System.Collections;
-using System.Collections.Generic;
 using DG.Tweening;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class UnicRushPanelUIController : MonoBehaviour
 {

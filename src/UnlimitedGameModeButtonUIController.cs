@@ -1,7 +1,6 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using TMPro;
+/*
+ * The button of an unlimited game mode, interactable only while a token of that mode is owned.
+ */
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -20,8 +20,8 @@ public static class UserDataManager
 
     public static void Load()
     {
-        // Game completion is loaded compressed and encrypted; null is replaced by a fresh
-        // GameCompletion.
+        // Game completion is loaded from its backup copy when one is left, and a load error is
+        // raised when it cannot be read; null is replaced by a fresh GameCompletion.
         GameCompletion = SaveGameHelper.Load<GameCompletion>(SaveGameFormat.Binary, SaveGameContainer.File, ScriptableObjectsManager.Settings.SavedGameCompletionFileName, hasBackup: true, notifyIfException: true);
         if (GameCompletion == null)
         {

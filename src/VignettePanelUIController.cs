@@ -1,9 +1,7 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using TMPro;
+/*
+ * The vignette shown over the board at the end of a round.
+ */
 using UnityEngine;
-using UnityEngine.UI;
 
 public class VignettePanelUIController : MonoBehaviour
 {

@@ -1,10 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
+/*
+ * One of the coin, wood and gold stock counters: shows the stock from the player's progress and
+ * punches when it changes or a flow lands on it.
+ */
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class VirtualMoneyStockUIController : MonoBehaviour, IVirtualMoneyFlowDestination
 {

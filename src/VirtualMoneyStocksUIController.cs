@@ -1,9 +1,7 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using TMPro;
+/*
+ * The coin, wood and gold stock counters, found by money type and refreshed together.
+ */
 using UnityEngine;
-using UnityEngine.UI;
 
 public class VirtualMoneyStocksUIController : MonoBehaviour
 {

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    public const string Help = "Commands: click NAME [N], tap X Y | tap SHAPE | tap, shapes, pinch, key escape, wait SECONDS, focus, unfocus, show, quit";
+    public const string Help = "Commands: click NAME [N], tap X Y | tap SHAPE | tap, shapes, pinch, key escape, wait SECONDS, focus, unfocus, push TEXT, show, quit";
 
     public static void Main(string[] args)
     {
@@ -107,6 +107,8 @@ public static class Program
             case "pinch": Pinch(); break;
             case "key": Input.SetKey(KeyCode.Escape, true); Engine.Frame(1f / 30f); Input.SetKey(KeyCode.Escape, false); break;
             case "focus": case "unfocus": Engine.SendApplicationFocus(words[0] == "focus"); Engine.SendApplicationPause(words[0] == "unfocus"); break;
+            // A push message, handed to the game as the messaging service hands it one while the app runs.
+            case "push": Firebase.Messaging.FirebaseMessaging.HostReceive(new Firebase.Messaging.FirebaseMessage { Notification = new Firebase.Messaging.FirebaseNotification { Body = line.Trim().Substring(4).Trim() } }); break;
             case "show": return true;
             case "quit": return false;
             default: Console.WriteLine("Unknown command. " + Help); return true;

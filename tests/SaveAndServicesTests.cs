@@ -99,6 +99,23 @@ public class SaveAndServicesTests : IDisposable
     }
 
     [Fact]
+    public void APushMessageShowsAsAToastInTheMenuAndInARound()
+    {
+        // Notifications start once the player has been asked about them, which the menu does after the tutorial.
+        UserDataManager.GameCompletion.TransacUserHasBeenAskedToAllowNotifications();
+        Program.Boot(_saveDir);
+        Program.Do("push Your chest is ready");
+        Assert.Equal("Your chest is ready", Play.Text("ToastDescription"));
+        Play.Gifts();
+        Program.Do("click PlayButton");
+        Program.Do("wait 2");
+        Assert.NotEmpty(Program.Shapes());
+        Assert.NotEqual("Your chest is ready", Play.Text("ToastDescription"));
+        Program.Do("push Your chest is ready");
+        Assert.Equal("Your chest is ready", Play.Text("ToastDescription"));
+    }
+
+    [Fact]
     public void PlayedMelodyNotesStayOnOnePentatonicScale()
     {
         int[] offsets = { 0, 2, 4, 7, 9, 12 };

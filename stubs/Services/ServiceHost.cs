@@ -9,7 +9,6 @@ namespace Stubs
     {
         public static RewardedAdOutcome RewardedAdOutcome = RewardedAdOutcome.Complete;
         public static Dictionary<string, object> RemoteConfigValues = new Dictionary<string, object>();
-        public static bool HasOptedOut;
         public static List<string> Log = new List<string>();
 
         public static void Record(string line)

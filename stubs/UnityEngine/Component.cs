@@ -8,19 +8,13 @@ namespace UnityEngine
         [NonSerialized] GameObject _gameObject;
         public GameObject gameObject { get { return _gameObject; } internal set { _gameObject = value; } }
         public Transform transform { get { return _gameObject.transform; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
-        public bool CompareTag(string t) { return _gameObject.tag == t; }
 
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public Component GetComponentInChildren(Type type, bool includeInactive = false) { return _gameObject.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-        public Component GetComponentInParent(Type type) { return _gameObject.GetComponentInParent(type); }
     }
 
     public class Behaviour : Component

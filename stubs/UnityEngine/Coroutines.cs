@@ -33,23 +33,6 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        float _until = -1f;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (_until < 0f) _until = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < _until) return true;
-                _until = -1f;
-                return false;
-            }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> _predicate;

@@ -58,6 +58,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Forget();
             SceneManager.Reset();
+            Firebase.Messaging.FirebaseMessaging.Reset();
             context = new MainThreadContext();
             SynchronizationContext.SetSynchronizationContext(context);
         }

@@ -30,7 +30,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public Scene scene { get { return new Scene(SceneData); } }
         internal SceneData SceneData { get { Transform p = transform._parent; return p != null ? p.gameObject.SceneData : _scene; } }
         internal bool IsPrefab { get { Transform p = transform._parent; return p != null ? p.gameObject.IsPrefab : _prefab; } }
@@ -58,8 +57,7 @@ namespace UnityEngine
                 return transform;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);

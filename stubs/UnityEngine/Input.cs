@@ -12,8 +12,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -23,7 +21,6 @@ namespace UnityEngine
         static readonly HashSet<object> held = new HashSet<object>();
         static readonly HashSet<object> pendingDown = new HashSet<object>(), pendingUp = new HashSet<object>();
         static HashSet<object> down = new HashSet<object>(), up = new HashSet<object>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount { get { return _touches.Length; } }
@@ -33,17 +30,14 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return held.Contains(button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return up.Contains(button); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static float GetAxis(string axisName) { return 0f; } // no wheel or stick here
 
         // ---- host setters (take effect from the next Engine.Frame) ----
         public static void SetTouches(params Touch[] touches) { _touches = touches ?? new Touch[0]; }
         public static void SetMousePosition(Vector3 position) { mousePosition = position; }
         public static void SetMouseButton(int button, bool pressed) { Set(button, pressed); }
         public static void SetKey(KeyCode key, bool pressed) { Set(key, pressed); }
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
         static void Set(object k, bool pressed)
         {
@@ -62,7 +56,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             _touches = new Touch[0];
-            held.Clear(); pendingDown.Clear(); pendingUp.Clear(); down.Clear(); up.Clear(); axes.Clear();
+            held.Clear(); pendingDown.Clear(); pendingUp.Clear(); down.Clear(); up.Clear();
             mousePosition = Vector3.zero;
         }
     }

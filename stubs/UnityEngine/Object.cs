@@ -32,12 +32,10 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.DestroyLater(obj, 0f); }
         public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { Engine.DontDestroy(target); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
@@ -52,10 +50,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, false, Tuple.Create(position, rotation)); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, false, Tuple.Create(position, rotation)); }
-        public static Object Instantiate(Object original) { return Clone(original, null, false, null); }
 
         // Copy of a whole GameObject tree (or a plain asset). Serialized fields of game scripts and all fields of
         // engine stand-ins are copied; references into the copied tree are remapped to the copies (like Unity).

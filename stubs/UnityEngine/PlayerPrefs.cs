@@ -30,14 +30,11 @@ namespace UnityEngine
         internal static void Forget() { _store = null; }
 
         public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; }
-        public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; }
         public static void SetString(string key, string value) { Remove(key); S.strings[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return S.ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return S.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return S.strings.TryGetValue(key, out string v) ? v : defaultValue; }
         public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
         public static void DeleteKey(string key) { Remove(key); }
-        public static void DeleteAll() { _store = new Store(); }
         public static void Save()
         {
             if (_store == null) return;

@@ -10,7 +10,7 @@ namespace UnityEngine.SceneManagement
     internal sealed class SceneData
     {
         public string name;
-        public int handle, buildIndex = -1;
+        public int handle;
         public bool loaded;
     }
 
@@ -20,16 +20,8 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
         public string name { get { return data?.name; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
-        public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
         public int handle { get { return data != null ? data.handle : 0; } }
         public bool IsValid() { return data != null; }
-        public GameObject[] GetRootGameObjects()
-        {
-            SceneData d = data;
-            return Engine.LiveObjects().Where(g => g.transform._parent == null && !g._prefab && g._scene == d && d != null).ToArray();
-        }
-        public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-        public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
         public override bool Equals(object o) { return o is Scene s && s.data == data; }
         public override int GetHashCode() { return handle; }
     }
@@ -39,7 +31,6 @@ namespace UnityEngine.SceneManagement
         sealed class Pending { public SceneData scene; public LoadSceneMode mode; public AsyncOperation op; public bool unload; }
 
         static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-        static readonly List<string> buildOrder = new List<string>();
         static List<SceneData> scenes = new List<SceneData>();
         static List<Pending> pending = new List<Pending>();
         internal static SceneData active, loading, dontDestroy;
@@ -50,7 +41,6 @@ namespace UnityEngine.SceneManagement
         internal static void Reset()
         {
             builders.Clear();
-            buildOrder.Clear();
             pending = new List<Pending>();
             loading = null;
             dontDestroy = new SceneData { name = "DontDestroyOnLoad", handle = -1, loaded = true };
@@ -60,7 +50,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void Register(string name, Action build)
         {
-            if (!buildOrder.Contains(name)) buildOrder.Add(name);
             builders[name] = build;
         }
 
@@ -77,16 +66,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadSceneAsync(sceneName, mode); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { LoadSceneAsync(sceneBuildIndex, mode); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= buildOrder.Count)
-            {
-                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings.");
-                return null;
-            }
-            return LoadSceneAsync(buildOrder[sceneBuildIndex], mode);
-        }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
             if (!builders.ContainsKey(sceneName))
@@ -94,7 +73,7 @@ namespace UnityEngine.SceneManagement
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
                 return null;
             }
-            var sd = new SceneData { name = sceneName, handle = ++nextHandle, buildIndex = buildOrder.IndexOf(sceneName) };
+            var sd = new SceneData { name = sceneName, handle = ++nextHandle };
             scenes.Add(sd);
             var p = new Pending { scene = sd, mode = mode, op = new AsyncOperation() };
             pending.Add(p);

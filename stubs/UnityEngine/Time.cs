@@ -7,7 +7,6 @@ namespace UnityEngine
         public static float time { get { return (float)_time; } }
         internal static double timeAsDouble { get { return _time; } }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get { return (float)_unscaled; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return (float)_unscaled; } }
         public static float timeSinceLevelLoad { get { return (float)(_time - _levelLoad); } }

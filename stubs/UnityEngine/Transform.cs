@@ -29,7 +29,6 @@ namespace UnityEngine
         }
         public Vector3 lossyScale { get { return _parent != null ? Vector3.Scale(_parent.lossyScale, _localScale) : _localScale; } }
         public Matrix4x4 localToWorldMatrix { get { return new Matrix4x4 { m00 = (rotation * new Vector3(lossyScale.x, 0f, 0f)).x }; } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 
         public Vector3 TransformPoint(Vector3 p)
@@ -53,7 +52,6 @@ namespace UnityEngine
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-        public Transform root { get { return _parent != null ? _parent.root : this; } }
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -87,7 +85,6 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         public Transform Find(string n)
         {

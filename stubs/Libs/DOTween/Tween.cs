@@ -12,7 +12,7 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal object target;
-        internal float duration, delay, elapsed, delayDone;
+        internal float duration, delay, elapsed;
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease = DOTween.defaultEaseType;

@@ -12,7 +12,7 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize Banner = new AdSize();
     }
 
-    public class Reward : EventArgs { public string Type = "reward"; public double Amount = 1; }
+    public class Reward : EventArgs { }
 
     public class AdFailedToLoadEventArgs : EventArgs { public string Message; }
 

@@ -32,12 +32,11 @@ namespace Firebase.Analytics
             EventTutorialBegin = "tutorial_begin", EventTutorialComplete = "tutorial_complete", EventUnlockAchievement = "unlock_achievement", EventViewItem = "view_item";
         public const string ParameterAchievementId = "achievement_id", ParameterContentType = "content_type", ParameterItemCategory = "item_category", ParameterItemId = "item_id",
             ParameterItemName = "item_name", ParameterLevel = "level", ParameterLevelName = "level_name", ParameterQuantity = "quantity", ParameterSuccess = "success",
-            ParameterValue = "value", ParameterVirtualCurrencyName = "virtual_currency_name", ParameterCurrency = "currency", ParameterTransactionId = "transaction_id";
+            ParameterValue = "value", ParameterVirtualCurrencyName = "virtual_currency_name";
 
         public static void LogEvent(string name) => ServiceHost.Record("firebase event " + name);
         public static void LogEvent(string name, string p, string v) => ServiceHost.Record("firebase event " + name + " " + p + "=" + v);
         public static void LogEvent(string name, string p, long v) => ServiceHost.Record("firebase event " + name + " " + p + "=" + v);
-        public static void LogEvent(string name, string p, double v) => ServiceHost.Record("firebase event " + name + " " + p + "=" + v);
         public static void LogEvent(string name, params Parameter[] ps) => ServiceHost.Record("firebase event " + name + " " + string.Join(", ", (object[])ps));
         public static void SetUserProperty(string name, string value) => ServiceHost.Record("firebase user property " + name + "=" + value);
         public static void SetAnalyticsCollectionEnabled(bool enabled) => ServiceHost.Record("firebase collection " + enabled);
@@ -63,7 +62,6 @@ namespace Firebase.RemoteConfig
         public ConfigValue(object value) { _value = value; }
         public long LongValue => Convert.ToInt64(_value ?? 0L);
         public bool BooleanValue => Convert.ToBoolean(_value ?? false);
-        public string StringValue => Convert.ToString(_value);
     }
 
     public static class FirebaseRemoteConfig
@@ -91,7 +89,7 @@ namespace Firebase.RemoteConfig
 
 namespace Firebase.Messaging
 {
-    public class FirebaseNotification { public string Title; public string Body; }
+    public class FirebaseNotification { public string Body; }
 
     public class FirebaseMessage
     {
@@ -109,5 +107,7 @@ namespace Firebase.Messaging
     {
         public static event EventHandler<MessageReceivedEventArgs> MessageReceived;
         public static void HostReceive(FirebaseMessage m) => MessageReceived?.Invoke(null, new MessageReceivedEventArgs(m));
+        // A new run of the app (the engine's reset) starts with no handlers of the last run's objects.
+        internal static void Reset() => MessageReceived = null;
     }
 }

@@ -34,7 +34,6 @@ namespace Assets.SimpleAndroidNotifications.Data
 
     public class NotificationCallback
     {
-        public int Id;
         public string Data;
     }
 }

@@ -23,11 +23,8 @@ namespace UnityEngine.Purchasing
     [Serializable]
     public class PayoutDefinition
     {
-        public enum Type { Other, Currency, Item, Resource }
-        public Type type;
         public string subtype = string.Empty;
         public double quantity;
-        public string data = string.Empty;
     }
 
     public class ProductDefinition
@@ -52,8 +49,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata = new ProductMetadata();
         public bool availableToPurchase = true;
         public string receipt;
-        public bool hasReceipt => receipt != null;
-        public string transactionID;
     }
 
     public class ProductCollection
@@ -72,8 +67,6 @@ namespace UnityEngine.Purchasing
     public class UnifiedReceipt
     {
         public string Payload;
-        public string Store;
-        public string TransactionID;
     }
 
     [Serializable]
@@ -96,7 +89,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product, string payload);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IExtensionProvider
@@ -219,8 +211,6 @@ namespace UnityEngine.Purchasing
             _lastFailure = new PurchaseFailureDescription(product.definition.id, PurchaseFailureReason.PurchasingUnavailable, "Billing is not available");
             listener?.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable);
         }
-
-        public void ConfirmPendingPurchase(Product product) { }
 
         public T GetExtension<T>() where T : IStoreExtension => (T)(object)this;
 

@@ -14,9 +14,6 @@ namespace UnityEngine.Store
 
     public class UserInfo
     {
-        public string channel;
-        public string userId;
-        public string userLoginToken;
     }
 
     public interface ILoginListener

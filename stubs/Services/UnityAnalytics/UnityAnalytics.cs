@@ -42,10 +42,10 @@ namespace UnityEngine.Analytics
         public static AnalyticsResult Custom(string name, IDictionary<string, object> data = null) => Rec(name + (data == null ? "" : " " + string.Join(", ", data)));
     }
 
-    // The user's data privacy opt-out, as the host sets it (ServiceHost.HasOptedOut); answered at once.
+    // The user's data privacy opt-out: not opted out, answered at once.
     public static class DataPrivacy
     {
         public static void Initialize() { ServiceHost.Record("unity analytics data privacy initialized"); }
-        public static void FetchOptOutStatus(System.Action<bool> optOutAction) { optOutAction(ServiceHost.HasOptedOut); }
+        public static void FetchOptOutStatus(System.Action<bool> optOutAction) { optOutAction(false); }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0; outTangent = 0; }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
     }
@@ -18,8 +17,6 @@ namespace UnityEngine
         public Keyframe[] keys;
         public AnimationCurve() { keys = new Keyframe[0]; }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-
-        public int length => keys == null ? 0 : keys.Length;
 
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
         {

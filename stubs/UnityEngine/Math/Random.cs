@@ -1,11 +1,9 @@
-// Stand-in for the Unity engine: Random (seedable through a System.Random).
+// Stand-in for the Unity engine: Random (drawn from a System.Random).
 namespace UnityEngine
 {
     public static class Random
     {
         static System.Random _rng = new System.Random();
-
-        public static void InitState(int seed) => _rng = new System.Random(seed);
 
         // In [0, 1], both ends inclusive like Unity.
         public static float value => (float)(_rng.Next(0, 16777217) / 16777216.0);

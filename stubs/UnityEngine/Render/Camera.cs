@@ -10,7 +10,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture;
 
         // The first enabled camera tagged MainCamera, else the first enabled camera.
@@ -36,8 +35,6 @@ namespace UnityEngine
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public Rect pixelRect => new Rect(0, 0, pixelWidth, pixelHeight);
         public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
-
-        public void Render() { }
 
         // Camera-space offset (x right, y up, z forward) of a viewport point at depth z.
         Vector3 ViewportToLocal(Vector3 p)

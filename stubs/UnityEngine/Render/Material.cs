@@ -35,7 +35,6 @@ namespace UnityEngine
         readonly Dictionary<int, Color> _colors = new Dictionary<int, Color>();
         readonly Dictionary<int, Texture> _textures = new Dictionary<int, Texture>();
 
-        public bool isEmpty => _floats.Count + _colors.Count + _textures.Count == 0;
         public void Clear() { _floats.Clear(); _colors.Clear(); _textures.Clear(); }
 
         internal void CopyFrom(MaterialPropertyBlock o)
@@ -47,17 +46,12 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float v) => _floats[Shader.PropertyToID(name)] = v;
-        public void SetFloat(int id, float v) => _floats[id] = v;
         public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int id) => _floats.TryGetValue(id, out float v) ? v : 0f;
         public void SetInt(string name, int v) => SetFloat(name, v);
         public int GetInt(string name) => (int)GetFloat(name);
         public void SetColor(string name, Color c) => _colors[Shader.PropertyToID(name)] = c;
-        public void SetColor(int id, Color c) => _colors[id] = c;
-        public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
-        public Color GetColor(int id) => _colors.TryGetValue(id, out Color c) ? c : Color.clear;
         public void SetTexture(string name, Texture t) => _textures[Shader.PropertyToID(name)] = t;
-        public Texture GetTexture(string name) => _textures.TryGetValue(Shader.PropertyToID(name), out Texture t) ? t : null;
     }
 
     public class Material : Object
@@ -69,20 +63,10 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; name = source.name; _p.CopyFrom(source._p); }
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-
         public void SetFloat(string name, float v) => _p.SetFloat(name, v);
-        public void SetFloat(int id, float v) => _p.SetFloat(id, v);
         public float GetFloat(string name) => _p.GetFloat(name);
-        public float GetFloat(int id) => _p.GetFloat(id);
         public void SetInt(string name, int v) => _p.SetInt(name, v);
         public int GetInt(string name) => _p.GetInt(name);
         public void SetColor(string name, Color c) => _p.SetColor(name, c);
-        public void SetColor(int id, Color c) => _p.SetColor(id, c);
-        public Color GetColor(string name) => _p.GetColor(name);
-        public Color GetColor(int id) => _p.GetColor(id);
-        public void SetTexture(string name, Texture t) => _p.SetTexture(name, t);
-        public Texture GetTexture(string name) => _p.GetTexture(name);
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Mesh and MeshFilter (plain data holders, no drawing).
-using System;
 
 namespace UnityEngine
 {
@@ -24,13 +23,6 @@ namespace UnityEngine
             get => (int[])_triangles.Clone();
             set { _triangles = value == null ? new int[0] : (int[])value.Clone(); RecalculateBounds(); }
         }
-        public int vertexCount => _vertices.Length;
-
-        public void Clear()
-        {
-            _vertices = new Vector3[0]; _triangles = new int[0];
-            uv = new Vector2[0]; colors = new Color[0]; normals = new Vector3[0]; bounds = default;
-        }
 
         public void RecalculateBounds()
         {
@@ -38,19 +30,6 @@ namespace UnityEngine
             Vector3 min = _vertices[0], max = _vertices[0];
             foreach (Vector3 v in _vertices) { min = Vector3.Min(min, v); max = Vector3.Max(max, v); }
             bounds = new Bounds(); bounds.SetMinMax(min, max);
-        }
-
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[_vertices.Length];
-            for (int i = 0; i + 2 < _triangles.Length; i += 3)
-            {
-                int a = _triangles[i], b = _triangles[i + 1], c = _triangles[i + 2];
-                Vector3 f = Vector3.Cross(_vertices[b] - _vertices[a], _vertices[c] - _vertices[a]);
-                n[a] += f; n[b] += f; n[c] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            normals = n;
         }
 
         // Shared arrays for the collider (no copies).

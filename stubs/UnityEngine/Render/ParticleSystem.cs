@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
 
         public MainModule main => new MainModule(this);
 

@@ -9,13 +9,10 @@ namespace UnityEngine
         bool _instanced;
         MaterialPropertyBlock _block = new MaterialPropertyBlock();
 
-        public bool enabled = true;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
         public bool receiveShadows = true;
         public LightProbeUsage lightProbeUsage = LightProbeUsage.BlendProbes;
         public ReflectionProbeUsage reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
-
-        public Material sharedMaterial { get => _shared; set { _shared = value; _instanced = false; } }
 
         // Like Unity: the first read copies the shared material for this renderer only.
         public Material material

@@ -1,9 +1,8 @@
-// Stand-in for the Unity engine: TextMesh (text and colour holder).
+// Stand-in for the Unity engine: TextMesh (colour holder).
 namespace UnityEngine
 {
     public class TextMesh : Component
     {
-        public string text = "";
         public Color color = Color.white;
     }
 }

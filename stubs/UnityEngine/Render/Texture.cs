@@ -18,7 +18,6 @@ namespace UnityEngine
     {
         public TextureFormat format { get; }
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         { this.width = width; this.height = height; format = textureFormat; }
 
@@ -67,16 +66,9 @@ namespace UnityEngine
 
         RenderTexture() : this(Screen.width, Screen.height, 24) { } // an asset made in the editor
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
     }
 }

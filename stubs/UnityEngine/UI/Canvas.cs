@@ -27,7 +27,5 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }

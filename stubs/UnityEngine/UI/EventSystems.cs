@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems
         // Host: whether the pointer (touch or mouse) is over a UI object this frame.
         public bool HostPointerOverGameObject;
 
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
         public bool IsPointerOverGameObject(int pointerId) { return HostPointerOverGameObject; }
 
         void OnEnable() { if (current == null) current = this; }

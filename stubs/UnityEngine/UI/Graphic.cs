@@ -10,7 +10,6 @@ namespace UnityEngine.UI
         Color m_Color = Color.white;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool raycastTarget = true;
 
         public virtual Material defaultMaterial
         {
