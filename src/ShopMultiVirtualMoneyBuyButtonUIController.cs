@@ -1,7 +1,8 @@
 /*
- * A shop buy button for one of several purchases of an item: its index, and interactable until
- * paid, with a paid mark.
+ * A shop buy button for one of several purchases of an item: buys the one at its index through the
+ * purchase controller and shows its price, interactable until paid, with a paid mark.
  */
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,6 @@
 /*
- * The shop panel: opens with a filter, punches on a purchase and toasts when coins are short.
+ * The shop panel: opens with a filter that picks the sections shown, punches on a purchase and
+ * toasts when coins are short.
  */
 using System.Collections;
 using DG.Tweening;

@@ -1,5 +1,6 @@
 /*
- * A shop buy button paid with virtual money: interactable until paid, with a paid mark.
+ * A shop buy button paid with virtual money: buys its purchase through the purchase controller and
+ * shows its price, interactable until paid, with a paid mark.
  */
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,7 @@
 /*
  * The round's timer bar: counts down unless frozen, can be refilled or extended, and in dual
- * split mode drops to its dual step once the unic is found.
+ * split mode drops to its dual step once the unic is found; in many split mode it marks where each
+ * marker's time runs out.
  */
 using System.Collections;
 using System.Collections.Generic;
