@@ -41,7 +41,7 @@ public class SettingsSO : ScriptableObject
     [SerializeField] private float _hintMinOffsetInUnit = 0.5f;
     [SerializeField] private float _maxDistanceBetweenClicksForDoubleClick = 0.5f;
     [SerializeField] private float _maxDurationBetweenClicksForDoubleClick = 0.5f;
-    [SerializeField] private int _maxNbSkippersToTriggerSkipperStockNotification = 0;
+    [SerializeField] private int _maxNbSkippersToTriggerSkipperStockNotification = 3;
     [SerializeField] private int _minNbMinutesToTriggerOpenChestNotification = 0;
     [SerializeField] private int _maxNumberOfRewardedVideoAdsWatchPerGame = 1;
     [SerializeField] private int _maximumNbBoostersAllowed = 99;
@@ -54,7 +54,7 @@ public class SettingsSO : ScriptableObject
     [SerializeField] private float _nbSecondsOfferedWhenAskingFriend = 10f;
     [SerializeField] private int _nbSkipperConsumedDefault = 1;
     [SerializeField] private int _nbSkipperConsumedUnlimitedFlip = 1;
-    [SerializeField] private int _nbSkipperStockIncrease_2 = 1;
+    [SerializeField] private int _nbSkipperStockIncrease_2 = 7;
     [SerializeField] private int _nbSlotInDeck = 6;
     [SerializeField] private string _savedChestDateTimesFileName = "SavedChestDateTimes.dat";
     [SerializeField] private string _savedDailiesFileName = "SavedDailies.dat";

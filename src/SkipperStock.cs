@@ -117,10 +117,19 @@ public class SkipperStock
         _nbSecondsLeftBeforeNext = -1;
         _lastMonitoringRealTimeSinceStartup = Time.realtimeSinceStartup;
 
-        if (dateTimes == null || !dateTimes.NextSkipperDateTime.HasValue || CurrentStock >= StockSize)
+        if (dateTimes == null)
         {
             return;
         }
+
+        if (!dateTimes.NextSkipperDateTime.HasValue || !dateTimes.FullyRestockDateTime.HasValue)
+        {
+            CurrentStock = StockSize;
+            return;
+        }
+
+        // The skippers missing at save: the next one, then one a period until the full restock.
+        CurrentStock = Math.Max(StockSize - 1 - (int) Math.Round(dateTimes.FullyRestockDateTime.Value.Subtract(dateTimes.NextSkipperDateTime.Value).TotalSeconds / NbSecondsPerSkipper), 0);
 
         var diff = dateTimes.NextSkipperDateTime.Value.Subtract(DateTime.Now);
 

@@ -173,9 +173,19 @@ public class RoundRulesTests : IDisposable
         Assert.Equal(size, stock.Count);
         Assert.Equal(TimeSpan.Zero, stock.GetTimeSpanLeftBeforeNext(true));
 
+        // Quit with two spent: the next start shows what the countdown left, the next skipper due when it ends.
+        stock.ConsumeSkippers(2);
+        Program.Quit();
+        Program.Boot(_saveDir);
+        stock = Completion.SkipperStock;
+        Assert.Equal(size - 2, stock.Count);
+        Assert.InRange(stock.GetTimeSpanLeftBeforeNext(true).TotalSeconds, period - 10, period);
+
         // Closed with an empty stock, the first countdown having ended half a period ago: one skipper back, half a period to the next.
-        stock.ConsumeSkippers(size);
-        stock.InitializeOnLoad(new SkipperStockDateTimes { NextSkipperDateTime = DateTime.Now.AddSeconds(-period / 2) });
+        SaveGameHelper.Save(new SkipperStockDateTimes { NextSkipperDateTime = DateTime.Now.AddSeconds(-period / 2), FullyRestockDateTime = DateTime.Now.AddSeconds(period * 1.5) },
+            SaveGameFormat.Binary, SaveGameContainer.File, ScriptableObjectsManager.Settings.SavedSkipperStockDateTimesFileName);
+        UserDataManager.Load();
+        stock = Completion.SkipperStock;
         Assert.Equal(1, stock.Count);
         Assert.InRange(stock.GetTimeSpanLeftBeforeNext(true).TotalSeconds, period / 2 - 5, period / 2 + 1);
     }

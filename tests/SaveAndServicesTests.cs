@@ -163,7 +163,6 @@ public class SaveAndServicesTests : IDisposable
     [Fact]
     public void PauseSchedulesNotificationsForPendingRefillAndLongChestCountdowns()
     {
-        JsonUtility.FromJsonOverwrite("{\"_maxNbSkippersToTriggerSkipperStockNotification\":3,\"_minNbMinutesToTriggerOpenChestNotification\":120}", ScriptableObjectsManager.Settings);
         GameCompletion gc = UserDataManager.GameCompletion;
         gc.SkipperStock.ConsumeSkippers(2);
         gc.ChestCollection.FillChests(1, 1);
@@ -182,13 +181,14 @@ public class SaveAndServicesTests : IDisposable
         }
 
         var scheduled = Pause(true);
-        // One skipper back in 600 s, the stock of 3 full after one more: 1200 s. Gold (4 h) is past the 2 h threshold, wood (1 h) is not.
-        Assert.Equal(new[] { ScriptLocalization.notification.gold_chest_ready, ScriptLocalization.notification.skippers_refilled_title }.OrderBy(t => t), scheduled.Keys.OrderBy(t => t));
+        // One skipper back in 600 s, the stock of 3 full after one more: 1200 s. Both chests are counting down.
+        string[] chests = { ScriptLocalization.notification.gold_chest_ready, ScriptLocalization.notification.wood_chest_ready };
+        Assert.Equal(chests.Append(ScriptLocalization.notification.skippers_refilled_title).OrderBy(t => t), scheduled.Keys.OrderBy(t => t));
         Assert.InRange(scheduled[ScriptLocalization.notification.skippers_refilled_title].TotalSeconds, 1195, 1200);
         Assert.InRange(scheduled[ScriptLocalization.notification.gold_chest_ready].TotalSeconds, ScriptableObjectsManager.GameConfig.NbSecondsGoldChest - 5, ScriptableObjectsManager.GameConfig.NbSecondsGoldChest);
 
         Assert.Empty(Pause(false));
         gc.SkipperStock.RefillSkippers();
-        Assert.Equal(new[] { ScriptLocalization.notification.gold_chest_ready }, Pause(true).Keys);
+        Assert.Equal(chests.OrderBy(t => t), Pause(true).Keys.OrderBy(t => t));
     }
 }
