@@ -105,6 +105,8 @@ public class JobTests
         Assert.Equal(2, Progress.Tuto.Step);
         Play.Tutorial();
         Assert.True(Progress.Tuto.Step > 5);
+        // A lesson of a step before the saved one was kept when that step was replayed.
+        Assert.True(Progress.Tuto.HasLearnedTrueUnicSelection);
         Assert.Equal(2, Progress.SavedOwnedPatternPackIds.Count);
         Assert.All(UserDataManager.Deck.DeckItems.Take(2), item => Assert.Contains(item.PatternPackID, Progress.SavedOwnedPatternPackIds));
         Assert.Equal(0, Progress.PatternPackTokenStock);
@@ -143,7 +145,7 @@ public class JobTests
         int slot = Progress.UnlockedDeckSlotIndex;
         Program.Do("click Buy_unlock_next_slot");
         Assert.Equal("Purchase Failed", Play.Text("MessageBoxTitle"));
-        Assert.Equal((coins, slot), (Progress.CoinStock, Progress.UnlockedDeckSlotIndex));
+        Assert.Equal((coins, slot, false), (Progress.CoinStock, Progress.UnlockedDeckSlotIndex, Progress.UserHasPayAtLeastOnce));
     }
 
     [Fact]
@@ -158,13 +160,14 @@ public class JobTests
         Program.Do("click BoosterTimeFreezeButton");
         Assert.Equal((hints - 1, freezes - 1), (Progress.HintBoostStock, Progress.TimeFreezeBoostStock));
         Assert.Equal(0, Progress.UnicBombBoostStock);
+        int unic = System.Array.FindIndex(Program.Shapes(), shape => shape.IsTrueUnic);
         Program.Do("click BoosterUnicBombButton");
         Assert.Equal(0, Progress.UnicBombBoostStock);
 
-        // The frozen timer waits for the next unic, then runs out.
+        // With no bomb left the unic stays; the frozen timer waits for the next unic, then runs out.
         Program.Do("wait 30");
         Assert.False(Play.Visible("ValidateSkipUnicButton"));
-        int unic = System.Array.FindIndex(Program.Shapes(), shape => shape.IsTrueUnic);
+        Assert.True(Program.Shapes()[unic].IsTrueUnic);
         Program.Do("tap " + unic);
         Program.Do("tap " + unic);
         for (int i = 0; i < 20 && !Play.Visible("ValidateSkipUnicButton"); i++) Program.Do("wait 10");
@@ -185,10 +188,12 @@ public class JobTests
             Program.Do(command);
         Assert.False(UserDataManager.UserPreferences.IsMusicOn);
         Assert.Contains("achievements list shown", Stubs.ServiceHost.Log);
+        // The remote minimum version defaults to the app's own: no update is asked.
+        Assert.False(Play.Visible("MessageBoxPanel"));
         Program.Quit();
         Assert.Contains(Stubs.ServiceHost.Log, line => line.StartsWith("notification ") && line.Contains(" scheduled in "));
 
-        Stubs.ServiceHost.RemoteConfigValues["MinimumVersion"] = "999";
+        Stubs.ServiceHost.RemoteConfigValues["MinimumVersion"] = (ApplicationHelper.GetAppVersionAsInt() + 1).ToString();
         try
         {
             Program.Boot(folder);
@@ -207,7 +212,7 @@ public class JobTests
         Play.Tutorial();
         ChestCollection chests = Progress.ChestCollection;
         Assert.False(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
-        int coins = Progress.CoinStock, wood = Progress.WoodStock, content = chests.NbWoodInChest;
+        int coins = Progress.CoinStock, wood = Progress.WoodStock, content = chests.NbWoodInChest, gold = chests.NbGoldInChest;
         Program.Do("click WoodChestButton");
         Assert.True(coins < int.Parse(Play.Text("NbCoinToAccelerateText")));
         Program.Do("click AccelerateChestButton");
@@ -220,6 +225,6 @@ public class JobTests
         Assert.True(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
         Program.Do("click WoodChestButton");
         Program.Do("wait 2");
-        Assert.Equal((wood + content, 0), (Progress.WoodStock, chests.NbWoodInChest));
+        Assert.Equal((wood + content, 0, gold), (Progress.WoodStock, chests.NbWoodInChest, chests.NbGoldInChest));
     }
 }

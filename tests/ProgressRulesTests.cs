@@ -91,27 +91,14 @@ public class ProgressRulesTests : IDisposable
     }
 
     [Fact]
-    public void AChestIsReadyOnceItsCountdownEndsWhetherOpenOrClosedAndOpeningMovesItToStock()
+    public void AChestLoadedAfterACloseIsReadyOnlyIfItsTargetTimeHasPassed()
     {
         ChestCollection chests = Completion.ChestCollection;
         chests.FillChests(2, 1);
-        Engine.Run(Config.NbSecondsWoodChest + 10f, 10f);
-        chests.UpdateNbSecondsLeft();
-        Assert.True(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
-        Assert.False(chests.IsChestReady(VirtualMoneyTypeEnum.Gold));
-
-        // Loaded after a close: a past target time is ready, a future one resumes with the seconds still to go.
         chests.InitializeOnLoad(new ChestDateTimes { WoodChestDateTime = DateTime.Now.AddMinutes(30), GoldChestDateTime = DateTime.Now.AddMinutes(-1) });
         Assert.False(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
         Assert.InRange(chests.NbSecondsLeftOnChest(VirtualMoneyTypeEnum.Wood), 30 * 60 - 5, 30 * 60);
         Assert.True(chests.IsChestReady(VirtualMoneyTypeEnum.Gold));
-
-        int gold = Completion.GoldStock;
-        Completion.TransacOpenChests(false, true);
-        Assert.Equal(gold + 1, Completion.GoldStock);
-        Assert.True(chests.IsChestEmpty(VirtualMoneyTypeEnum.Gold));
-        Assert.False(chests.IsChestReady(VirtualMoneyTypeEnum.Gold));
-        Assert.Equal(2, chests.NbWoodInChest);
     }
 
     static void PopShard(string packId, int index)

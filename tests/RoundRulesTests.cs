@@ -1,4 +1,4 @@
-// Issue 10 (pairs, unic promotion, timer expiry) and issue 11 (boosters and skippers) rules, played through the start's host.
+// Issue 10 (pairs, unic promotion, timer expiry) and issue 11 (skippers) rules, played through the start's host.
 using System;
 using System.IO;
 using System.Linq;
@@ -107,51 +107,6 @@ public class RoundRulesTests : IDisposable
         Assert.Equal(Math.Min(xp + baseXP * config.XPPerfect_XPGainMultiplicator, level.Config.XPBound), level.XP, 3);
         float coinGain = baseXP / (level.Config.XPToCoinRate * baseXP / full) * config.XPPerfect_CoinGainMultiplicator;
         Assert.Equal(coins + (int)Math.Floor(coinGain), Completion.CoinStock);
-    }
-
-    [Fact]
-    public void TimerRunningOutSpendsASkipperOnTheUnicAndWithNoneLeftOffersNoSkip()
-    {
-        ShapeController[] shapes = StartNormalRound();
-        SkipperStock stock = Completion.SkipperStock;
-        int skippers = stock.Count;
-        ShapeController unic = shapes.Single(s => s.IsTrueUnic);
-
-        RunUntil(() => Visible("ValidateSkipUnicButton"));
-        Assert.True(unic.IsTrueUnic);
-        Assert.Equal(skippers, stock.Count);
-        Program.Do("click ValidateSkipUnicButton");
-        RunUntil(() => shapes.Count(s => s.IsTrueUnic) == 1 && !unic.IsTrueUnic);
-        Assert.Equal(UniquenessEnum.FlippedTrueUnicSkipped, unic.Uniqueness);
-        Assert.Equal(skippers - ScriptableObjectsManager.Settings.NbSkipperConsumedDefault, stock.Count);
-
-        stock.ConsumeSkippers(stock.Count);
-        ShapeController next = shapes.Single(s => s.IsTrueUnic);
-        RunUntil(() => Visible("ContinueAfterTimeOverButton"));
-        Assert.False(Visible("ValidateSkipUnicButton"));
-        Assert.True(next.IsTrueUnic);
-        Assert.Equal(0, stock.Count);
-    }
-
-    [Fact]
-    public void ABoosterIsSpentOnUseAndRefusedAtZero()
-    {
-        Completion.TansacGiveTutoBoosters();
-        int hints = Completion.HintBoostStock;
-        Assert.True(hints > 0);
-        Assert.Equal(0, Completion.UnicBombBoostStock);
-        ShapeController[] shapes = StartNormalRound();
-        ShapeController unic = shapes.Single(s => s.IsTrueUnic);
-
-        Program.Do("click BoosterHintButton");
-        Assert.Equal(hints - 1, Completion.HintBoostStock);
-
-        Program.Do("click BoosterUnicBombButton");
-        Program.Do("wait 2");
-        Assert.True(unic.IsTrueUnic);
-        Assert.Equal(0, Completion.UnicBombBoostStock);
-        Assert.False(Completion.AttemptTransacConsumeSkipUnicBoost());
-        Assert.Equal(0, Completion.UnicBombBoostStock);
     }
 
     [Fact]

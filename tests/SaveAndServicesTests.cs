@@ -1,4 +1,4 @@
-// Issue 16 (saved progress) and issue 17 (music, minimum version, notifications) rules, driven through the game's own classes.
+// Issue 16 (saved progress) and issue 17 (music, notifications) rules, driven through the game's own classes and the start.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,7 +8,6 @@ using DG.DeAudio;
 using I2.Loc;
 using Stubs;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 
 [Collection("Game")]
@@ -23,8 +22,6 @@ public class SaveAndServicesTests : IDisposable
 
     public void Dispose()
     {
-        ServiceHost.RemoteConfigValues.Remove("MinimumVersion");
-        Debug.Writer = null;
         SaveGameHelper.Exit();
         Engine.Reset();
         try { Directory.Delete(_saveDir, true); } catch (IOException) { }
@@ -41,37 +38,11 @@ public class SaveAndServicesTests : IDisposable
     }
 
     [Fact]
-    public void ProgressSurvivesASaveAndReload()
-    {
-        GameCompletion gc = UserDataManager.GameCompletion;
-        gc.TransacProductPayout(new List<PayoutDefinition> { new PayoutDefinition { subtype = "coins", quantity = 120 } });
-        PatternPackSO pack = ScriptableObjectsManager.PatternPackLibrary.Get("wood_2");
-        Assert.Equal(AttemptTransacResultEnum.Success, gc.AttemptTransacBuyPatternPack(pack, 5, 0, 50));
-        int wood = gc.WoodStock;
-        UserDataManager.Deck.DeckItems[0].SetAsPacked("wood_2");
-        UserDataManager.UserPreferences.IsMusicOn = false;
-        // What the game writes when it loses focus or quits, then the engine's own PlayerPrefs flush.
-        UserDataManager.SaveDeck();
-        UserDataManager.SaveUserPreferences();
-        PlayerPrefs.Save();
-
-        Restart();
-        gc = UserDataManager.GameCompletion;
-        Assert.Equal(120, gc.CoinStock);
-        Assert.Equal(wood, gc.WoodStock);
-        Assert.Equal(0, gc.PatternPackTokenStock);
-        Assert.Equal(new[] { "wood_1", "wood_2" }, gc.SavedOwnedPatternPackIds.OrderBy(id => id));
-        Assert.Equal(1, gc.NbNormalPatternPackBought);
-        Assert.Equal(DeckItemStateEnum.Packed, UserDataManager.Deck.DeckItems[0].State);
-        Assert.Equal("wood_2", UserDataManager.Deck.DeckItems[0].PatternPackID);
-        Assert.False(UserDataManager.UserPreferences.IsMusicOn);
-    }
-
-    [Fact]
-    public void ChestCountdownCarriesOnAcrossASave()
+    public void ChestCountdownAndTheDayFlagsCarryOnAcrossASaveAndTheFlagsResetOnANewDay()
     {
         ChestCollection chests = UserDataManager.GameCompletion.ChestCollection;
         chests.FillChests(2, 1);
+        UserDataManager.Dailies.HasAskedAFriend = true;
         Engine.Run(10f);
         chests.UpdateNbSecondsLeft();
         float woodLeft = chests.NbSecondsLeftOnChest(VirtualMoneyTypeEnum.Wood);
@@ -79,6 +50,7 @@ public class SaveAndServicesTests : IDisposable
         Assert.InRange(woodLeft, ScriptableObjectsManager.GameConfig.NbSecondsWoodChest - 11, ScriptableObjectsManager.GameConfig.NbSecondsWoodChest - 9);
         UserDataManager.SaveGameCompletion();
         UserDataManager.SaveChestDateTimes();
+        UserDataManager.SaveDailies();
 
         Restart();
         chests = UserDataManager.GameCompletion.ChestCollection;
@@ -87,22 +59,21 @@ public class SaveAndServicesTests : IDisposable
         Assert.InRange(chests.NbSecondsLeftOnChest(VirtualMoneyTypeEnum.Wood), woodLeft - 5, woodLeft);
         Assert.InRange(chests.NbSecondsLeftOnChest(VirtualMoneyTypeEnum.Gold), goldLeft - 5, goldLeft);
         Assert.False(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
+        Assert.True(UserDataManager.Dailies.HasAskedAFriend);
 
-        // A countdown whose end passed while the app was closed comes back ready; the other keeps counting.
-        SaveGameHelper.Save(new ChestDateTimes { WoodChestDateTime = DateTime.Now.AddMinutes(-1), GoldChestDateTime = DateTime.Now.AddHours(1) },
-            SaveGameFormat.Binary, SaveGameContainer.File, ScriptableObjectsManager.Settings.SavedChestDateTimesFileName);
+        // The day's flags saved on the day before are reset on load.
+        typeof(Dailies).GetField("_lastKnownDate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(UserDataManager.Dailies, DateTime.Today.AddDays(-1));
+        UserDataManager.SaveDailies();
         Restart();
-        chests = UserDataManager.GameCompletion.ChestCollection;
-        Assert.True(chests.IsChestReady(VirtualMoneyTypeEnum.Wood));
-        Assert.False(chests.IsChestReady(VirtualMoneyTypeEnum.Gold));
-        Assert.InRange(chests.NbSecondsLeftOnChest(VirtualMoneyTypeEnum.Gold), 3590, 3600);
+        Assert.False(UserDataManager.Dailies.HasAskedAFriend);
     }
 
     [Fact]
     public void PlayedMelodyNotesStayOnOnePentatonicScale()
     {
         int[] offsets = { 0, 2, 4, 7, 9, 12 };
-        var music = Inspector.Create("Music", null, typeof(MusicGenerator)).GetComponent<MusicGenerator>();
+        Program.Boot(_saveDir);
+        var music = UnityEngine.Object.FindObjectOfType<MusicGenerator>();
         MusicGeneratorSettingsSO settings = Inspector.Asset<MusicGeneratorSettingsSO>();
 
         void CheckNotes(Action play, float seconds)
@@ -130,46 +101,16 @@ public class SaveAndServicesTests : IDisposable
     }
 
     [Fact]
-    public void AppBelowTheRemoteMinimumVersionMustQuit()
+    public void PauseSchedulesTheSkipperRefillWhileShortAndEachChestStillCounting()
     {
-        int appVersion = ApplicationHelper.GetAppVersionAsInt();
-        foreach (var (minimum, mustQuit) in new[] { (appVersion, false), (appVersion + 1, true) })
-        {
-            Engine.Reset();
-            Engine.DataDirectory = _saveDir;
-            ServiceHost.RemoteConfigValues["MinimumVersion"] = (long)minimum;
-            var main = Inspector.Create("Global Controllers", null, typeof(Main), typeof(AchievementsManager), typeof(FirebaseManager), typeof(IAPManager),
-                typeof(SoundManager), typeof(RemoteConfigManager), typeof(NotificationsManager), typeof(AnalyticsManager), typeof(AdsManager),
-                typeof(MessageBoxUIController), typeof(CrashReporter), typeof(TransitionUIController), typeof(PurchaseController), typeof(PleaseWaitUIController),
-                typeof(UserReportingConfigureOnly), typeof(FramerateMonitor), typeof(SoundHelper), typeof(MusicGenerator)).GetComponent<Main>();
-            var log = new StringWriter();
-            Debug.Writer = TextWriter.Synchronized(log);
-            Engine.Frame(1f / 30f);
-            main.StartCoroutine(main.DoWaitLoad());
-            // Firebase and remote config answer on worker threads: run frames until Main has handled the fetched values.
-            for (int i = 0; i < 3000 && !log.ToString().Contains("Remote Config Values"); i++) { Engine.Frame(1f / 30f); System.Threading.Thread.Sleep(1); }
-            Debug.Writer = null;
-            Assert.Contains("Remote Config Values", log.ToString());
-            Assert.Equal(minimum, main.GetComponent<RemoteConfigManager>().MinimumVersion);
-
-            // Closing the message box is what quits, so close whatever is shown.
-            main.GetComponent<MessageBoxUIController>().Hide();
-            Engine.Run(1f);
-            Assert.Equal(mustQuit, Engine.QuitRequested);
-            Engine.SendApplicationQuit(); // lets Main let go of the save helper's events
-        }
-    }
-
-    [Fact]
-    public void PauseSchedulesNotificationsForPendingRefillAndLongChestCountdowns()
-    {
+        Program.Boot(_saveDir);
+        Play.Tutorial();
+        // Two rounds abandoned spend two of the three skippers.
+        for (int i = 0; i < 2; i++)
+            foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "wait 2", "click ValidatePreviewBoosterButton", "wait 1", "click PauseButton", "click AbandonButton", "click ConfirmQuitButton", "wait 2" })
+                Program.Do(command);
         GameCompletion gc = UserDataManager.GameCompletion;
-        gc.SkipperStock.ConsumeSkippers(2);
-        gc.ChestCollection.FillChests(1, 1);
-        var go = new GameObject("Global Controllers");
-        go.AddComponent<FirebaseManager>();
-        go.AddComponent<NotificationsManager>().Init();
-        Engine.Frame(1f / 30f);
+        Assert.Equal(1, gc.SkipperStock.Count);
         var pattern = new Regex(@"^notification \d+ scheduled in (\S+): (.*?) / ");
 
         Dictionary<string, TimeSpan> Pause(bool pause)
@@ -180,15 +121,18 @@ public class SaveAndServicesTests : IDisposable
             return ServiceHost.Log.Select(l => pattern.Match(l)).Where(m => m.Success).ToDictionary(m => m.Groups[2].Value, m => TimeSpan.Parse(m.Groups[1].Value));
         }
 
+        // The stock is full a period (600 s) after the next skipper; a chest still counting is ready at its countdown's end.
         var scheduled = Pause(true);
-        // One skipper back in 600 s, the stock of 3 full after one more: 1200 s. Both chests are counting down.
-        string[] chests = { ScriptLocalization.notification.gold_chest_ready, ScriptLocalization.notification.wood_chest_ready };
-        Assert.Equal(chests.Append(ScriptLocalization.notification.skippers_refilled_title).OrderBy(t => t), scheduled.Keys.OrderBy(t => t));
-        Assert.InRange(scheduled[ScriptLocalization.notification.skippers_refilled_title].TotalSeconds, 1195, 1200);
-        Assert.InRange(scheduled[ScriptLocalization.notification.gold_chest_ready].TotalSeconds, ScriptableObjectsManager.GameConfig.NbSecondsGoldChest - 5, ScriptableObjectsManager.GameConfig.NbSecondsGoldChest);
+        double restock = gc.SkipperStock.GetTimeSpanLeftBeforeNext(true).TotalSeconds + 600;
+        var expected = new Dictionary<string, double> { [ScriptLocalization.notification.skippers_refilled_title] = restock };
+        foreach (var (type, title) in new[] { (VirtualMoneyTypeEnum.Gold, ScriptLocalization.notification.gold_chest_ready), (VirtualMoneyTypeEnum.Wood, ScriptLocalization.notification.wood_chest_ready) })
+            if (gc.ChestCollection.NbSecondsLeftOnChest(type) > 0) expected[title] = gc.ChestCollection.NbSecondsLeftOnChest(type);
+        Assert.Equal(expected.Keys.OrderBy(t => t), scheduled.Keys.OrderBy(t => t));
+        Assert.All(expected, e => Assert.InRange(scheduled[e.Key].TotalSeconds, e.Value - 5, e.Value + 1));
 
         Assert.Empty(Pause(false));
-        gc.SkipperStock.RefillSkippers();
-        Assert.Equal(chests.OrderBy(t => t), Pause(true).Keys.OrderBy(t => t));
+        Program.Do("wait " + (int)(restock + 5));
+        Assert.Equal(3, gc.SkipperStock.Count);
+        Assert.DoesNotContain(ScriptLocalization.notification.skippers_refilled_title, Pause(true).Keys);
     }
 }
