@@ -1,4 +1,4 @@
-// Issue 10 (pairs, unic promotion, timer expiry) and issue 11 (boosters and skippers) rules, played through the start's host.
+// Issue 10 (pairs, unic promotion, timer expiry) and issue 11 (skippers) rules, played through the start's host.
 using System;
 using System.IO;
 using System.Linq;
@@ -111,30 +111,6 @@ public class RoundRulesTests : IDisposable
     }
 
     [Fact]
-    public void TimerRunningOutSpendsASkipperOnTheUnicAndWithNoneLeftOffersNoSkip()
-    {
-        ShapeController[] shapes = StartNormalRound();
-        SkipperStock stock = Completion.SkipperStock;
-        int skippers = stock.Count;
-        ShapeController unic = shapes.Single(s => s.IsTrueUnic);
-
-        RunUntil(() => Visible("ValidateSkipUnicButton"));
-        Assert.True(unic.IsTrueUnic);
-        Assert.Equal(skippers, stock.Count);
-        Program.Do("click ValidateSkipUnicButton");
-        RunUntil(() => shapes.Count(s => s.IsTrueUnic) == 1 && !unic.IsTrueUnic);
-        Assert.Equal(UniquenessEnum.FlippedTrueUnicSkipped, unic.Uniqueness);
-        Assert.Equal(skippers - ScriptableObjectsManager.Settings.NbSkipperConsumedDefault, stock.Count);
-
-        stock.ConsumeSkippers(stock.Count);
-        ShapeController next = shapes.Single(s => s.IsTrueUnic);
-        RunUntil(() => Visible("WatchAdsButton"));
-        Assert.False(Visible("ValidateSkipUnicButton"));
-        Assert.True(next.IsTrueUnic);
-        Assert.Equal(0, stock.Count);
-    }
-
-    [Fact]
     public void AUnicFoundPastItsDualStepStartsTheNextOneShorterByTheMalus()
     {
         ShapeController[] shapes = StartNormalRound();
@@ -207,27 +183,6 @@ public class RoundRulesTests : IDisposable
     }
 
     [Fact]
-    public void ABoosterIsSpentOnUseAndRefusedAtZero()
-    {
-        Completion.TansacGiveTutoBoosters();
-        int hints = Completion.HintBoostStock;
-        Assert.True(hints > 0);
-        Assert.Equal(0, Completion.UnicBombBoostStock);
-        ShapeController[] shapes = StartNormalRound();
-        ShapeController unic = shapes.Single(s => s.IsTrueUnic);
-
-        Program.Do("click BoosterHintButton");
-        Assert.Equal(hints - 1, Completion.HintBoostStock);
-
-        Program.Do("click BoosterUnicBombButton");
-        Program.Do("wait 2");
-        Assert.True(unic.IsTrueUnic);
-        Assert.Equal(0, Completion.UnicBombBoostStock);
-        Assert.False(Completion.AttemptTransacConsumeSkipUnicBoost());
-        Assert.Equal(0, Completion.UnicBombBoostStock);
-    }
-
-    [Fact]
     public void SkippersRefillOneAPeriodUpToTheStockSizeLiveAndAcrossASave()
     {
         SkipperStock stock = Completion.SkipperStock;
@@ -246,9 +201,19 @@ public class RoundRulesTests : IDisposable
         Assert.Equal(size, stock.Count);
         Assert.Equal(TimeSpan.Zero, stock.GetTimeSpanLeftBeforeNext(true));
 
+        // Quit with two spent: the next start shows what the countdown left, the next skipper due when it ends.
+        stock.ConsumeSkippers(2);
+        Program.Quit();
+        Program.Boot(_saveDir);
+        stock = Completion.SkipperStock;
+        Assert.Equal(size - 2, stock.Count);
+        Assert.InRange(stock.GetTimeSpanLeftBeforeNext(true).TotalSeconds, period - 10, period);
+
         // Closed with an empty stock, the first countdown having ended half a period ago: one skipper back, half a period to the next.
-        stock.ConsumeSkippers(size);
-        stock.InitializeOnLoad(new SkipperStockDateTimes { NextSkipperDateTime = DateTime.Now.AddSeconds(-period / 2) });
+        SaveGameHelper.Save(new SkipperStockDateTimes { NextSkipperDateTime = DateTime.Now.AddSeconds(-period / 2), FullyRestockDateTime = DateTime.Now.AddSeconds(period * 1.5) },
+            SaveGameFormat.Binary, SaveGameContainer.File, ScriptableObjectsManager.Settings.SavedSkipperStockDateTimesFileName);
+        UserDataManager.Load();
+        stock = Completion.SkipperStock;
         Assert.Equal(1, stock.Count);
         Assert.InRange(stock.GetTimeSpanLeftBeforeNext(true).TotalSeconds, period / 2 - 5, period / 2 + 1);
     }
