@@ -4,12 +4,12 @@
 public enum EndOfGameModeEnum
 {
     Normal,
-    GameFinishedWithoutReward,
-    GameFinishedWithReward,
-    GameFinishedWithPlatiniumReward,
-    GameFinishedInUnlimitedFlipMode,
-    GameFinishedInUnlimitedTimeMode,
-    NbDeckItemDoesNotGrantXP,
+    GameFinishedWithoutReward = NbDeckItemDoesNotGrantXP,
+    GameFinishedWithReward = Normal,
+    GameFinishedWithPlatiniumReward = PlatiniumDoesNotGrantXP,
+    GameFinishedInUnlimitedFlipMode = UnlimitedFlipDoesNotGrantXP,
+    GameFinishedInUnlimitedTimeMode = UnlimitedTimeDoesNotGrantXP,
+    NbDeckItemDoesNotGrantXP = Normal + 1,
     PlatiniumDoesNotGrantXP,
     UnlimitedFlipDoesNotGrantXP,
     UnlimitedTimeDoesNotGrantXP

@@ -47,9 +47,9 @@ public class SettingsSO : ScriptableObject
     [SerializeField] private int _maximumNbBoostersAllowed = 99;
     [SerializeField] private float _minDistanceForPanning = 0.5f;
     [SerializeField] private float _minDistanceForZooming = 0.5f;
-    [SerializeField] private float _minScorePercentForAwesomeRankTitle = 90f;
-    [SerializeField] private float _minScorePercentForPrettyGoodRankTitle = 70f;
-    [SerializeField] private float _minScorePercentForWelldoneRankTitle = 50f;
+    [SerializeField] private float _minScorePercentForAwesomeRankTitle = 0.9f;
+    [SerializeField] private float _minScorePercentForPrettyGoodRankTitle = 0.7f;
+    [SerializeField] private float _minScorePercentForWelldoneRankTitle = 0.5f;
     [SerializeField] private int _nbDoublonLeftToTriggerUnicRush = 4;
     [SerializeField] private float _nbSecondsOfferedWhenAskingFriend = 10f;
     [SerializeField] private int _nbSkipperConsumedDefault = 1;

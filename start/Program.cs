@@ -210,7 +210,8 @@ public static class Program
         {
             string text = go.GetComponent<Text>()?.text ?? go.GetComponent<TMPro.TMP_Text>()?.text;
             float fill = go.GetComponent<Image>()?.fillAmount ?? 1f;
-            if (fill < 1f) Console.WriteLine($"  {go.name}: {fill:P0}"); // gauges and timers
+            bool xpGauge = go.name.EndsWith("GaugeImage"); // the results' XP gauges grow in x scale
+            if (fill < 1f || xpGauge) Console.WriteLine($"  {go.name}: {(xpGauge ? go.transform.localScale.x : fill):P0}"); // gauges and timers
             if (go.GetComponent<Button>() != null || !string.IsNullOrEmpty(text)) Console.WriteLine("  " + go.name + (!string.IsNullOrEmpty(text) ? ": " + text : " [button]"));
         }
         if (DG.DeAudio.DeAudioManager.sources.Any(source => source.groupId == DG.DeAudio.DeAudioGroupId.Music && Time.time - source.startTime < 1f)) Console.WriteLine("  (music playing)");

@@ -110,6 +110,34 @@ public class RoundRulesTests : IDisposable
     }
 
     [Fact]
+    public void ARoundWithSpoilsEndsInTheNormalModeWithALowerRankAndItsXPGauge()
+    {
+        ShapeController[] shapes = StartNormalRound();
+        GameConfigSO config = ScriptableObjectsManager.GameConfig;
+        float baseXP = UserDataManager.NbFilledDeckItem * config.BaseXPPerDeckItem - (float)Completion.LevelCollection.NbPatternLockedByProgressInCurrentDeck * config.BaseXPPerDeckItem / config.NbPatternPerDeckItem;
+        ShapeController a = shapes.First(s => s.IsDoublon);
+        Tap(a);
+        Tap(shapes.First(s => s.IsDoublon && s != a && s != a.Doublon));
+        while (!Visible("SkipEndOfGameButton"))
+        {
+            ShapeController unic = shapes.Single(s => s.IsTrueUnic);
+            Tap(unic);
+            Tap(unic);
+            RunUntil(() => !unic.IsTrueUnic && (shapes.Count(s => s.IsTrueUnic) == 1 || Visible("SkipEndOfGameButton")));
+        }
+        Program.Do("wait 2");
+        Program.Do("click SkipEndOfGameButton");
+        Program.Do("wait 5");
+
+        // The two mismatched pairs are spoiled at the end: 4 shapes off the XP, below the Awesome share.
+        float share = (baseXP - 4 * config.XPNerf_SpoiledFalseUnic) / baseXP;
+        Assert.InRange(share, ScriptableObjectsManager.Settings.MinScorePercentForPrettyGoodRankTitle, ScriptableObjectsManager.Settings.MinScorePercentForAwesomeRankTitle);
+        Assert.Equal("Pretty good!", Play.Text("TitleText"));
+        Assert.Equal(share, Engine.AllGameObjects.Single(g => g.name == "NormalGaugeImage").transform.localScale.x, 3);
+        Assert.False(Visible("TipText"));
+    }
+
+    [Fact]
     public void TimerRunningOutSpendsASkipperOnTheUnicAndWithNoneLeftOffersNoSkip()
     {
         ShapeController[] shapes = StartNormalRound();
