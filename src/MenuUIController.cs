@@ -1098,10 +1098,10 @@ public class MenuUIController : MonoBehaviour
                         StartCoroutine(_browseCollectionPanelUIController.DoHidePanel());
 
                         // tutorial step for new buyer only : expose new buyable pack in deck
-                        if (UserDataManager.GameCompletion.NbNormalPatternPackBought == 1)
+                        if (packUnlocked.PackType != PackTypeEnum.Special && UserDataManager.GameCompletion.NbNormalPatternPackBought == 1)
                         {
-                            // The step fires whenever the bought count equals 1 right after a
-                            // successful purchase.
+                            // A special pack leaves the normal bought count as it was, so only the
+                            // first normal pack bought fires the step.
                             StartCoroutine(DoWaitValidateTutorialStep(TutorialStepValidationEnum.HasBoughtFirstPatternPack));
                         }
                     }

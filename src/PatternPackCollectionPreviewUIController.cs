@@ -38,7 +38,8 @@ public class PatternPackCollectionPreviewUIController : MonoBehaviour
             }
 
             CollectingPatternPack collectingPack = completion.ShardCollection.CollectingPatternPacks.FirstOrDefault(e => e.PatternPackID == pack.ID);
-            if (completion.ShardCollection.UnlockedPatternPackIDs.Contains(pack.ID))
+            // A pack not unlocked with shards is on sale as it is.
+            if (completion.ShardCollection.UnlockedPatternPackIDs.Contains(pack.ID) || !pack.UnlockableWithShard)
             {
                 items.Add(new PatternPackCollectionItem(pack, true));
             }

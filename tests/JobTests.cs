@@ -1,5 +1,7 @@
 // One test per job, played through the start as a user plays it: typed commands on the real scenes.
+using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.Purchasing;
 using Xunit;
 
 [Collection("Game")]
@@ -144,6 +146,27 @@ public class JobTests
         Program.Do("click Buy_unlock_next_slot");
         Assert.Equal("Purchase Failed", Play.Text("MessageBoxTitle"));
         Assert.Equal((coins, slot), (Progress.CoinStock, Progress.UnlockedDeckSlotIndex));
+    }
+
+    [Fact]
+    public void TheSpecialPackIsBrowsedAndBoughtForItsCoinPriceThenPutInTheDeck()
+    {
+        Program.Boot(Play.NewSaveFolder());
+        Play.Tutorial();
+        PatternPackSO special = ScriptableObjectsManager.PatternPackLibrary.Packs.Single(pack => pack.PackType == PackTypeEnum.Special);
+        // Coins as a paid coin pack pays them: one short of the price.
+        Progress.TransacProductPayout(new List<PayoutDefinition> { new PayoutDefinition { subtype = "coins", quantity = special.SpecialPrice - 1 - Progress.CoinStock } });
+        foreach (string command in new[] { "click PatternPanel_FoldButton", "click BrowseSpecialCollectionButton", "wait 1", "click BuyPatternPackButton", "wait 1" }) Program.Do(command);
+        Assert.True(Play.Visible("PreviewButton"));
+        Assert.DoesNotContain(special.ID, Progress.SavedOwnedPatternPackIds);
+        Assert.Equal(special.SpecialPrice - 1, Progress.CoinStock);
+
+        Progress.TransacProductPayout(new List<PayoutDefinition> { new PayoutDefinition { subtype = "coins", quantity = 1 } });
+        Program.Do("click BuyPatternPackButton");
+        Assert.Contains(special.ID, Progress.SavedOwnedPatternPackIds);
+        Assert.Equal(0, Progress.CoinStock);
+        foreach (string command in new[] { "wait 3", "click DeckItem1", "wait 2", "click PackButton " + (Progress.SavedOwnedPatternPackIds.Count - 1), "click PatternPanel_FoldButton", "wait 1" }) Program.Do(command);
+        Assert.Equal(special.ID, UserDataManager.Deck.DeckItems[1].PatternPackID);
     }
 
     [Fact]
