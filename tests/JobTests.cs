@@ -25,10 +25,14 @@ public class JobTests
     {
         Program.Boot(Play.NewSaveFolder());
         Play.Tutorial();
-        string[] start = { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "wait 2", "click ValidatePreviewBoosterButton", "wait 1" };
         string[] abandon = { "click PauseButton", "click AbandonButton", "click ConfirmQuitButton", "wait 2" };
-        while (Progress.SkipperStock.Count > 0) foreach (string command in start.Concat(abandon)) Program.Do(command);
-        foreach (string command in start.Concat(new[] { "pinch", "wait 60" })) Program.Do(command);
+        while (Progress.SkipperStock.Count > 0)
+        {
+            Play.StartNormal();
+            foreach (string command in abandon) Program.Do(command);
+        }
+        Play.StartNormal();
+        foreach (string command in new[] { "pinch", "wait 60" }) Program.Do(command);
         Assert.False(Play.Visible("ContinueAfterTimeOverButton"));
         Program.Do("click WatchAdsButton");
         Assert.Equal("Timer refilled.", Play.Text("StatusText"));
@@ -178,8 +182,7 @@ public class JobTests
     {
         Program.Boot(Play.NewSaveFolder());
         Play.Tutorial();
-        foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "wait 2", "click ValidatePreviewBoosterButton", "wait 2" })
-            Program.Do(command);
+        Play.StartNormal();
         int hints = Progress.HintBoostStock, freezes = Progress.TimeFreezeBoostStock;
         Program.Do("click BoosterHintButton");
         Program.Do("click BoosterTimeFreezeButton");

@@ -36,6 +36,13 @@ public static class Play
             Program.Do(Visible("PickRandomPack") ? "click PickRandomPack" : "click GiftPanel");
     }
 
+    // From the menu after the tutorial: opens the gifts, then a Normal round past the mode choice and the booster preview.
+    public static void StartNormal()
+    {
+        Gifts();
+        foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "wait 2", "click ValidatePreviewBoosterButton", "wait 2" }) Program.Do(command);
+    }
+
     // From the menu: starts a round and plays it to the results, then steps back to the menu.
     public static void Round(params string[] panelButtons)
     {

@@ -37,11 +37,7 @@ public class RoundRulesTests : IDisposable
         UserDataManager.Deck.DeckItems[1].SetAsPacked("wood_2");
         UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene"); // the menu as it opens on this progress
         Engine.Run(2f);
-        Program.Do("click PlayButton");
-        Program.Do("wait 2");
-        Program.Do("click ChooseNormalModeButton");
-        Program.Do("click ValidatePreviewBoosterButton");
-        Program.Do("wait 2");
+        Play.StartNormal();
         ShapeController[] shapes = Program.Shapes();
         Assert.Single(shapes, s => s.IsTrueUnic);
         Assert.True(shapes.Count(s => s.IsDoublon) >= 6);
@@ -159,8 +155,7 @@ public class RoundRulesTests : IDisposable
         Play.Tutorial();
         Play.Round(); // the deck's XP now brings the unic rush
         Assert.True(Completion.LevelCollection.WillCurrentDeckTriggerUnishRush);
-        Play.Gifts();
-        foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "click ValidatePreviewBoosterButton", "wait 2" }) Program.Do(command);
+        Play.StartNormal();
         ShapeController[] shapes = Program.Shapes();
         int freezes = Completion.TimeFreezeBoostStock;
         // The unics are found until the next one brings the rush; that one is found under a time freeze.
@@ -189,8 +184,7 @@ public class RoundRulesTests : IDisposable
     {
         Play.Tutorial();
         Completion.SkipperStock.ConsumeSkippers(Completion.SkipperStock.Count);
-        Play.Gifts();
-        foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "click ValidatePreviewBoosterButton", "wait 2" }) Program.Do(command);
+        Play.StartNormal();
         int lastPrice = 0, paid = 0;
         for (int coins = Completion.CoinStock; ; coins = Completion.CoinStock)
         {

@@ -124,8 +124,10 @@ public class SaveAndServicesTests : IDisposable
         Play.Tutorial();
         // Two rounds abandoned spend two of the three skippers.
         for (int i = 0; i < 2; i++)
-            foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "wait 2", "click ValidatePreviewBoosterButton", "wait 1", "click PauseButton", "click AbandonButton", "click ConfirmQuitButton", "wait 2" })
-                Program.Do(command);
+        {
+            Play.StartNormal();
+            foreach (string command in new[] { "click PauseButton", "click AbandonButton", "click ConfirmQuitButton", "wait 2" }) Program.Do(command);
+        }
         GameCompletion gc = UserDataManager.GameCompletion;
         Assert.Equal(1, gc.SkipperStock.Count);
         var pattern = new Regex(@"^notification \d+ scheduled in (\S+): (.*?) / ");
