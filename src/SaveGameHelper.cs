@@ -65,7 +65,7 @@ public static class SaveGameHelper
                     }
 
                     // copy lock file to original file
-                    File.Move(pathLock, path);
+                    File.Copy(pathLock, path, true);
 
                     // delete lock file
                     File.Delete(pathLock);

@@ -132,6 +132,14 @@ public class JobTests
 
         Program.Boot(folder);
         Assert.Equal(before, (Progress.CoinStock, Progress.WoodStock, Progress.GoldStock, Progress.Tuto.Step, Progress.LevelCollection.CurrentDeckLevel.XP, Progress.SavedOwnedPatternPackIds.Count));
+
+        // A backup lock file left beside the save is read back in its place.
+        Program.Quit();
+        string save = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, ScriptableObjectsManager.Settings.SavedGameCompletionFileName);
+        System.IO.File.Copy(save, save + ".lock");
+        Program.Boot(folder);
+        Assert.Equal(before, (Progress.CoinStock, Progress.WoodStock, Progress.GoldStock, Progress.Tuto.Step, Progress.LevelCollection.CurrentDeckLevel.XP, Progress.SavedOwnedPatternPackIds.Count));
+        Assert.False(System.IO.File.Exists(save + ".lock"));
     }
 
     [Fact]
