@@ -255,9 +255,9 @@ public class AnalyticsManager : MonoBehaviour
     {
         if (_useUnityAnalytics && _isUnityAnalyticsInitialized)
         {
-            // Unity Analytics records the spend as a soft-currency item acquisition, using the
+            // Unity Analytics records the spend as a soft-currency item spend, using the
             // amount and currency name.
-            AnalyticsEvent.ItemAcquired(AcquisitionType.Soft, itemName, amount, virtualCurrency);
+            AnalyticsEvent.ItemSpent(AcquisitionType.Soft, itemName, amount, virtualCurrency);
         }
 
         if (_useFirebaseAnalytics && _isFirebaseAnalyticsInitialized)
@@ -322,7 +322,7 @@ public class AnalyticsManager : MonoBehaviour
         {
             // Unity Analytics gets two calls: a standard IAP event with the "store" context, then
             // a transaction carrying the price, currency and receipt.
-            AnalyticsEvent.IAPTransaction("store", -1, itemId);
+            AnalyticsEvent.IAPTransaction("store", (float)price, itemId);
             Analytics.Transaction(itemId, price, currency, receipt, null);
         }
 

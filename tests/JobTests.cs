@@ -149,8 +149,10 @@ public class JobTests
         Play.Tutorial();
         int coins = Progress.CoinStock, hints = Progress.HintBoostStock;
         Program.Do("click ShopButton");
+        Stubs.ServiceHost.Log.Clear();
         Program.Do("click Buy_hint_3");
         Assert.Equal((coins - 20, hints + 3), (Progress.CoinStock, Progress.HintBoostStock));
+        Assert.Contains("unity analytics item_spent Coin 20", Stubs.ServiceHost.Log);
 
         while (Progress.CoinStock >= 50) Program.Do("click Buy_unlimited_time_token");
         coins = Progress.CoinStock;

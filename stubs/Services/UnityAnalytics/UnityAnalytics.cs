@@ -31,7 +31,7 @@ namespace UnityEngine.Analytics
         public static AnalyticsResult TutorialStart(string id = null, IDictionary<string, object> data = null) => Rec("tutorial_start " + id);
         public static AnalyticsResult TutorialStep(int index, string id = null, IDictionary<string, object> data = null) => Rec("tutorial_step " + index + " " + id);
         public static AnalyticsResult TutorialComplete(string id = null, IDictionary<string, object> data = null) => Rec("tutorial_complete " + id);
-        public static AnalyticsResult ItemAcquired(AcquisitionType type, string context, float amount, string itemId, IDictionary<string, object> data = null) => Rec("item_acquired " + itemId + " " + amount);
+        public static AnalyticsResult ItemSpent(AcquisitionType type, string context, float amount, string itemId, IDictionary<string, object> data = null) => Rec("item_spent " + itemId + " " + amount);
         public static AnalyticsResult StoreOpened(StoreType type, IDictionary<string, object> data = null) => Rec("store_opened " + type);
         public static AnalyticsResult StoreItemClick(StoreType type, string itemId, string itemName = null, IDictionary<string, object> data = null) => Rec("store_item_click " + itemId);
         public static AnalyticsResult IAPTransaction(string context, float price, string itemId, string itemType = null, string level = null, string transactionId = null, IDictionary<string, object> data = null) => Rec("iap_transaction " + itemId);
