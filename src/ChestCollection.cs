@@ -232,9 +232,9 @@ public class ChestCollection
             chestDateTimes = new ChestDateTimes();
         }
         
-        // A countdown resumes only for a non-empty chest with a saved target; a past target means
-        // it ended while closed, so the chest is ready. A target 89.7s ahead gives 89, since the
-        // cast drops fractions.
+        // A countdown resumes only for a non-empty chest with a saved target; a target less than a
+        // second ahead means it ended while closed, so the chest is ready. A target 89.7s ahead
+        // gives 89, since the cast drops fractions.
         if (!chestDateTimes.WoodChestDateTime.HasValue || NbWoodInChest == 0)
         {
             _nbSecondsLeftBeforeWoodChest = -1;
@@ -243,7 +243,7 @@ public class ChestCollection
         {
             var diffWood = chestDateTimes.WoodChestDateTime.Value.Subtract(DateTime.Now);
 
-            if (diffWood.CompareTo(TimeSpan.Zero) < 0)
+            if (diffWood.CompareTo(TimeSpan.FromSeconds(1)) < 0)
             {
                 _nbSecondsLeftBeforeWoodChest = -1;
             }
@@ -261,7 +261,7 @@ public class ChestCollection
         {
             var diffGold = chestDateTimes.GoldChestDateTime.Value.Subtract(DateTime.Now);
         
-            if (diffGold.CompareTo(TimeSpan.Zero) < 0)
+            if (diffGold.CompareTo(TimeSpan.FromSeconds(1)) < 0)
             {
                 _nbSecondsLeftBeforeGoldChest = -1;
             }

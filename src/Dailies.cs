@@ -1,7 +1,6 @@
 /*
- * Holds per-day player flags and a gift counter that reset to false and 0 when a getter runs on a
- * different local date than the one stored. Each getter calls CheckDate before reading, while
- * setters write the field directly.
+ * Holds per-day player flags and a gift counter that reset to false and 0 when a getter or setter
+ * runs on a different local date than the one stored. Each of them calls CheckDate first.
  */
 using System;
 
@@ -27,7 +26,11 @@ public class Dailies
             CheckDate();
             return _hasAskedAFriend; 
         }
-        set => _hasAskedAFriend = value;
+        set
+        {
+            CheckDate();
+            _hasAskedAFriend = value;
+        }
     }
     
     public bool HasReceivedUnlimitedTimeGameBonus 
@@ -37,7 +40,11 @@ public class Dailies
             CheckDate();
             return _hasReceivedUnlimitedTimeGameBonus; 
         }
-        set => _hasReceivedUnlimitedTimeGameBonus = value;
+        set
+        {
+            CheckDate();
+            _hasReceivedUnlimitedTimeGameBonus = value;
+        }
     }
     
     public bool HasReceivedUnlimitedFlipGameBonus 
@@ -47,7 +54,11 @@ public class Dailies
             CheckDate();
             return _hasReceivedUnlimitedFlipGameBonus; 
         }
-        set => _hasReceivedUnlimitedFlipGameBonus = value;
+        set
+        {
+            CheckDate();
+            _hasReceivedUnlimitedFlipGameBonus = value;
+        }
     }
     
     public int UnlimitedFlipTokenGiftCounter 
@@ -57,7 +68,11 @@ public class Dailies
             CheckDate();
             return _unlimitedFlipTokenGiftCounter; 
         }
-        set => _unlimitedFlipTokenGiftCounter = value;
+        set
+        {
+            CheckDate();
+            _unlimitedFlipTokenGiftCounter = value;
+        }
     }
 
     public void CheckDate()
