@@ -875,17 +875,17 @@ public class MenuUIController : MonoBehaviour
             // consume coins
             if (!UserDataManager.GameCompletion.AttemptTransacConsumeCoins(_openChestNowPanelUIController.NbCoinsToAccelerate))
             {
-                // analytics : shop for chest accel.
-                AnalyticsManager.LogVirtualCurrencySpendEvent("open_chest", _openChestNowPanelUIController.NbCoinsToAccelerate, "coin");
-
-                // The coins could not be taken: a spend event is logged on this branch, the chest
-                // stays closed, and the shop opens filtered to coins.
+                // The coins could not be taken: the chest stays closed, and the shop opens
+                // filtered to coins.
                 canConsumeCoins = false;
                 // redirect user to shop
                 StartCoroutine(DoOpenShop(ShopFilterEnum.CoinsOnly));
             }
             else
             {
+                // analytics : shop for chest accel.
+                AnalyticsManager.LogVirtualCurrencySpendEvent("open_chest", _openChestNowPanelUIController.NbCoinsToAccelerate, "coin");
+
                 // refresh coins display
                 _virtualMoneyStocksUIController.AlertValueIsChanging(VirtualMoneyTypeEnum.Coin, -_openChestNowPanelUIController.NbCoinsToAccelerate);
             }

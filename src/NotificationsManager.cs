@@ -95,7 +95,6 @@ public class NotificationsManager : MonoBehaviour
         {
             DebugHelper.LogWarning("Trying to Schedule a local notification but NotificationsManager is not initialized ==> initializing it now...");
             Init();
-            return;
         }
             
         var notificationParams = new Assets.SimpleAndroidNotifications.Data.NotificationParams
