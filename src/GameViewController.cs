@@ -2,8 +2,9 @@
  * Owns the orthographic board camera. DoWaitInitGame centres the board on the origin, sets pan
  * bounds to its half-size, fits the orthographic size to the board plus margins, derives the zoom
  * limits from that fit and plays the intro zoom. AdjustCameraForPanels then enlarges the view and
- * shifts it so the board clears the UI panels. Drag and pinch input go through PanCamera,
- * RepanCameraInsideBounds and ZoomCamera, which tween against those bounds and limits.
+ * its widest zoom limit, and shifts the view so the board clears the UI panels. Drag and pinch
+ * input go through PanCamera, RepanCameraInsideBounds and ZoomCamera, which tween against those
+ * bounds and limits.
  * _initialCameraOrthoSize and _initialCameraPosition form a rest pose that later steps overwrite,
  * while _cameraPositionWithoutOffset keeps the pose from before the panel shift, which the
  * bonus-rush and end-of-game moves return to.
@@ -22,7 +23,7 @@ public class GameViewController : MonoBehaviour
 
     /// <summary>
     /// Both limits are orthographic sizes, so _minZoom is the closest view allowed and _maxZoom the
-    /// widest; they are set in DoWaitInitGame.
+    /// widest; they are set in DoWaitInitGame, and _maxZoom again in AdjustCameraForPanels.
     /// </summary>
     private float _minZoom;
     private float _maxZoom;
@@ -263,6 +264,8 @@ public class GameViewController : MonoBehaviour
         desiredHeight /= (1 - (bottomPanelHeight + adBannerHeight) / referenceResolution.y);
 
         _initialCameraOrthoSize = desiredHeight;
+        // The widest zoom allowed is derived from the enlarged rest size as in DoWaitInitGame.
+        _maxZoom = _initialCameraOrthoSize / ScriptableObjectsManager.Settings.CameraZoomMin;
         
         float cameraOrthoSize = desiredHeight;
 

@@ -135,6 +135,15 @@ public class RoundRulesTests : IDisposable
     }
 
     [Fact]
+    public void WithNoZoomOutPastTheRestViewTheBackgroundStillCoversTheViewTheBottomPanelsWiden()
+    {
+        typeof(SettingsSO).GetField("_cameraZoomMin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ScriptableObjectsManager.Settings, 1f);
+        StartNormalRound();
+        float restSize = Camera.main.orthographicSize;
+        Assert.True(UnityEngine.Object.FindObjectOfType<GameZoneBackgroundController>().transform.localScale.y >= 2 * restSize - 0.01f);
+    }
+
+    [Fact]
     public void AUnicFoundPastItsDualStepStartsTheNextOneShorterByTheMalus()
     {
         ShapeController[] shapes = StartNormalRound();
