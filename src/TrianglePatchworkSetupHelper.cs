@@ -90,6 +90,12 @@ public static class TrianglePatchworkSetupHelper
             }).OrderBy(e => e.Ratio).ToList();
         }
 
+        // No size reaches the minimum tile count, so the largest one is taken.
+        if (result.Count == 0)
+        {
+            return UseableTrianglePatchworkSizes.OrderBy(e => e.NbTile).Last();
+        }
+
         int i = 0;
         for (; i < result.Count && result[i].Ratio <= ScreenRatio; ++i) ;
 

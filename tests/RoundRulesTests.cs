@@ -144,6 +144,13 @@ public class RoundRulesTests : IDisposable
     }
 
     [Fact]
+    public void ABoardForMoreShapesThanAnySizeFitsWellTakesTheLargestSize()
+    {
+        TrianglePatchworkSize largest = TrianglePatchworkSetupHelper.UseableTrianglePatchworkSizes.OrderBy(size => size.NbTile).Last();
+        Assert.Same(largest, TrianglePatchworkSetupHelper.GetPreferredSize(159));
+    }
+
+    [Fact]
     public void AUnicFoundPastItsDualStepStartsTheNextOneShorterByTheMalus()
     {
         ShapeController[] shapes = StartNormalRound();
