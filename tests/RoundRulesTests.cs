@@ -135,6 +135,22 @@ public class RoundRulesTests : IDisposable
     }
 
     [Fact]
+    public void WithNoZoomOutPastTheRestViewTheBackgroundStillCoversTheViewTheBottomPanelsWiden()
+    {
+        typeof(SettingsSO).GetField("_cameraZoomMin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ScriptableObjectsManager.Settings, 1f);
+        StartNormalRound();
+        float restSize = Camera.main.orthographicSize;
+        Assert.True(UnityEngine.Object.FindObjectOfType<GameZoneBackgroundController>().transform.localScale.y >= 2 * restSize - 0.01f);
+    }
+
+    [Fact]
+    public void ABoardForMoreShapesThanAnySizeFitsWellTakesTheLargestSize()
+    {
+        TrianglePatchworkSize largest = TrianglePatchworkSetupHelper.UseableTrianglePatchworkSizes.OrderBy(size => size.NbTile).Last();
+        Assert.Same(largest, TrianglePatchworkSetupHelper.GetPreferredSize(159));
+    }
+
+    [Fact]
     public void AUnicFoundPastItsDualStepStartsTheNextOneShorterByTheMalus()
     {
         ShapeController[] shapes = StartNormalRound();
