@@ -75,6 +75,12 @@ public class MusicGenerator : MonoBehaviour
         // Without generated music this only logs a message.
         if (_generatedMusic != null)
         {
+            // A loop still running is stopped, and the tracks start over with the step counter.
+            Stop();
+            for (int i = 0; i < _generatedMusic.MelodicTracks.Count; i++)
+            {
+                _generatedMusic.MelodicTracks[i].Reset();
+            }
             _isPlayingMusic = true;
             _currentBeatNumber = 0;
             _playCoroutine = PlayCoroutine();

@@ -118,6 +118,39 @@ public class SaveAndServicesTests : IDisposable
     }
 
     [Fact]
+    public void MusicPlayedAgainStartsOverInOneLoop()
+    {
+        Program.Boot(_saveDir);
+        var music = UnityEngine.Object.FindObjectOfType<MusicGenerator>();
+
+        int NotesIn(float seconds)
+        {
+            DeAudioManager.Stop();
+            var seen = new HashSet<DeAudioSource>();
+            for (int i = 0; i < seconds * 30; i++)
+            {
+                Engine.Frame(1f / 30f);
+                seen.UnionWith(DeAudioManager.sources.Where(s => s.groupId == DeAudioGroupId.Music));
+            }
+            return seen.Count;
+        }
+
+        music.GenerateMusic(MusicThemeEnum.Western);
+        music.Play();
+        NotesIn(30f);
+        // Stopped and played again, the tracks do not wait for the step they had reached.
+        music.Stop();
+        music.Play();
+        Assert.NotEqual(0, NotesIn(8f));
+        // Played while a theme runs, the music goes on after the theme's last step.
+        music.PlayMenuTheme();
+        music.Play();
+        NotesIn(3f);
+        Assert.NotEqual(0, NotesIn(8f));
+        music.Stop();
+    }
+
+    [Fact]
     public void PauseSchedulesTheSkipperRefillWhileShortAndEachChestStillCounting()
     {
         Program.Boot(_saveDir);
