@@ -51,17 +51,24 @@ public class MenuEffectsUIController : MonoBehaviour {
             int renderTextureWidth = Convert.ToInt32(Screen.width * 0.5f);
             int renderTextureHeight = Convert.ToInt32(Screen.height * 0.5f);
 
-            // Only taken when half the screen height exceeds 2048; both sizes are then recomputed
-            // from the screen aspect ratio.
+            // Only taken when half the screen height exceeds 2048; the height is then limited to
+            // 2048 and the width follows from the screen aspect ratio.
             if (renderTextureHeight > 2048) {
                 float aspectRatio = (float)Screen.width / Screen.height;
-                renderTextureHeight = Convert.ToInt32(2048 / aspectRatio);
+                renderTextureHeight = 2048;
                 renderTextureWidth = Convert.ToInt32(renderTextureHeight * aspectRatio);
             }
 
             _renderTexture = new RenderTexture(renderTextureWidth, renderTextureHeight, 8);
             _camera.targetTexture = _renderTexture;
             _rawImage.texture = _renderTexture;
+        }
+    }
+
+    private void OnDestroy() {
+        // The texture was made here, so it is released with this controller.
+        if (_renderTexture != null) {
+            Destroy(_renderTexture);
         }
     }
     #endregion
@@ -133,7 +140,7 @@ public class MenuEffectsUIController : MonoBehaviour {
             // do move
             Sequence moveSequence = DOTween.Sequence();
             // For example, origin (100,200) with angle (50,-80) gives midpoint x,y of (150,120).
-            Vector3 midPoint= originPosition + new Vector3(angleX, angleY, originPosition.z);
+            Vector3 midPoint= originPosition + new Vector3(angleX, angleY, 0);
             moveSequence.Append(Object.transform .DOMove(midPoint, _moneyFlowMoveDurationFromOriginToAngle).SetEase(_moneyFlowEaseToAngle));
             moveSequence.Append(Object.transform.DOMove(destinationPosition, _moneyFlowMoveDurationFromAngleToDestination).SetEase(_moneyFlowEaseToDestination));
             // Destroyed only when both legs finish, 0.8 s after spawn with the default durations.
