@@ -271,7 +271,7 @@ public class GameController : MonoBehaviour {
             int nerfedStarterHintUntilNbDuplo = ScriptableObjectsManager.GameConfig.StarterHintUntilNbDoublonLeft[UserDataManager.NbFilledDeckItem - 1];
             int actualNbDuplo = _patchworkController.GetNumberOfDoublonOrTemporaryFalseLeft();
             int nbToTriggerUnicRush = UnicRushExistsInCurrentGame ? ScriptableObjectsManager.Settings.NbDoublonLeftToTriggerUnicRush : 0;
-            _starterHintCounter = actualNbDuplo - nbToTriggerUnicRush - nerfedStarterHintUntilNbDuplo;
+            _starterHintCounter = Mathf.Max(actualNbDuplo - nbToTriggerUnicRush - nerfedStarterHintUntilNbDuplo, 0);
 
             if (CurrentGameMode == GameModeEnum.UnlimitedFlip) _starterHintCounter = -1;
         }
@@ -1151,7 +1151,7 @@ public class GameController : MonoBehaviour {
     /// </summary>
     private void AddFalseUnic(ShapeController errorShapeController)
     {
-        if (_starterHintCounter > -1) _starterHintCounter--;
+        if (_starterHintCounter > 0) _starterHintCounter--;
 
         errorShapeController.Doublon.SetAsFalseUnic();
         errorShapeController.FlipToGenerateFalseUnic();
@@ -1294,7 +1294,7 @@ public class GameController : MonoBehaviour {
     {
         if (firstShape.Doublon == secondShape)
         {
-            if (_starterHintCounter > -1) _starterHintCounter--;
+            if (_starterHintCounter > 0) _starterHintCounter--;
             
             StartCoroutine(firstShape.DoFlipDoublon());
             StartCoroutine(firstShape.Doublon.DoFlipDoublon());

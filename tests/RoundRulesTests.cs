@@ -74,6 +74,42 @@ public class RoundRulesTests : IDisposable
         Assert.Single(shapes, s => s.IsTrueUnic);
     }
 
+    // Whether the starter hint ring is seen (grown and not faded out) within the next three seconds.
+    static bool StarterHintShows()
+    {
+        StarterHintController hint = UnityEngine.Object.FindObjectOfType<StarterHintController>();
+        MaterialPropertyBlock block = new MaterialPropertyBlock();
+        bool seen = false;
+        for (int i = 0; i < 90; i++)
+        {
+            Engine.Frame(1f / 30f);
+            hint.GetComponent<MeshRenderer>().GetPropertyBlock(block);
+            seen |= hint.transform.localScale.x > 0 && block.GetFloat("_Alpha") > 0;
+        }
+        return seen;
+    }
+
+    [Fact]
+    public void ABoardOneDoublonBelowTheStarterHintCutoffShowsNoStarterHintEvenAfterAPairAndAMismatch()
+    {
+        ShapeController[] shapes = StartNormalRound();
+        Assert.Equal(ScriptableObjectsManager.GameConfig.StarterHintUntilNbDoublonLeft[UserDataManager.NbFilledDeckItem - 1] - 1, shapes.Count(s => s.IsDoublon) / 2);
+        Assert.False(StarterHintShows());
+
+        ShapeController first = shapes.First(s => s.IsDoublon);
+        Tap(first);
+        Tap(first.Doublon);
+        ShapeController a = shapes.First(s => s.IsDoublon);
+        Tap(a);
+        Tap(shapes.First(s => s.IsDoublon && s != a && s != a.Doublon));
+        Program.Do("wait 1");
+        ShapeController unic = shapes.Single(s => s.IsTrueUnic);
+        Tap(unic);
+        Tap(unic);
+        RunUntil(() => !unic.IsTrueUnic && shapes.Count(s => s.IsTrueUnic) == 1);
+        Assert.False(StarterHintShows());
+    }
+
     [Fact]
     public void FindingTheTrueUnicPromotesTheNextDoublonAndAPerfectRoundPaysTheNormalReward()
     {
