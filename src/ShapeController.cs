@@ -38,6 +38,16 @@ public class ShapeController : MonoBehaviour
     /// either of them starts or is turned off.
     /// </summary>
     private Tween _flashLoopTween;
+    /// <summary>
+    /// The select or highlight flash whose completion starts the loop; it is killed with the loop,
+    /// so a tile let go before that flash ends starts no loop.
+    /// </summary>
+    private Tween _startFlashTween;
+    /// <summary>
+    /// Endless outline colour yoyo of the unique-tile highlight, killed when the highlight starts
+    /// again or stops.
+    /// </summary>
+    private Tween _outlineColorTween;
 
     private Animator _animator;
 
@@ -162,6 +172,7 @@ public class ShapeController : MonoBehaviour
         _outlineGameObject.SetActive(selected);
 
         _flashLoopTween.Kill();
+        _startFlashTween.Kill();
         _mainTranform.DOKill();
 
         if (selected)
@@ -174,8 +185,8 @@ public class ShapeController : MonoBehaviour
             _mainTranform.localPosition = new Vector3(x, y, -1f);
             // Flashes from 1 to 0 over ShapeSelectFlashDuration, and the loop starts only once
             // that flash completes.
-            var startFlashTween = PositiveFlash(ScriptableObjectsManager.Settings.ShapeSelectFlashDuration);
-            startFlashTween.OnComplete(() =>
+            _startFlashTween = PositiveFlash(ScriptableObjectsManager.Settings.ShapeSelectFlashDuration);
+            _startFlashTween.OnComplete(() =>
                                        {
                                            // The block is read back from the renderer so the
                                            // loop's getter starts from the alpha the first flash
@@ -214,25 +225,27 @@ public class ShapeController : MonoBehaviour
     }
 
     /// <summary>
-    /// Stronger highlight for the unique tile: the outline's _Color loops forever between the two
-    /// configured colours, the parent scales to UnicShowScale at depth -1, and after a 1 to 0 flash
-    /// the alpha loops up to UnicShowFlashLoopMaxAlpha, with the selection loop delay.
+    /// Stronger highlight for the unique tile: the outline's _Color loops between the two configured
+    /// colours until the highlight stops, the parent scales to UnicShowScale at depth -1, and after
+    /// a 1 to 0 flash the alpha loops up to UnicShowFlashLoopMaxAlpha, with the selection loop delay.
     /// </summary>
     public void StartUnicShowEffect()
     {
         _outlineGameObject.SetActive(true);
 
         _flashLoopTween.Kill();
+        _startFlashTween.Kill();
+        _outlineColorTween.Kill();
         _mainTranform.DOKill();
 
         MeshRenderer outlineGOMeshRenderer = _outlineGameObject.GetComponent<MeshRenderer>();
         // A fresh block for the outline renderer, so the tile's shared block is left untouched.
         MaterialPropertyBlock outlineGOMaterialPropertyBlock = new MaterialPropertyBlock();
-        var outlineColorTween = MaterialHelper.TweenMaterialProperty(outlineGOMeshRenderer, outlineGOMaterialPropertyBlock, "_Color",
+        _outlineColorTween = MaterialHelper.TweenMaterialProperty(outlineGOMeshRenderer, outlineGOMaterialPropertyBlock, "_Color",
                                                                      ScriptableObjectsManager.Settings.UnicShowOutlineFlashStartColor,
                                                                      ScriptableObjectsManager.Settings.UnicShowOutlineFlashEndColor,
                                                                      ScriptableObjectsManager.Settings.UnicShowOutlineFlashDuration);
-        outlineColorTween.SetLoops(-1, LoopType.Yoyo);
+        _outlineColorTween.SetLoops(-1, LoopType.Yoyo);
 
         _mainTranform.DOScale(new Vector3(ScriptableObjectsManager.Settings.UnicShowScale, ScriptableObjectsManager.Settings.UnicShowScale, 1f), ScriptableObjectsManager.Settings.UnicShowScaleDuration);
         _mainTranform.localPosition.Deconstruct(out var x, out var y, out _);
@@ -240,9 +253,9 @@ public class ShapeController : MonoBehaviour
 
         // Sets the positive-flash flag in the shared block before the flash tween uses it.
         _materialPropertyBlock.SetInt("_IsPositiveFlash", (int)1f);
-        var startFlashTween = MaterialHelper.TweenMaterialProperty(_shapeMeshRenderer, _materialPropertyBlock, "_FlashAlpha",
+        _startFlashTween = MaterialHelper.TweenMaterialProperty(_shapeMeshRenderer, _materialPropertyBlock, "_FlashAlpha",
                                                                                  1f, 0f, ScriptableObjectsManager.Settings.UnicShowFlashLoopDuration);
-        startFlashTween.OnComplete(() =>
+        _startFlashTween.OnComplete(() =>
                                               {
                                                   _shapeMeshRenderer.GetPropertyBlock(_materialPropertyBlock);
                                                   _flashLoopTween = DOTween.To(() => _materialPropertyBlock.GetFloat("_FlashAlpha"),
@@ -267,6 +280,8 @@ public class ShapeController : MonoBehaviour
         _outlineGameObject.SetActive(false);
 
         _flashLoopTween.Kill();
+        _startFlashTween.Kill();
+        _outlineColorTween.Kill();
         _mainTranform.DOKill();
 
         _mainTranform.DOScale(Vector3.one, ScriptableObjectsManager.Settings.ShapeSelectScaleDuration);

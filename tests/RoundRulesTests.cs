@@ -111,6 +111,23 @@ public class RoundRulesTests : IDisposable
     }
 
     [Fact]
+    public void ATileLetGoBeforeItsSelectFlashEndsStopsFlashing()
+    {
+        ShapeController tile = StartNormalRound().First(s => s.IsDoublon);
+        tile.SetSelected();
+        Engine.Frame(1f / 30f);
+        tile.SetSelected(false);
+        Program.Do("wait 2");
+        MaterialPropertyBlock block = new MaterialPropertyBlock();
+        for (int i = 0; i < 30; i++)
+        {
+            Engine.Frame(1f / 30f);
+            tile.GetComponent<MeshRenderer>().GetPropertyBlock(block);
+            Assert.Equal(0f, block.GetFloat("_FlashAlpha"));
+        }
+    }
+
+    [Fact]
     public void FindingTheTrueUnicPromotesTheNextDoublonAndAPerfectRoundPaysTheNormalReward()
     {
         ShapeController[] shapes = StartNormalRound();
