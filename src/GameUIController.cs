@@ -297,8 +297,8 @@ public class GameUIController : MonoBehaviour
         // Clean Ad Events
         if (_adsManager != null)
         {
-            // The ad handlers are added only while an ad is showing. Removing them here covers an
-            // ad still open when the scene is destroyed.
+            // The ad handlers are added while an ad is showing, and the finished one stays after an
+            // ad closed before the end. Removing them here covers both.
             _adsManager.RewardedAdFinishedEvent -= AdsManager_RewardedAdFinishedEvent;
             _adsManager.RewardedAdClosedEvent -= AdsManager_RewardedAdClosedEvent;
             _adsManager.InterstitialAdClosedEvent -= AdsManager_InterstitialAdClosedEvent;
@@ -1819,7 +1819,8 @@ public class GameUIController : MonoBehaviour
 
     /// <summary>
     /// Both flags are reset before each ad, so a result left from an earlier ad cannot grant a
-    /// reward. The two handlers are added per showing and each removes itself when it fires.
+    /// reward. The two handlers are added per showing and each removes itself when it fires; an ad
+    /// closed before the end leaves the finished handler added, so it is removed first.
     /// </summary>
     public void OnWatchVideoButtonClick()
     {
@@ -1829,6 +1830,7 @@ public class GameUIController : MonoBehaviour
         if (_adsManager.IsRewardedVideoAdAvailable)
         {
             _adsManager.RewardedAdClosedEvent += AdsManager_RewardedAdClosedEvent;
+            _adsManager.RewardedAdFinishedEvent -= AdsManager_RewardedAdFinishedEvent;
             _adsManager.RewardedAdFinishedEvent += AdsManager_RewardedAdFinishedEvent;
 
             _soundManager.PauseMusic();
