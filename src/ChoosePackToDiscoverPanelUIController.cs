@@ -51,6 +51,9 @@ public class ChoosePackToDiscoverPanelUIController : MonoBehaviour {
 
   public IEnumerator DoDisplayPanel (List<PatternPackSO> availablePackList, PatternPackSO randomPackIfAny, Canvas referenceCanvas, float delay=0) {
     _randomPackIfAny = randomPackIfAny;
+    // A selection or a choice left from an earlier display would be taken for this one's.
+    SelectedPackItem = null;
+    ChosenCollectionItem = null;
 
     if (delay > 0) {
       yield return new WaitForSeconds (delay);
@@ -60,8 +63,14 @@ public class ChoosePackToDiscoverPanelUIController : MonoBehaviour {
 
     _referenceCanvas = referenceCanvas;
 
-    // A new list is built on each display, with one instantiated item per pack. An empty pack list
-    // gives no items, so only the random pick can set a choice.
+    // A new list is built on each display, with one instantiated item per pack, once the items of
+    // an earlier display are destroyed. An empty pack list gives no items, so only the random pick
+    // can set a choice.
+    if (_packItems != null) {
+      foreach (PatternPackCollectionItemUIController packItem in _packItems) {
+        Destroy (packItem.gameObject);
+      }
+    }
     _packItems = new List<PatternPackCollectionItemUIController> ();
     foreach (PatternPackSO pack in availablePackList) {
 
