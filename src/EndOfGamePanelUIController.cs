@@ -3,8 +3,8 @@
  * DoDisplayPanel is run as a coroutine with the level's results. It sets up the title, tip and
  * gauges for the game mode, then waits until AttemptSkip sets _continueToDisplayScore. After that
  * it slides the panel on screen and starts the coin, XP and wood/gold coroutines side by side,
- * waiting for all of them. SkippableState is the state shared by the display coroutine, the Awake
- * fade callback and AttemptSkip, and it decides what the next tap does. A tap during counting sets
+ * waiting for all of them. SkippableState is the state shared by the display coroutine, the
+ * OnEnable fade callback and AttemptSkip, and it decides what the next tap does. A tap during counting sets
  * the global DOTween.timeScale to 3, so the end of DoDisplayPanel and OnDisable put it back to 1.
  */
 using System.Collections;
@@ -104,9 +104,6 @@ public class EndOfGamePanelUIController : MonoBehaviour
 
     private void Awake()
     {
-        SkippableState = SkippableStateEnum.NotSkippable;
-        _continueToDisplayScore = false;
-
         _soundManager = GameObject.Find("Global Controllers").GetComponent<SoundManager>();
 
         // Example: Screen.height 1920 and a panel rect height of 960 give -(960) * (1 + 0.5) =
@@ -122,6 +119,18 @@ public class EndOfGamePanelUIController : MonoBehaviour
         // _initialPosY - _offsetYOutOfScreen.
         _initialPosY = _panelTransform.position.y;
 
+        _coinCircularProgressMaterial = _coinCircularProgressImage.material;
+    }
+
+    private void OnEnable()
+    {
+        // Clears the gauges, texts, title loop and ring left over from a previous showing.
+        Reset();
+
+        // Each showing waits again for the tap that displays the score.
+        SkippableState = SkippableStateEnum.NotSkippable;
+        _continueToDisplayScore = false;
+
         _tapToContinueText.alpha = 0f;
         // Taps are ignored until the 0.5 s delay and the 1 s fade finish; the OnComplete then
         // opens the first stage.
@@ -130,14 +139,6 @@ public class EndOfGamePanelUIController : MonoBehaviour
             {
                 SkippableState = SkippableStateEnum.AcceptSkipToDisplayScore;
             });
-
-        _coinCircularProgressMaterial = _coinCircularProgressImage.material;
-    }
-
-    private void OnEnable()
-    {
-        // Clears the gauges, texts, title loop and ring left over from a previous showing.
-        Reset();
     }
 
     private void OnDisable()
@@ -558,15 +559,16 @@ public class EndOfGamePanelUIController : MonoBehaviour
 
     private IEnumerator DoDisplayGain(TextMeshProUGUI textField, float gain, Transform imageTransform)
     {
-        // Gains above 10 count in steps of 2. Example: gain 12 shows +0, +2, ... +12 in 7 steps,
-        // about 0.7 s. Gain 5 shows +0 to +5 in 6 steps.
+        // Gains above 10 count in steps of 2, the last step landing on the gain. Example: gain 12
+        // shows +0, +2, ... +12 in 7 steps, about 0.7 s, and gain 13 shows +0, +2, ... +12, +13
+        // in 8. Gain 5 shows +0 to +5 in 6 steps.
         int loopIncrement = 1;
         if (gain > 10f)
             loopIncrement = 2;
 
-        for(int v = 0; v <= gain; v += loopIncrement)
+        for(int v = 0; v < gain + loopIncrement; v += loopIncrement)
         {
-            textField.text = "+" + v;
+            textField.text = "+" + Mathf.Min(v, gain);
 
             textField.DOKill();
             // Two yoyo loops tint the text towards the colour and back to where it started.

@@ -83,6 +83,10 @@ public class JobTests
         Assert.Equal(0, Progress.GameModeTokenCollection.TokenStock(GameModeTokenEnum.UnlimitedTime));
         Assert.Empty(Program.Shapes());
         Assert.True(Play.Visible("PlayButton"));
+        // The results counted the gold up to the gain its gift brings, an odd one above ten.
+        foreach (string command in new[] { "click GiftPanel", "click GiftPanel" }) Program.Do(command);
+        Assert.Equal("+ 11", Play.Text("GiftPartCountText"));
+        Assert.Equal("+11", Play.GoldShown);
     }
 
     [Fact]

@@ -43,6 +43,9 @@ public static class Play
         foreach (string command in new[] { "click PlayButton", "wait 2", "click ChooseNormalModeButton", "wait 2", "click ValidatePreviewBoosterButton", "wait 2" }) Program.Do(command);
     }
 
+    // The gold gain that the results of the last Round showed before they closed.
+    public static string GoldShown;
+
     // From the menu: starts a round and plays it to the results, then steps back to the menu.
     public static void Round(params string[] panelButtons)
     {
@@ -69,7 +72,12 @@ public static class Play
             else if (move > 0) { Program.Do("tap " + moves[move]); Program.Do("tap " + Array.IndexOf(shapes, shapes[moves[move]].Doublon)); }
             else Program.Do("wait 1");
         }
-        for (int i = 0; i < 20 && Program.Shapes().Length > 0; i++) Program.Do(Visible("SkipEndOfGameButton") ? "click SkipEndOfGameButton" : "wait 0.5");
+        GoldShown = null;
+        for (int i = 0; i < 20 && Program.Shapes().Length > 0; i++)
+        {
+            GoldShown = Text("GoldCounterText") ?? GoldShown;
+            Program.Do(Visible("SkipEndOfGameButton") ? "click SkipEndOfGameButton" : "wait 0.5");
+        }
         Program.Do("wait 2");
     }
 
