@@ -33,12 +33,14 @@ public class GiftLevelCompletedPanelUIController : BaseGiftPanelUIController
     }
 
     /// <summary>
-    /// Fills only the slot image plus the name and tip. The gift image and count text stay
-    /// untouched until a later part is shown.
+    /// Fills only the slot image plus the name and tip, the slot back at full scale after an earlier
+    /// gift shrank it away. The gift image and count text stay untouched until a later part is
+    /// shown.
     /// </summary>
     private void SetupNewSlotGiftPart()
     {
         IGiftPart currentPart = _currentGift.GiftParts[_currentPartIndex];
+        _slotPartImage.transform.localScale = Vector3.one;
         _slotPartImage.sprite = currentPart.GetPreview();
         _giftPartNameText.text = currentPart.GetName();
         _giftPartTipText.text = currentPart.GetTip();
