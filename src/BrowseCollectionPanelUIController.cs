@@ -272,7 +272,8 @@ public class BrowseCollectionPanelUIController : MonoBehaviour
         _tokenImage.gameObject.SetActive(HasEnoughToken);
         
         ClearCollection();
-        // This instance serves as the template for the six clones below.
+        // This instance serves as the template for the six clones below, and is destroyed once
+        // they are made.
         GameObject dummyItem = Instantiate(ScriptableObjectsManager.PrefabLibrary.DummyPatternPackCollectionItemPrefab);
 
         // Three spacers go before the real entries and three after them, in sibling order under
@@ -306,6 +307,7 @@ public class BrowseCollectionPanelUIController : MonoBehaviour
             dummy.transform.SetParent(_collectionTransform, false);
             _dummies.Add(dummy);
         }
+        Destroy(dummyItem);
 
         // The scroll resets to the left edge and the first entry of orderedPackList is selected,
         // so the list is expected to hold at least one pack.
@@ -313,6 +315,9 @@ public class BrowseCollectionPanelUIController : MonoBehaviour
         SetSelected(_packItems[0]);
 
 
+        // A fade still running from an earlier hide is stopped, so it cannot leave the backdrop
+        // transparent.
+        _bgImage.DOKill();
         _bgImage.DOFade(1f, 0.2f).SetEase(Ease.OutExpo);
         // DOKill stops any slide still running from an earlier show or hide so the two tweens
         // don't fight. The coroutine ends only when the slide-in finishes.
@@ -326,12 +331,11 @@ public class BrowseCollectionPanelUIController : MonoBehaviour
 
         _bgImage.DOFade(0f, 0.3f).SetEase(Ease.InExpo);
         // This uses the same kill-then-move pattern as the display path. The object is deactivated
-        // only after the slide-out completes, so a caller yielding on this coroutine gets a fully
-        // hidden panel.
+        // only when the slide-out completes, not when a new display kills it, so a caller yielding
+        // on this coroutine gets a fully hidden panel and a panel shown meanwhile stays shown.
         _panelTransform.DOKill();
-        yield return _panelTransform.DOMoveY(_initialPosY + _offsetYOutOfScreen, 0.3f).SetEase(Ease.InExpo).WaitForCompletion();
-        
-        gameObject.SetActive(false);
+        yield return _panelTransform.DOMoveY(_initialPosY + _offsetYOutOfScreen, 0.3f).SetEase(Ease.InExpo)
+            .OnComplete(() => gameObject.SetActive(false)).WaitForCompletion();
     }
     
     public void OnPatternPackItemClick(PatternPackCollectionItemUIController pack)
