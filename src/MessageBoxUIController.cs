@@ -1,10 +1,12 @@
 /*
  * Shows one modal message box and one toast notice at a time on a shared canvas, animating both
  * with DOTween. Show fades in the background and scales the panel up. Hide reverses that, and once
- * the scale-down ends it turns the canvas off, clears the displayed flag and raises OnCloseEvent.
+ * the scale-down ends it turns the canvas off (unless a toast is on it), clears the displayed flag
+ * and raises OnCloseEvent.
  * Toast runs a coroutine that moves the toast through Hidden, Toasting, Toasted and Hiding, either
  * sliding it from the top or bottom edge or scaling it from the center. ResetToast restores a
- * neutral layout for the next toast, and Cleanup forces everything hidden at once.
+ * neutral layout for the next toast, and Cleanup stops the running toast and tweens and forces
+ * everything hidden at once.
  */
 using DG.Tweening;
 using System;
@@ -45,8 +47,8 @@ public class MessageBoxUIController : MonoBehaviour, IGlobalComponent
     /// </summary>
     private bool _isMessageBoxDisplayed = false;
     /// <summary>
-    /// Raised from inside Hide's tween completion, after the canvas and panel are already off, so
-    /// handlers see the box fully closed.
+    /// Raised from inside Hide's tween completion, after the panel (and the canvas, unless a toast
+    /// is on it) is already off, so handlers see the box fully closed.
     /// </summary>
     public event EventHandler OnCloseEvent;
 
@@ -118,7 +120,7 @@ public class MessageBoxUIController : MonoBehaviour, IGlobalComponent
         // scale to reach 0.
         _messageBoxPanel.transform.DOScale(0, 0.2f).OnComplete(() =>
         {
-            _canvas.SetActive(false);
+            _canvas.SetActive(_toastState != ToastStateEnum.Hidden);
             _messageBoxPanel.SetActive(false);
             _isMessageBoxDisplayed = false;
 
@@ -148,13 +150,16 @@ public class MessageBoxUIController : MonoBehaviour, IGlobalComponent
             yield break;
         }
 
+        // Set before the delay, so a toast requested meanwhile or in the same frame is refused.
+        _toastState = ToastStateEnum.Toasting;
+
         yield return new WaitForSeconds(delay);
 
         _toastPosition = position;
-        _toastState = ToastStateEnum.Toasting;
 
-        // Toasts appear without the background image that the message box fades in.
-        _backgroundImage.enabled = false;
+        // Toasts appear without the background image that the message box fades in, unless a box
+        // is shown under them.
+        _backgroundImage.enabled = _isMessageBoxDisplayed;
         _canvas.SetActive(true);
         _toastDescription.text = message;
 
@@ -172,8 +177,8 @@ public class MessageBoxUIController : MonoBehaviour, IGlobalComponent
         else if (_toastPosition == ToastPositionEnum.Top) // TOP
         {
             // Top: anchor and pivot at top-center, start one toast height above that edge (a
-            // 200-high toast starts at y = 200), then slide down to -Screen.safeArea.yMin in 0.2
-            // s.
+            // 200-high toast starts at y = 200), then slide down below the top inset of the safe
+            // area in 0.2 s.
             _toastInnerPanelRectTransform.anchorMin = new Vector2(0.5f, 1);
             _toastInnerPanelRectTransform.anchorMax = new Vector2(0.5f, 1);
             _toastInnerPanelRectTransform.pivot = new Vector2(0.5f, 1);
@@ -181,7 +186,7 @@ public class MessageBoxUIController : MonoBehaviour, IGlobalComponent
             _toastPanel.SetActive(true);
 
             _toastInnerPanelRectTransform.anchoredPosition = new Vector2(0, _toastInnerPanelRectTransform.sizeDelta.y);
-            _toastInnerPanelRectTransform.DOAnchorPosY(-Screen.safeArea.yMin, maxToastingAnimationDuration);
+            _toastInnerPanelRectTransform.DOAnchorPosY(Screen.safeArea.yMax - Screen.height, maxToastingAnimationDuration);
         }
         else if (_toastPosition == ToastPositionEnum.Bottom) // BOTTOM
         {
@@ -220,11 +225,12 @@ public class MessageBoxUIController : MonoBehaviour, IGlobalComponent
 
     /// <summary>
     /// Undoes the anchors, pivot, scale and position set by any of the three toast positions, so
-    /// the next toast starts from centered defaults; it also turns the shared canvas off.
+    /// the next toast starts from centered defaults; it also turns the shared canvas off unless a
+    /// message box is shown on it.
     /// </summary>
     void ResetToast()
     {
-        _canvas.SetActive(false);
+        _canvas.SetActive(_isMessageBoxDisplayed);
         _toastPanel.SetActive(false);
         _toastDescription.text = string.Empty;
 
@@ -278,12 +284,18 @@ public class MessageBoxUIController : MonoBehaviour, IGlobalComponent
     /// </summary>
     public void Cleanup()
     {
+        StopAllCoroutines();
+        _backgroundImage.DOKill();
+        _messageBoxPanel.transform.DOKill();
+        _toastPanel.transform.DOKill();
+        _toastInnerPanelRectTransform.DOKill();
+
         _canvas.SetActive(false);
+
+        _isMessageBoxDisplayed = false;
 
         ResetToast();
 
         _messageBoxPanel.SetActive(false);
-
-        _isMessageBoxDisplayed = false;
     }
 }

@@ -93,9 +93,10 @@ public static class Program
         UnityEngine.Object.DontDestroyOnLoad(main.gameObject);
         Engine.Frame(1f / 30f);
         main.StartCoroutine(main.DoWaitLoad());
-        // Firebase answers on another thread, as on a device, well within the two seconds Main waits for it; frames here must not outrun it.
+        // Firebase answers on another thread, as on a device, well within the two seconds Main waits for it; frames here must not outrun it,
+        // so they wait until its answer has reached Main on the main thread (Main's handler then detaches itself).
         FirebaseManager firebase = main.GetComponent<FirebaseManager>();
-        for (int i = 0; i < 400 && !firebase.IsInitialized; i++) { System.Threading.Thread.Sleep(5); Engine.Frame(0f); }
+        for (int i = 0; i < 400 && Inspector.Get(firebase, "OnInitializeEvent") != null; i++) { System.Threading.Thread.Sleep(5); Engine.Frame(0f); }
         Engine.Frame(1f / 30f);
         UnityEngine.SceneManagement.SceneManager.LoadScene("MenuScene");
         Engine.Run(2f);
@@ -104,6 +105,8 @@ public static class Program
         // The message box's and the toast's texts sit in their panels.
         foreach (var (panel, parts) in new[] { ("MessageBoxPanel", "MessageBoxTitle MessageBoxDescription"), ("ToastPanel", "ToastInnerPanelRectTransform ToastDiscardButton ToastDescription") })
             foreach (string part in parts.Split(' ')) main.transform.Find(part).SetParent(main.transform.Find(panel), false);
+        // The background and both panels sit on the message box's canvas, which it switches on and off.
+        foreach (string part in new[] { "BackgroundImage", "MessageBoxPanel", "ToastPanel" }) main.transform.Find(part).SetParent(main.transform.Find("Canvas"), false);
     }
 
     // Runs one typed command and half a second of frames after it; false once the game quits.

@@ -154,6 +154,15 @@ public class JobTests
         Program.Do("click Buy_unlock_next_slot");
         Assert.Equal("Purchase Failed", Play.Text("MessageBoxTitle"));
         Assert.Equal((coins, slot, false), (Progress.CoinStock, Progress.UnlockedDeckSlotIndex, Progress.UserHasPayAtLeastOnce));
+
+        // The box and a toast share a canvas: the toast ending leaves the box shown, closing the box leaves a new toast shown over its background.
+        Program.Do("wait 4");
+        Assert.Equal("Purchase Failed", Play.Text("MessageBoxTitle"));
+        Program.Do("push Your chest is ready");
+        Assert.True(UnityEngine.Object.FindObjectOfType<MessageBoxUIController>().transform.Find("Canvas/BackgroundImage").GetComponent<UnityEngine.UI.Image>().enabled);
+        Program.Do("click MessageBoxOkButton");
+        Assert.False(Play.Visible("MessageBoxPanel"));
+        Assert.Equal("Your chest is ready", Play.Text("ToastDescription"));
     }
 
     [Fact]

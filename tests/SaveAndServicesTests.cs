@@ -74,7 +74,10 @@ public class SaveAndServicesTests : IDisposable
         // Notifications start once the player has been asked about them, which the menu does after the tutorial.
         UserDataManager.GameCompletion.TransacUserHasBeenAskedToAllowNotifications();
         Program.Boot(_saveDir);
-        Program.Do("push Your chest is ready");
+        // Two messages in the same frame: the first is shown, the second refused while it is.
+        foreach (string body in new[] { "Your chest is ready", "Come back to play" })
+            Firebase.Messaging.FirebaseMessaging.HostReceive(new Firebase.Messaging.FirebaseMessage { Notification = new Firebase.Messaging.FirebaseNotification { Body = body } });
+        Program.Do("wait 0.5");
         Assert.Equal("Your chest is ready", Play.Text("ToastDescription"));
         Play.Gifts();
         Program.Do("click PlayButton");
