@@ -112,7 +112,7 @@ public class FlipPanelUIController : MonoBehaviour
         _infinityImage.transform.DOPunchScale(new Vector3(0.2f, 0.2f, 0.0f), 0.8f);
         _flipIconTransform.DOKill();
         _flipIconTransform.localScale = Vector3.one;
-        _flipIconTransform.DOPunchScale(new Vector3(0.3f, 0.3f, 0.0f), 0.8f).WaitForCompletion();
+        yield return _flipIconTransform.DOPunchScale(new Vector3(0.3f, 0.3f, 0.0f), 0.8f).WaitForCompletion();
     }
 
     void UpdateCounter()

@@ -74,9 +74,9 @@ public class StarterHintController : MonoBehaviour
         if (isLast)
         {
             transform.DOScale(ScriptableObjectsManager.Settings.StarterHintLastMaxOffsetInUnit * 4f, duration);
-            // The fade's setter pushes the block on each update; this tween is not stored in
-            // _alphaTween.
-            DOTween.To(() => _materialPropertyBlock.GetFloat("_Alpha"), x =>
+            // The fade's setter pushes the block on each update; it is stored in _alphaTween so a
+            // Display soon after can kill it.
+            _alphaTween = DOTween.To(() => _materialPropertyBlock.GetFloat("_Alpha"), x =>
             {
                 _materialPropertyBlock.SetFloat("_Alpha", x);
                 _meshRenderer.SetPropertyBlock(_materialPropertyBlock);
