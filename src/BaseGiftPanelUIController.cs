@@ -39,6 +39,15 @@ public abstract class BaseGiftPanelUIController : MonoBehaviour, IVirtualMoneyFl
         _initialPosY = _panelTransform.position.y;
     }
 
+    protected virtual void OnEnable()
+    {
+        // Each gift opens with its box whole again, after an earlier unwrap shrank it away.
+        if (_giftBoxTransform != null)
+        {
+            _giftBoxTransform.localScale = Vector3.one;
+        }
+    }
+
     public abstract IEnumerator DoOpenGift(IGift gift);
 
     public void OnGiftPanelClick()

@@ -115,6 +115,14 @@ public class JobTests
 
         Program.Boot(folder);
         Assert.Equal(2, Progress.Tuto.Step);
+        Play.Round();
+        // Each gift comes to be unwrapped with its box whole, also after an earlier gift in the same panel.
+        var boxScales = new List<UnityEngine.Vector3>();
+        foreach (BaseGiftPanelUIController panel in UnityEngine.Engine.AllGameObjects.Select(g => g.GetComponent<BaseGiftPanelUIController>()).Where(p => p != null))
+            panel.OnReadyForUnwrapEvent += (sender, e) => boxScales.Add(((UnityEngine.Transform)Inspector.Get(sender, "_giftBoxTransform")).localScale);
+        Play.Gifts();
+        Assert.All(boxScales, scale => Assert.Equal(UnityEngine.Vector3.one, scale));
+        Assert.True(boxScales.Count > 1);
         Play.Tutorial();
         Assert.True(Progress.Tuto.Step > 5);
         // A lesson of a step before the saved one was kept when that step was replayed.
