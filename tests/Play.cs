@@ -8,7 +8,7 @@ public static class Play
 {
     public static string NewSaveFolder() { return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")); }
 
-    // The save loaded as Main loads it, without the scenes: for the rules beneath the jobs.
+    // The save loaded as Main loads it, without the scenes: for the rules beneath play.
     public static string LoadProgress()
     {
         string folder = NewSaveFolder();

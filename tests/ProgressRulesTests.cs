@@ -1,4 +1,4 @@
-// Issue 12 (rewards, ranks, chest filling) and issue 13 (chest readiness, packs and shards, deck repair) rules, driven through the game's own classes.
+// Rules of rewards, ranks, chest filling, chest readiness, packs and shards, and deck repair, driven through the game's own classes.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 10 (pairs, unic promotion, timer expiry) and issue 11 (skippers) rules, played through the start's host.
+// Rules of pairs, unic promotion, timer expiry and skippers, played through the start's host.
 using System;
 using System.IO;
 using System.Linq;

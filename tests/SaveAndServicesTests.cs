@@ -1,4 +1,4 @@
-// Issue 16 (saved progress) and issue 17 (music, notifications) rules, driven through the game's own classes and the start.
+// Rules of saved progress, music and notifications, driven through the game's own classes and the start.
 using System;
 using System.Collections.Generic;
 using System.IO;

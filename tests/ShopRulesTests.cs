@@ -1,4 +1,4 @@
-// Issue 14 (purchases) and issue 15 (tutorial progress) rules, driven through the game's own classes.
+// Rules of purchases and tutorial progress, driven through the game's own classes.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,11 +1,11 @@
-// One test per job, played through the start as a user plays it: typed commands on the real scenes.
+// What a user does in the game, played through the start as a user plays it: typed commands on the real scenes.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Purchasing;
 using Xunit;
 
 [Collection("Game")]
-public class JobTests
+public class PlayedGameTests
 {
     static GameCompletion Progress { get { return UserDataManager.GameCompletion; } }
 
