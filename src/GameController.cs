@@ -289,10 +289,10 @@ public class GameController : MonoBehaviour {
     {
         List<ShapeController> shapeControllers = _patchworkController.GetShapeControllers();
 
-        int nb = shapeControllers.Count;
-        float singleShapeDuration = .6f / nb;
+        int nbShapes = shapeControllers.Count;
+        float singleShapeDuration = .6f / nbShapes;
         
-        for (int i = 0; i < nb; i++)
+        for (int i = 0; i < nbShapes; i++)
         {
             shapeControllers[i].PositiveFlash(-1, 1, 0);
             _soundManager.PlayShapeApparitionSound();
