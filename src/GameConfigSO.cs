@@ -123,9 +123,9 @@ public class GameConfigSO : ScriptableObject
     /// <summary>
     /// Unlimited flip unic duration: grows with the doublons left, shrinks with the flips per unic.
     /// </summary>
-    public float GetUnlimitedFlipCurveTimer(int shrinker, int nbDoublonLeft)
+    public float GetUnlimitedFlipCurveTimer(int nbFlipPerUnic, int nbDoublonLeft)
     {
-        float timer = (_unlimitedFlipTimerBase + _unlimitedFlipTimerPerDoublonLeft * nbDoublonLeft) / Mathf.Max(1, shrinker);
+        float timer = (_unlimitedFlipTimerBase + _unlimitedFlipTimerPerDoublonLeft * nbDoublonLeft) / Mathf.Max(1, nbFlipPerUnic);
         return Mathf.Max(_unlimitedFlipTimerMin, timer);
     }
 

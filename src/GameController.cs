@@ -351,10 +351,10 @@ public class GameController : MonoBehaviour {
     /// </summary>
     private float CalculateUnlimitedFlipTimerDuration()
     {
-        int shrinker = UserDataManager.GameCompletion.LevelCollection.CurrentDeckLevel.NbFlipPerUnic;
+        int nbFlipPerUnic = UserDataManager.GameCompletion.LevelCollection.CurrentDeckLevel.NbFlipPerUnic;
         int nbDuplosLeftInBoard = _patchworkController.GetNumberOfDoublonOrTemporaryFalseLeft();
 
-        float timer = ScriptableObjectsManager.GameConfig.GetUnlimitedFlipCurveTimer(shrinker, nbDuplosLeftInBoard);
+        float timer = ScriptableObjectsManager.GameConfig.GetUnlimitedFlipCurveTimer(nbFlipPerUnic, nbDuplosLeftInBoard);
         
         DebugHelper.Log($"TIMER {timer}s, nbDoublon Left {nbDuplosLeftInBoard}");
         
@@ -477,8 +477,8 @@ public class GameController : MonoBehaviour {
             {
                 if (!HasReachedUnicRushMode)
                 {
-                    int shrinker = UserDataManager.GameCompletion.LevelCollection.CurrentDeckLevel.NbFlipPerUnic;
-                    int nbDoublonFlippedDesired = shrinker * NbUnicFoundSkipOrSpoiled;
+                    int nbFlipPerUnic = UserDataManager.GameCompletion.LevelCollection.CurrentDeckLevel.NbFlipPerUnic;
+                    int nbDoublonFlippedDesired = nbFlipPerUnic * NbUnicFoundSkipOrSpoiled;
 
                     if (_starterHintCounter > -1) _starterHintCounter--;
 
