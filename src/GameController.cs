@@ -726,13 +726,13 @@ public class GameController : MonoBehaviour {
 
                 // Both rates are scaled by baseXP over fullBaseXP, and coins are XP divided by the
                 // rate. For example, rate 10 with 340 of 400 gives 8.5, so 170 XP gives 20 coins.
-                var xPTotoCoinRatio = ScriptableObjectsManager.GameConfig.LevelConfigs[UserDataManager.NbFilledDeckItem - 1].XPToCoinRate * baseXP / fullBaseXP;
-                var boosterXPTotoCoinRatio = ScriptableObjectsManager.GameConfig.LevelConfigs[UserDataManager.NbFilledDeckItem - 1].BoosterXPToCoinRate * baseXP / fullBaseXP;
+                var xpToCoinRatio = ScriptableObjectsManager.GameConfig.LevelConfigs[UserDataManager.NbFilledDeckItem - 1].XPToCoinRate * baseXP / fullBaseXP;
+                var boosterXPToCoinRatio = ScriptableObjectsManager.GameConfig.LevelConfigs[UserDataManager.NbFilledDeckItem - 1].BoosterXPToCoinRate * baseXP / fullBaseXP;
                 
-                var trueXPTedCoins = trueXP / xPTotoCoinRatio;
-                var boosterXPTedCoins = boosterPartXP / boosterXPTotoCoinRatio;
+                var coinsFromTrueXP = trueXP / xpToCoinRatio;
+                var coinsFromBoosterXP = boosterPartXP / boosterXPToCoinRatio;
 
-                totalCoinGain = trueXPTedCoins + boosterXPTedCoins;
+                totalCoinGain = coinsFromTrueXP + coinsFromBoosterXP;
 
                 // A perfect needs XP exactly equal to baseXP, meaning no penalty and no booster.
                 // It then multiplies coins and XP.
