@@ -581,9 +581,9 @@ public class GameCompletion
         if (_ownedPatternSOList.Count > 0)
         {
             // Example: 10 patterns and a counter at 12 pick index 2, and the counter moves to 13.
-            int pickedId = _lastOwnedPatternSOPicked++;
-            pickedId %= _ownedPatternSOList.Count;
-            return _ownedPatternSOList[pickedId];
+            int pickedIndex = _lastOwnedPatternSOPicked++;
+            pickedIndex %= _ownedPatternSOList.Count;
+            return _ownedPatternSOList[pickedIndex];
         }
 
         return null;
