@@ -1885,14 +1885,12 @@ public class GameUIController : MonoBehaviour
 
         _soundManager.ResumeMusic();
 
-        TransitionUIController transitionController = _globalControllers.GetComponent<TransitionUIController>();
-        StartCoroutine(transitionController.DoWaitTransitionBetweenScenesAndLoadScene("MenuScene"));
+        StartCoroutine(_globalControllers.GetComponent<TransitionUIController>().DoWaitTransitionBetweenScenesAndLoadScene("MenuScene"));
     }
 
     public void OnAskAFriendButtonClick()
     {
-        SharingController sharingController = GetComponent<SharingController>();
-        StartCoroutine(sharingController.DoTakeScreenshotAndShare(_globalControllers, SharingQualityEnum.HD, true, ScriptLocalization.general.sharing_title, ScriptLocalization.desc.sharing_content));
+        StartCoroutine(GetComponent<SharingController>().DoTakeScreenshotAndShare(_globalControllers, SharingQualityEnum.HD, true, ScriptLocalization.general.sharing_title, ScriptLocalization.desc.sharing_content));
         // The friend is recorded as asked once sharing starts, without waiting for the share
         // coroutine to finish.
         _noSkipperAvailablePanelUIController.FriendHasBeenAsked();
