@@ -289,10 +289,10 @@ public class GameController : MonoBehaviour {
     {
         List<ShapeController> shapeControllers = _patchworkController.GetShapeControllers();
 
-        int nb = shapeControllers.Count;
-        float singleShapeDuration = .6f / nb;
+        int nbShapes = shapeControllers.Count;
+        float singleShapeDuration = .6f / nbShapes;
         
-        for (int i = 0; i < nb; i++)
+        for (int i = 0; i < nbShapes; i++)
         {
             shapeControllers[i].PositiveFlash(-1, 1, 0);
             _soundManager.PlayShapeApparitionSound();
@@ -351,10 +351,10 @@ public class GameController : MonoBehaviour {
     /// </summary>
     private float CalculateUnlimitedFlipTimerDuration()
     {
-        int shrinker = UserDataManager.GameCompletion.LevelCollection.CurrentDeckLevel.NbFlipPerUnic;
+        int nbFlipPerUnic = UserDataManager.GameCompletion.LevelCollection.CurrentDeckLevel.NbFlipPerUnic;
         int nbDuplosLeftInBoard = _patchworkController.GetNumberOfDoublonOrTemporaryFalseLeft();
 
-        float timer = ScriptableObjectsManager.GameConfig.GetUnlimitedFlipCurveTimer(shrinker, nbDuplosLeftInBoard);
+        float timer = ScriptableObjectsManager.GameConfig.GetUnlimitedFlipCurveTimer(nbFlipPerUnic, nbDuplosLeftInBoard);
         
         DebugHelper.Log($"TIMER {timer}s, nbDoublon Left {nbDuplosLeftInBoard}");
         
@@ -477,8 +477,8 @@ public class GameController : MonoBehaviour {
             {
                 if (!HasReachedUnicRushMode)
                 {
-                    int shrinker = UserDataManager.GameCompletion.LevelCollection.CurrentDeckLevel.NbFlipPerUnic;
-                    int nbDoublonFlippedDesired = shrinker * NbUnicFoundSkipOrSpoiled;
+                    int nbFlipPerUnic = UserDataManager.GameCompletion.LevelCollection.CurrentDeckLevel.NbFlipPerUnic;
+                    int nbDoublonFlippedDesired = nbFlipPerUnic * NbUnicFoundSkipOrSpoiled;
 
                     if (_starterHintCounter > -1) _starterHintCounter--;
 
@@ -726,13 +726,13 @@ public class GameController : MonoBehaviour {
 
                 // Both rates are scaled by baseXP over fullBaseXP, and coins are XP divided by the
                 // rate. For example, rate 10 with 340 of 400 gives 8.5, so 170 XP gives 20 coins.
-                var xPTotoCoinRatio = ScriptableObjectsManager.GameConfig.LevelConfigs[UserDataManager.NbFilledDeckItem - 1].XPToCoinRate * baseXP / fullBaseXP;
-                var boosterXPTotoCoinRatio = ScriptableObjectsManager.GameConfig.LevelConfigs[UserDataManager.NbFilledDeckItem - 1].BoosterXPToCoinRate * baseXP / fullBaseXP;
+                var xpToCoinRatio = ScriptableObjectsManager.GameConfig.LevelConfigs[UserDataManager.NbFilledDeckItem - 1].XPToCoinRate * baseXP / fullBaseXP;
+                var boosterXPToCoinRatio = ScriptableObjectsManager.GameConfig.LevelConfigs[UserDataManager.NbFilledDeckItem - 1].BoosterXPToCoinRate * baseXP / fullBaseXP;
                 
-                var trueXPTedCoins = trueXP / xPTotoCoinRatio;
-                var boosterXPTedCoins = boosterPartXP / boosterXPTotoCoinRatio;
+                var coinsFromTrueXP = trueXP / xpToCoinRatio;
+                var coinsFromBoosterXP = boosterPartXP / boosterXPToCoinRatio;
 
-                totalCoinGain = trueXPTedCoins + boosterXPTedCoins;
+                totalCoinGain = coinsFromTrueXP + coinsFromBoosterXP;
 
                 // A perfect needs XP exactly equal to baseXP, meaning no penalty and no booster.
                 // It then multiplies coins and XP.
