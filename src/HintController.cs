@@ -62,7 +62,7 @@ public class HintController : MonoBehaviour
 
         // Radius 1 with min offset 0.1 and max offset 0.2 gives scales 2, 1.8 and 2.4.
         float outerScale = hintRadiusInUnit * 2;
-        float halfScale = outerScale - ScriptableObjectsManager.Settings.HintMinOffsetInUnit * 2;
+        float minScale = outerScale - ScriptableObjectsManager.Settings.HintMinOffsetInUnit * 2;
         float maxScale = outerScale + ScriptableObjectsManager.Settings.HintMaxOffsetInUnit * 2;
 
         _meshRenderer.GetPropertyBlock(_materialPropertyBlock);
@@ -77,7 +77,7 @@ public class HintController : MonoBehaviour
                                         ScriptableObjectsManager.Settings.HintMinAlpha, 
                                         0.2f);
 
-        transform.DOScale(halfScale, 0.2f).OnComplete(() => LoopHint(maxScale, ScriptableObjectsManager.Settings.HintAnimationDuration));
+        transform.DOScale(minScale, 0.2f).OnComplete(() => LoopHint(maxScale, ScriptableObjectsManager.Settings.HintAnimationDuration));
     }
 
     private void LoopHint(float maxScale, float mintoMaxDuration)
