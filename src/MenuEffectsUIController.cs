@@ -125,26 +125,26 @@ public class MenuEffectsUIController : MonoBehaviour {
             _soundManager.PlayGainSound(pitch);
 
             // Parented here, then local z is zeroed so the piece sits on this controller's plane.
-            GameObject Object = Instantiate(prefabToPop, transform);
-            Object.transform.position = originPosition;
-            Vector3 localPos = Object.transform.localPosition;
+            GameObject piece = Instantiate(prefabToPop, transform);
+            piece.transform.position = originPosition;
+            Vector3 localPos = piece.transform.localPosition;
             localPos.z = 0;
-            Object.transform.localPosition = localPos;
+            piece.transform.localPosition = localPos;
 
             // do shaking pop
-            Vector3 originalScale = Object.transform.localScale;
+            Vector3 originalScale = piece.transform.localScale;
             // Grows to double size over 0 to 0.3 s, then shrinks back over 0.7 to 1.0 s.
-            Object.transform.DOScale(2 * originalScale, 0.3f);
-            Object.transform.DOScale(originalScale, 0.3f).SetDelay(0.7f);
+            piece.transform.DOScale(2 * originalScale, 0.3f);
+            piece.transform.DOScale(originalScale, 0.3f).SetDelay(0.7f);
 
             // do move
             Sequence moveSequence = DOTween.Sequence();
             // For example, origin (100,200) with angle (50,-80) gives midpoint x,y of (150,120).
             Vector3 midPoint= originPosition + new Vector3(angleX, angleY, 0);
-            moveSequence.Append(Object.transform .DOMove(midPoint, _moneyFlowMoveDurationFromOriginToAngle).SetEase(_moneyFlowEaseToAngle));
-            moveSequence.Append(Object.transform.DOMove(destinationPosition, _moneyFlowMoveDurationFromAngleToDestination).SetEase(_moneyFlowEaseToDestination));
+            moveSequence.Append(piece.transform .DOMove(midPoint, _moneyFlowMoveDurationFromOriginToAngle).SetEase(_moneyFlowEaseToAngle));
+            moveSequence.Append(piece.transform.DOMove(destinationPosition, _moneyFlowMoveDurationFromAngleToDestination).SetEase(_moneyFlowEaseToDestination));
             // Destroyed only when both legs finish, 0.8 s after spawn with the default durations.
-            moveSequence.OnComplete(() => { Destroy(Object); });
+            moveSequence.OnComplete(() => { Destroy(piece); });
 
             // Also waits after the last pop, so the coroutine ends about one duration after it
             // starts, before the last piece lands.
