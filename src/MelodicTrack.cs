@@ -67,9 +67,9 @@ public class MelodicTrack : MusicTrack
         get { return _nextBeatNumber; }
     }
 
-    public void SetStartPitchIndex(int pitch)
+    public void SetStartPitchIndex(int pitchIndex)
     {
-        _startPitchIndex = pitch;
+        _startPitchIndex = pitchIndex;
     }
 
     public int StartPitchIndex
