@@ -219,8 +219,7 @@ public class GameViewController : MonoBehaviour
         _maxZoom = _initialCameraOrthoSize / ScriptableObjectsManager.Settings.CameraZoomMin;
 
         Vector3 currentCameraPos = _camera.transform.position;
-        float newCameraY = currentCameraPos.y;
-        _camera.transform.position = new Vector3(currentCameraPos.x, newCameraY, currentCameraPos.z);
+        _camera.transform.position = new Vector3(currentCameraPos.x, currentCameraPos.y, currentCameraPos.z);
         _initialCameraPosition = _camera.transform.position;
         _cameraPositionWithoutOffset = _initialCameraPosition;
 
