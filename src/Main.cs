@@ -10,7 +10,7 @@
  */
 using System.Collections;
 using System.Threading.Tasks;
-using DeAudio;
+using DG.DeAudio;
 using DG.Tweening;
 using I2.Loc;
 using UnityEngine;

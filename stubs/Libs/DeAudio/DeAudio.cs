@@ -129,8 +129,3 @@ namespace DG.DeAudio
         }
     }
 }
-
-namespace DeAudio
-{
-    internal static class NamespaceMarker { }
-}
