@@ -19,7 +19,7 @@ public class ShapeController : MonoBehaviour
     /// Parent transform: scaling, depth changes, the centre coordinate and the Animator all belong
     /// to it, so the mesh child moves with the whole tile.
     /// </summary>
-    private Transform _mainTranform;
+    private Transform _mainTransform;
 
     private MeshCollider _meshyCooly;
     private MeshRenderer _shapeMeshRenderer;
@@ -57,13 +57,13 @@ public class ShapeController : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        _mainTranform = transform.parent.transform;
+        _mainTransform = transform.parent.transform;
 
         _meshyCooly = transform.GetComponent<MeshCollider>();
         _shapeMeshRenderer = transform.GetComponent<MeshRenderer>();
         _materialPropertyBlock = new MaterialPropertyBlock();
 
-        _animator = _mainTranform.GetComponent<Animator>();
+        _animator = _mainTransform.GetComponent<Animator>();
     }
 
     private void Start()
@@ -108,7 +108,7 @@ public class ShapeController : MonoBehaviour
     /// </summary>
     public Vector3 GetCenterCoord()
     {
-        return _mainTranform.localPosition;
+        return _mainTransform.localPosition;
     }
 
     public UniquenessEnum Uniqueness => _uniqueness;
@@ -173,16 +173,16 @@ public class ShapeController : MonoBehaviour
 
         _flashLoopTween.Kill();
         _startFlashTween.Kill();
-        _mainTranform.DOKill();
+        _mainTransform.DOKill();
 
         if (selected)
         {
             // Only x and y grow, so with ShapeSelectScale 1.2 the parent ends at (1.2, 1.2, 1)
             // after ShapeSelectScaleDuration.
-            _mainTranform.DOScale(new Vector3(  ScriptableObjectsManager.Settings.ShapeSelectScale,  ScriptableObjectsManager.Settings.ShapeSelectScale, 1f), ScriptableObjectsManager.Settings.ShapeSelectScaleDuration);
-            _mainTranform.localPosition.Deconstruct(out var x, out var y, out _);
+            _mainTransform.DOScale(new Vector3(  ScriptableObjectsManager.Settings.ShapeSelectScale,  ScriptableObjectsManager.Settings.ShapeSelectScale, 1f), ScriptableObjectsManager.Settings.ShapeSelectScaleDuration);
+            _mainTransform.localPosition.Deconstruct(out var x, out var y, out _);
             // Moves the selected tile to depth -1; deselecting puts it back at 0.
-            _mainTranform.localPosition = new Vector3(x, y, -1f);
+            _mainTransform.localPosition = new Vector3(x, y, -1f);
             // Flashes from 1 to 0 over ShapeSelectFlashDuration, and the loop starts only once
             // that flash completes.
             _startFlashTween = PositiveFlash(ScriptableObjectsManager.Settings.ShapeSelectFlashDuration);
@@ -210,9 +210,9 @@ public class ShapeController : MonoBehaviour
         }
         else
         {
-            _mainTranform.DOScale(Vector3.one, ScriptableObjectsManager.Settings.ShapeSelectScaleDuration);
-            _mainTranform.localPosition.Deconstruct(out var x, out var y, out _);
-            _mainTranform.localPosition = new Vector3(x, y, 0f);
+            _mainTransform.DOScale(Vector3.one, ScriptableObjectsManager.Settings.ShapeSelectScaleDuration);
+            _mainTransform.localPosition.Deconstruct(out var x, out var y, out _);
+            _mainTransform.localPosition = new Vector3(x, y, 0f);
             // Reads the alpha from the cached block; a fade back to 0 over 0.2 s is started only
             // when that alpha is above 0.
             float ogFlashAlpha = _materialPropertyBlock.GetFloat("_FlashAlpha");
@@ -236,7 +236,7 @@ public class ShapeController : MonoBehaviour
         _flashLoopTween.Kill();
         _startFlashTween.Kill();
         _outlineColorTween.Kill();
-        _mainTranform.DOKill();
+        _mainTransform.DOKill();
 
         MeshRenderer outlineGOMeshRenderer = _outlineGameObject.GetComponent<MeshRenderer>();
         // A fresh block for the outline renderer, so the tile's shared block is left untouched.
@@ -247,9 +247,9 @@ public class ShapeController : MonoBehaviour
                                                                      ScriptableObjectsManager.Settings.UnicShowOutlineFlashDuration);
         _outlineColorTween.SetLoops(-1, LoopType.Yoyo);
 
-        _mainTranform.DOScale(new Vector3(ScriptableObjectsManager.Settings.UnicShowScale, ScriptableObjectsManager.Settings.UnicShowScale, 1f), ScriptableObjectsManager.Settings.UnicShowScaleDuration);
-        _mainTranform.localPosition.Deconstruct(out var x, out var y, out _);
-        _mainTranform.localPosition = new Vector3(x, y, -1f);
+        _mainTransform.DOScale(new Vector3(ScriptableObjectsManager.Settings.UnicShowScale, ScriptableObjectsManager.Settings.UnicShowScale, 1f), ScriptableObjectsManager.Settings.UnicShowScaleDuration);
+        _mainTransform.localPosition.Deconstruct(out var x, out var y, out _);
+        _mainTransform.localPosition = new Vector3(x, y, -1f);
 
         // Sets the positive-flash flag in the shared block before the flash tween uses it.
         _materialPropertyBlock.SetInt("_IsPositiveFlash", (int)1f);
@@ -282,11 +282,11 @@ public class ShapeController : MonoBehaviour
         _flashLoopTween.Kill();
         _startFlashTween.Kill();
         _outlineColorTween.Kill();
-        _mainTranform.DOKill();
+        _mainTransform.DOKill();
 
-        _mainTranform.DOScale(Vector3.one, ScriptableObjectsManager.Settings.ShapeSelectScaleDuration);
-        _mainTranform.localPosition.Deconstruct(out var x, out var y, out _);
-        _mainTranform.localPosition = new Vector3(x, y, 0f);
+        _mainTransform.DOScale(Vector3.one, ScriptableObjectsManager.Settings.ShapeSelectScaleDuration);
+        _mainTransform.localPosition.Deconstruct(out var x, out var y, out _);
+        _mainTransform.localPosition = new Vector3(x, y, 0f);
         float ogFlashAlpha = _materialPropertyBlock.GetFloat("_FlashAlpha");
         if (ogFlashAlpha > 0f)
         {
@@ -306,12 +306,12 @@ public class ShapeController : MonoBehaviour
 
         // The position is captured before moving so the restore at the end keeps the original x
         // and y.
-        var pos = _mainTranform.localPosition;
+        var pos = _mainTransform.localPosition;
         {
-            _mainTranform.localPosition = new Vector3(pos.x, pos.y, -10f);
+            _mainTransform.localPosition = new Vector3(pos.x, pos.y, -10f);
         }
         // A zero-duration DOMoveZ sets the world z to -10 as well as the local z set just above.
-        _mainTranform.DOMoveZ(-10f, 0f);
+        _mainTransform.DOMoveZ(-10f, 0f);
 
         _animator.Play("Flip");
 
@@ -321,7 +321,7 @@ public class ShapeController : MonoBehaviour
         // followed by a 1 to 0 flash over 0.3 s on a new property block.
         _shapeMeshRenderer.material = ScriptableObjectsManager.MaterialLibrary.Flipped;
         {
-            _mainTranform.localPosition = new Vector3(pos.x, pos.y, 0f);
+            _mainTransform.localPosition = new Vector3(pos.x, pos.y, 0f);
         }
 
         var materialPropertyBlock = new MaterialPropertyBlock();
@@ -337,8 +337,8 @@ public class ShapeController : MonoBehaviour
         _uniqueness = UniquenessEnum.Doublon;
         _meshyCooly.enabled = true;
 
-        var pos = _mainTranform.localPosition;
-        _mainTranform.DOMoveZ(-10f, 0f);
+        var pos = _mainTransform.localPosition;
+        _mainTransform.DOMoveZ(-10f, 0f);
 
         _animator.Play("ReverseFlip");
 
@@ -346,7 +346,7 @@ public class ShapeController : MonoBehaviour
 
         _shapeMeshRenderer.material = ThemedPattern.GetMaterial();
         {
-            _mainTranform.localPosition = new Vector3(pos.x, pos.y, 0f);
+            _mainTransform.localPosition = new Vector3(pos.x, pos.y, 0f);
         }
 
         var materialPropertyBlock = new MaterialPropertyBlock();
@@ -385,10 +385,10 @@ public class ShapeController : MonoBehaviour
     /// </summary>
     public IEnumerator FlipToGenerateTemporaryFalseUnic()
     {
-        var effect = Instantiate(ScriptableObjectsManager.PrefabLibrary.TemporaryFlipAppearParticleSystem, _mainTranform);
+        var effect = Instantiate(ScriptableObjectsManager.PrefabLibrary.TemporaryFlipAppearParticleSystem, _mainTransform);
         // The effect is placed at the parent's world position, and its local z is then forced to 0
         // so it sits at the tile's depth.
-        effect.transform.position = _mainTranform.position;
+        effect.transform.position = _mainTransform.position;
         var localPos = effect.transform.localPosition;
         localPos.z = 0f;
         effect.transform.localPosition = localPos;
@@ -431,11 +431,11 @@ public class ShapeController : MonoBehaviour
         _uniqueness = UniquenessEnum.FlippedTrueUnicFound;
         _meshyCooly.enabled = false;
 
-        var pos = _mainTranform.localPosition;
+        var pos = _mainTransform.localPosition;
         {
-            _mainTranform.localPosition = new Vector3(pos.x, pos.y, -10f);
+            _mainTransform.localPosition = new Vector3(pos.x, pos.y, -10f);
         }
-        _mainTranform.DOMoveZ(-10f, 0f);
+        _mainTransform.DOMoveZ(-10f, 0f);
 
         _animator.Play("Flip");
 
@@ -443,7 +443,7 @@ public class ShapeController : MonoBehaviour
 
         _shapeMeshRenderer.material = ScriptableObjectsManager.MaterialLibrary.FlippedTrueUnicFound;
         {
-            _mainTranform.localPosition = new Vector3(pos.x, pos.y, 0f);
+            _mainTransform.localPosition = new Vector3(pos.x, pos.y, 0f);
         }
 
 
@@ -461,7 +461,7 @@ public class ShapeController : MonoBehaviour
         // Parenting with worldPositionStays false keeps the prefab's local offset relative to the
         // tile.
         GameObject skipEffect = Instantiate(ScriptableObjectsManager.PrefabLibrary.ParticleSystemSkipUnic);
-        skipEffect.transform.SetParent(_mainTranform, false);
+        skipEffect.transform.SetParent(_mainTransform, false);
     }
 
     public void FlipTrueUnicSpoiled()
@@ -500,7 +500,7 @@ public class ShapeController : MonoBehaviour
     private void GrowOutline(string gameObjectPrefix, float DURATION, float startScale, float endScale, Color startColor, Color endColor, Ease ease)
     {
         var growParentGO = new GameObject(gameObjectPrefix + " Animation");
-        growParentGO.transform.position = _mainTranform.position;
+        growParentGO.transform.position = _mainTransform.position;
         growParentGO.transform.localScale = new Vector3(startScale, startScale, 1f);
         
         var growGO = Instantiate(_outlineGameObject, growParentGO.transform);
@@ -526,8 +526,8 @@ public class ShapeController : MonoBehaviour
         float DURATION = ScriptableObjectsManager.Settings.UnicFoundAnimationDuration;
         
         
-        var effect = Instantiate(ScriptableObjectsManager.PrefabLibrary.UnicFoundParticleSystem, _mainTranform);
-        effect.transform.position = _mainTranform.position;
+        var effect = Instantiate(ScriptableObjectsManager.PrefabLibrary.UnicFoundParticleSystem, _mainTransform);
+        effect.transform.position = _mainTransform.position;
         var localPos = effect.transform.localPosition;
         localPos.z = 0f;
         effect.transform.localPosition = localPos;
@@ -535,7 +535,7 @@ public class ShapeController : MonoBehaviour
         yield return new WaitForSeconds(0.4f);
         
         var growParentGO = new GameObject("Found Unic Animation");
-        growParentGO.transform.position = _mainTranform.position;
+        growParentGO.transform.position = _mainTransform.position;
         
         var growGO = Instantiate(_outlineGameObject, growParentGO.transform);
         growGO.SetActive(true);
