@@ -21,7 +21,7 @@ public class ShapeController : MonoBehaviour
     /// </summary>
     private Transform _mainTransform;
 
-    private MeshCollider _meshyCooly;
+    private MeshCollider _meshCollider;
     private MeshRenderer _shapeMeshRenderer;
 
     private int _id;
@@ -59,7 +59,7 @@ public class ShapeController : MonoBehaviour
     {
         _mainTransform = transform.parent.transform;
 
-        _meshyCooly = transform.GetComponent<MeshCollider>();
+        _meshCollider = transform.GetComponent<MeshCollider>();
         _shapeMeshRenderer = transform.GetComponent<MeshRenderer>();
         _materialPropertyBlock = new MaterialPropertyBlock();
 
@@ -302,7 +302,7 @@ public class ShapeController : MonoBehaviour
     public IEnumerator DoFlipDoublon()
     {
         _uniqueness = UniquenessEnum.Flipped;
-        _meshyCooly.enabled = false;
+        _meshCollider.enabled = false;
 
         // The position is captured before moving so the restore at the end keeps the original x
         // and y.
@@ -335,7 +335,7 @@ public class ShapeController : MonoBehaviour
     public IEnumerator DoUnFlipDoublon()
     {
         _uniqueness = UniquenessEnum.Doublon;
-        _meshyCooly.enabled = true;
+        _meshCollider.enabled = true;
 
         var pos = _mainTransform.localPosition;
         _mainTransform.DOMoveZ(-10f, 0f);
@@ -359,7 +359,7 @@ public class ShapeController : MonoBehaviour
     public void FlipToGenerateTrueUnic()
     {
         _uniqueness = UniquenessEnum.FlippedToGenerateTrueUnic;
-        _meshyCooly.enabled = false;
+        _meshCollider.enabled = false;
 
         _shapeMeshRenderer.material = ScriptableObjectsManager.MaterialLibrary.FlippedToGenerateTrueUnic;
     }
@@ -367,7 +367,7 @@ public class ShapeController : MonoBehaviour
     public void FlipToGenerateFalseUnic()
     {
         _uniqueness = UniquenessEnum.FlippedToGenerateFalseUnic;
-        _meshyCooly.enabled = false;
+        _meshCollider.enabled = false;
 
         // Stamps _OverlayStartTimer with the current level time and sets the overlay texture, then
         // applies the shared block to the renderer.
@@ -396,7 +396,7 @@ public class ShapeController : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
 
         _uniqueness = UniquenessEnum.FlippedToGenerateTemporaryFalseUnic;
-        _meshyCooly.enabled = false;
+        _meshCollider.enabled = false;
 
         _materialPropertyBlock.SetFloat("_OverlayStartTimer", Time.timeSinceLevelLoad);
         _materialPropertyBlock.SetTexture("_OverlayTex", ScriptableObjectsManager.MaterialLibrary.TexFlippedToGenerateTemporaryFalseUnic);
@@ -409,7 +409,7 @@ public class ShapeController : MonoBehaviour
     public void FlipTemporaryFalseGeneratorBackToDoublon()
     {
         _uniqueness = UniquenessEnum.Doublon;
-        _meshyCooly.enabled = true;
+        _meshCollider.enabled = true;
 
         GrowOutline("Temporary Back To Doublon",
                     ScriptableObjectsManager.Settings.TemporaryBackToDoublonAnimationDuration,
@@ -429,7 +429,7 @@ public class ShapeController : MonoBehaviour
     public IEnumerator FlipTrueUnicFound()
     {
         _uniqueness = UniquenessEnum.FlippedTrueUnicFound;
-        _meshyCooly.enabled = false;
+        _meshCollider.enabled = false;
 
         var pos = _mainTransform.localPosition;
         {
@@ -454,7 +454,7 @@ public class ShapeController : MonoBehaviour
     public void FlipTrueUnicSkipped()
     {
         _uniqueness = UniquenessEnum.FlippedTrueUnicSkipped;
-        _meshyCooly.enabled = false;
+        _meshCollider.enabled = false;
 
         _shapeMeshRenderer.material = ScriptableObjectsManager.MaterialLibrary.FlippedTrueUnicSkipped;
 
@@ -467,7 +467,7 @@ public class ShapeController : MonoBehaviour
     public void FlipTrueUnicSpoiled()
     {
         _uniqueness = UniquenessEnum.FlippedTrueUnicSpoiled;
-        _meshyCooly.enabled = false;
+        _meshCollider.enabled = false;
 
         _shapeMeshRenderer.material = ScriptableObjectsManager.MaterialLibrary.FlippedTrueUnicSpoiled;
 
@@ -482,7 +482,7 @@ public class ShapeController : MonoBehaviour
     public void FlipFalseUnicSpoiled()
     {
         _uniqueness = UniquenessEnum.FlippedFalseUnicSpoiled;
-        _meshyCooly.enabled = false;
+        _meshCollider.enabled = false;
 
         _shapeMeshRenderer.material = ScriptableObjectsManager.MaterialLibrary.FlippedFalseUnicSpoiled;
 
