@@ -92,14 +92,14 @@ public class ShapeController : MonoBehaviour
     public void Setup(int id,
                       ThemedPattern themedPattern,
                       bool isUnic,
-                      GameObject outlineGamObject)
+                      GameObject outlineGameObject)
     {
         _id = id;
         ThemedPattern = themedPattern;
 
         _uniqueness = isUnic ? UniquenessEnum.TrueUnic : UniquenessEnum.Doublon;
 
-        _outlineGameObject = outlineGamObject;
+        _outlineGameObject = outlineGameObject;
     }
 
     /// <summary>
