@@ -252,7 +252,7 @@ public class ShapeController : MonoBehaviour
         _mainTransform.localPosition = new Vector3(x, y, -1f);
 
         // Sets the positive-flash flag in the shared block before the flash tween uses it.
-        _materialPropertyBlock.SetInt("_IsPositiveFlash", (int)1f);
+        _materialPropertyBlock.SetInt("_IsPositiveFlash", 1);
         _startFlashTween = MaterialHelper.TweenMaterialProperty(_shapeMeshRenderer, _materialPropertyBlock, "_FlashAlpha",
                                                                                  1f, 0f, ScriptableObjectsManager.Settings.UnicShowFlashLoopDuration);
         _startFlashTween.OnComplete(() =>
@@ -559,7 +559,7 @@ public class ShapeController : MonoBehaviour
     {
         if(duration < 0f){ duration = ScriptableObjectsManager.Settings.ShapePositiveFlashDuration; }
         
-        _materialPropertyBlock.SetFloat("_IsPositiveFlash", (int)1f);
+        _materialPropertyBlock.SetFloat("_IsPositiveFlash", 1f);
         _shapeMeshRenderer.SetPropertyBlock(_materialPropertyBlock);
         
         return MaterialHelper.TweenMaterialProperty(_shapeMeshRenderer, _materialPropertyBlock, "_FlashAlpha", start, end, duration);
