@@ -45,8 +45,8 @@ public class OwnedPackUIController : MonoBehaviour
     {
         // A pack already placed in the deck is dimmed with the disabled text color; any other pack
         // shows at full white.
-        bool packOwned = UserDataManager.Deck.ContainsPack(Pack.ID);
-        if (packOwned)
+        bool packInDeck = UserDataManager.Deck.ContainsPack(Pack.ID);
+        if (packInDeck)
         {
             _previewImage.SetColor(ScriptableObjectsManager.Settings.Color_DarkText_Disabled, 0.6f);
         }
@@ -80,8 +80,8 @@ public class OwnedPackUIController : MonoBehaviour
         bool unlocked = (Pack != null);
         // Only a slot that holds a pack not yet in the deck wobbles, and the loop (-1) runs until
         // StopAlerting kills it.
-        bool packOwned = unlocked && UserDataManager.Deck.ContainsPack(Pack.ID);
-        if (unlocked && !packOwned)
+        bool packInDeck = unlocked && UserDataManager.Deck.ContainsPack(Pack.ID);
+        if (unlocked && !packInDeck)
         {
             this.transform.DOPunchRotation(new Vector3(0, 0, 10), 0.14f, 0, 1).SetEase(Ease.InOutElastic).SetLoops(-1);
         }
