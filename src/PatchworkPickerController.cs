@@ -13,7 +13,7 @@ public class PatchworkPickerController : MonoBehaviour
         _regularTrianglePC = GetComponent<TrianglePatchworkController>();
     }
 
-    public IPatchworkController SetActivePatchworkController(PatchworkTypeEnum regularTriangles)
+    public IPatchworkController SetActivePatchworkController(PatchworkTypeEnum patchworkType)
     {
         return _regularTrianglePC;
     }
