@@ -384,9 +384,9 @@ public class TrianglePatchworkController : MonoBehaviour, IPatchworkController
     private List<int> GetIndexOfNeighbours(int triangleIndex)
     {
         List<int> neighbourList = new List<int>();
-        int halfLine = _nbBaseTriangles * 2;
+        int nbTrianglesPerLine = _nbBaseTriangles * 2;
 
-        int indexInLine = triangleIndex % halfLine;
+        int indexInLine = triangleIndex % nbTrianglesPerLine;
 
         //Left neighbour
         if (indexInLine > 0)
@@ -394,12 +394,12 @@ public class TrianglePatchworkController : MonoBehaviour, IPatchworkController
             neighbourList.Add(triangleIndex - 1);
         }
         //Right neighbour
-        if (indexInLine < halfLine - 1)
+        if (indexInLine < nbTrianglesPerLine - 1)
         {
             neighbourList.Add(triangleIndex + 1);
         }
 
-        int lineIndex = Mathf.FloorToInt(triangleIndex / (float)halfLine);
+        int lineIndex = Mathf.FloorToInt(triangleIndex / (float)nbTrianglesPerLine);
         // An up triangle has its flat edge on its line's lower vertex row, so it touches the
         // previous line. A down triangle touches the next line. The first and last lines have no
         // neighbour on their outer side.
@@ -408,12 +408,12 @@ public class TrianglePatchworkController : MonoBehaviour, IPatchworkController
         //Up neighbour
         if (isUp && lineIndex > 0)
         {
-            neighbourList.Add(triangleIndex - halfLine);
+            neighbourList.Add(triangleIndex - nbTrianglesPerLine);
         }
         //Down neighbour
         if (!isUp && lineIndex < _lineCount - 1)
         {
-            neighbourList.Add(triangleIndex + halfLine);
+            neighbourList.Add(triangleIndex + nbTrianglesPerLine);
         }
 
         return neighbourList;
@@ -460,7 +460,7 @@ public class TrianglePatchworkController : MonoBehaviour, IPatchworkController
 
         int nPatchTris = _nbBaseTriangles * 2 * _lineCount;
         PatchworkTriangles = new int[nPatchTris][];
-        int line = _nbBaseTriangles + 1;
+        int nbVerticesPerLine = _nbBaseTriangles + 1;
         int vidx = 0;
         int nbTri = 0;
 
@@ -473,13 +473,13 @@ public class TrianglePatchworkController : MonoBehaviour, IPatchworkController
                 // half-step shift.
                 if ((l % 2) == 0)
                 {
-                    PatchworkTriangles[nbTri++] = new int[] { vidx, vidx + line, vidx + 1 };
-                    PatchworkTriangles[nbTri++] = new int[] { vidx + 1, vidx + line, vidx + line + 1 };
+                    PatchworkTriangles[nbTri++] = new int[] { vidx, vidx + nbVerticesPerLine, vidx + 1 };
+                    PatchworkTriangles[nbTri++] = new int[] { vidx + 1, vidx + nbVerticesPerLine, vidx + nbVerticesPerLine + 1 };
                 }
                 else
                 {
-                    PatchworkTriangles[nbTri++] = new int[] { vidx, vidx + line, vidx + line + 1 };
-                    PatchworkTriangles[nbTri++] = new int[] { vidx, vidx + line + 1, vidx + 1 };
+                    PatchworkTriangles[nbTri++] = new int[] { vidx, vidx + nbVerticesPerLine, vidx + nbVerticesPerLine + 1 };
+                    PatchworkTriangles[nbTri++] = new int[] { vidx, vidx + nbVerticesPerLine + 1, vidx + 1 };
                 }
 
                 vidx++;
