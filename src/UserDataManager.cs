@@ -69,7 +69,7 @@ public static class UserDataManager
     /// </summary>
     public static void ValidateDeckIntegrity()
     {
-        List<string> randomizablePackIds = new List<string>();
+        List<string> packedPackIds = new List<string>();
         int randomizedCount = 0;
         for (int i = 0; i < ScriptableObjectsManager.Settings.NbSlotInDeck; i++)
         {
@@ -104,8 +104,8 @@ public static class UserDataManager
                             ScriptableObjectsManager.PatternPackLibrary.Get(Deck.DeckItems[i].PatternPackID) == null ||
                             ScriptableObjectsManager.PatternPackLibrary.Get(Deck.DeckItems[i].PatternPackID).IsObsolete
                             || !PlayerOwnsPack(Deck.DeckItems[i].PatternPackID)
-                            || randomizablePackIds.Contains(Deck.DeckItems[i].PatternPackID)
-                            || randomizedCount + randomizablePackIds.Count >= GameCompletion.SavedOwnedPatternPackIds.Count)
+                            || packedPackIds.Contains(Deck.DeckItems[i].PatternPackID)
+                            || randomizedCount + packedPackIds.Count >= GameCompletion.SavedOwnedPatternPackIds.Count)
                         {
                             Deck.DeckItems[i].SetAsEmpty();
                         }
@@ -113,11 +113,11 @@ public static class UserDataManager
                         {
                             // Recorded both to catch a later duplicate and to count toward
                             // capacity.
-                            randomizablePackIds.Add(Deck.DeckItems[i].PatternPackID);
+                            packedPackIds.Add(Deck.DeckItems[i].PatternPackID);
                         }
                         break;
                     case DeckItemStateEnum.Randomized:
-                        if (randomizedCount + randomizablePackIds.Count >= GameCompletion.SavedOwnedPatternPackIds.Count)
+                        if (randomizedCount + packedPackIds.Count >= GameCompletion.SavedOwnedPatternPackIds.Count)
                         {
                             Deck.DeckItems[i].SetAsEmpty();
                         }
