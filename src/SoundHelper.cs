@@ -55,8 +55,7 @@ public class SoundHelper : MonoBehaviour
             }
         }
 
-        float soundVolume = sound.Clip.volume;
-        DeAudioManager.Play(sound.Clip.groupId, sound.Clip.clip, soundVolume, soundPitch, sound.Clip.loop);
+        DeAudioManager.Play(sound.Clip.groupId, sound.Clip.clip, sound.Clip.volume, soundPitch, sound.Clip.loop);
 
         // check if we have to lock sound when playing
         float lockDuration = sound.SingleInstance ? sound.Clip.clip.length : sound.LockDuration;
