@@ -385,12 +385,12 @@ public class MusicGenerator : MonoBehaviour
 
     private float PitchFromNote(int note, MusicThemeEnum theme)
     {
-        float A4 = FrequencyFromNote(40);
+        float C4 = FrequencyFromNote(40);
         float F = FrequencyFromNote(note);
 
         // The result is a ratio to the frequency of note 40; note 40 gives 1.0 and note 52 gives
         // 2.0, and that ratio is what the tracks play with.
-        float pitch = F / A4;
+        float pitch = F / C4;
         return pitch;
     }
 }
