@@ -259,9 +259,9 @@ public class AdsManager : MonoBehaviour
         gameId = _unityAdsGameIdAndroid;
 
         // Debug builds initialise Unity Ads in test mode.
-        bool isTestabled = UnityEngine.Debug.isDebugBuild;
+        bool testMode = UnityEngine.Debug.isDebugBuild;
 
-        Advertisement.Initialize(gameId, isTestabled);
+        Advertisement.Initialize(gameId, testMode);
 
         MetaData gdprConsentMetaData = new MetaData("gdpr");
 
