@@ -12,8 +12,7 @@ public static class ColorExtensionMethods
         Color32 c = color;
         // The implicit Color32 conversion scales 0–1 channels to 0–255 bytes, and each is printed
         // as two uppercase hex digits. For example, (1, 0, 0) gives "#FF0000". Alpha is left out.
-        string hexC = "#" + string.Format("{0:X2}", (int)c.r) + string.Format("{0:X2}", (int)c.g) + string.Format("{0:X2}", (int)c.b);
-        return hexC;
+        return "#" + string.Format("{0:X2}", c.r) + string.Format("{0:X2}", c.g) + string.Format("{0:X2}", c.b);
     }
 
     public static float GetAlpha(this SpriteRenderer t)
